@@ -1,0 +1,5 @@
+public class ChangeUniformHelper
+{
+    public int slot = 0;
+    public bool side = false;
+}

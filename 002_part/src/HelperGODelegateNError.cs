@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Receives the connection error code from Unity networking.
+/// </summary>
+public delegate void HelperGODelegateNError(NetworkConnectionError p_error);

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public partial class InGameChat : MonoBehaviour
+{
+	public GUISkin skin;
+	
+	private string currentMessage;
+	private bool showing;
+	private bool focusPressedEnter;
+	private bool focusReceivedMessage;
+	private float chatTime;
+	private Vector2 scroolPos;
+	private MessageData[] allMessages;
+    private float previousChatTop;
+
+	// Use this for initialization
+	void Start ()
+	{
+        if (SelectionScreenManager.gameType == GameType.MP)
+        {
+            previousChatTop = 0;
+            currentMessage = "";
+            showing = false;
+            scroolPos = new Vector2();
+            EventManager.AddListener(ChatListener, "CHAT");
+            allMessages = null;
+        } else {
+            Destroy(gameObject);
+        }
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+        if (SelectionScreenManager.gameType != GameType.MP)
+        {
+            Destroy(gameObject);
+        }
+
+		if (chatTime < 6f)
+			chatTime += Time.deltaTime;
+		else {
+			showing = false;
+			
+			focusPressedEnter = false;
+			focusReceivedMessage = false;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+public enum InputLogEvent
+{
+	/// <summary>
+	/// Phases of a logged input event.
+	/// </summary>
+	START, UPDATE, COMPLETE, IDLE
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class InstructionsPanel : MonoBehaviour {
+
+	void OnMouseDown() {
+		if(guiTexture.color == Color.grey)
+			Tween.Add(guiTexture, "color", Color.clear, 1, 0, Transition.OutCubic, delegate(object sender, TweenEvent ev)
+			{
+				if(ev.type == TweenState.COMPLETE)
+					guiTexture.enabled = false;
+			});
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Standard sender plus event-object signature for network events.
+/// </summary>
+public delegate void NetworkHandler(object sender, NetworkEvent e);

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Partners {
+
+	public const string OBVORIX = "obvorix";
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// NULL stands for no game type.
+/// </summary>
+public enum SOLVAZATrackingGameType
+{
+	MULTIPLAYER,
+	SINGLEPLAYER,
+	NULL
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// NULL stands for no user type.
+/// </summary>
+public enum SOLVAZATrackingUserType {
+	VISITANTE,
+	REGISTRADO,
+	NULL
+}

@@ -1,0 +1,1 @@
+public enum UserType { PLAYER, SPECTATOR }
