@@ -1,9 +1,6 @@
 using System.Text;
 using UnityEngine;
 
-public delegate void SOLVAZATrackingReturn (WWW p_connection);//connection object that returns its information
-
-
 /// <summary>
 /// The ConnectionObject class is responsible of managing the WWW connections in the game.
 /// To start it, on a connected state, just call the Send method.

@@ -101,11 +101,23 @@ public partial class Court {
 		return rect;
 	}
 	
+	//empty until its issue: the best free place beside p_occupied
+	public static Vector3 BestPosition(Vector3 p_occupied)
+	{
+		return Vector3.zero;
+	}
+	
 	public static Vector3 BestPosition(Vector3 p_occupied, Vector3 p_ref0, Vector3 p_ref1)
 	{		
 		Vector3 bestPos = BestPosition(p_occupied);
 		
 		return bestPos;
+	}
+	
+	//empty until its issue: the best place to attack against players at p_p0 and p_p1
+	public static Vector3 BestAttack(Vector3 p_p0, Vector3 p_p1, float p_factor)
+	{
+		return Vector3.zero;
 	}
 	
 	public static Vector3 BestAttack(Vector3 p_p0, Vector3 p_p1)

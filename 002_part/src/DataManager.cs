@@ -3,8 +3,6 @@ using System.Collections;
 using System.Net;
 using UnityEngine;
 
-public delegate void ConnectionHandler(string error, string data);
-
 public class DataManager
 {
 	private const string GAME_VERSION = "http://www2.telrivex.example/update/version.xml";

@@ -41,6 +41,15 @@ public partial class EffectManager : MonoBehaviour, IReplayable {
 		ballTrail = ((GameObject) gameEffects["ballTrail"]).transform;
 	}
 	
+	//effect events of EFFECTS and GAME; empty until its issue
+	void EventListener(object sender, GlobalEvent ev) {
+	}
+	
+	//usado no replay; pd is filled by its issue
+	public IClonable ReplayREC(){
+		return pd;
+	}
+	
 	//usado no replay, repete o evento de efeito guardado no próximo quadro, fazendo o efeito sincronizado com o replay
 	public void ReplayPLAY(object p_data, object p_data_next, float p_blend){
 		// Only the next frame's data is used, and only when it carries an event.

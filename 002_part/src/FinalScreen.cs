@@ -69,8 +69,8 @@ public class FinalScreen : MonoBehaviour {
 		{
 			// In single player the user is charged 0 lost points; a failure is only logged so the
 			// screen still builds.
-			if(SelectionScreenManager.gameType == GameType.SINGLE_PLAYER)
-				DataManager.LostPoints(Game.user.userId, 0);
+			if(SelectionScreenManager.gameType == GameType.SINGLEPLAYER)
+				DataManager.LostPoints(Game.user.userId, 0, false, null);
 		}
 		catch(System.Exception ex)
 		{
@@ -160,9 +160,9 @@ public class FinalScreen : MonoBehaviour {
 			// The winning pair comes first in SetPoints, followed by their points, the losing pair
 			// and the medal total of all four.
 			if(Judge.lastTeamScored == 0)
-				DataManager.SetPoints(Game.clients[0].userId, Game.clients[1].userId, CalculateScore(Judge.lastTeamScored), Game.clients[2].userId, Game.clients[3].userId, medalsTotal);
+				DataManager.SetPoints(Game.clients[0].userId, Game.clients[1].userId, CalculateScore(Judge.lastTeamScored), Game.clients[2].userId, Game.clients[3].userId, medalsTotal, null);
 			else
-				DataManager.SetPoints(Game.clients[2].userId, Game.clients[3].userId, CalculateScore(Judge.lastTeamScored), Game.clients[0].userId, Game.clients[1].userId, medalsTotal);
+				DataManager.SetPoints(Game.clients[2].userId, Game.clients[3].userId, CalculateScore(Judge.lastTeamScored), Game.clients[0].userId, Game.clients[1].userId, medalsTotal, null);
 		}
 	}
 	

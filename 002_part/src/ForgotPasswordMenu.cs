@@ -37,6 +37,11 @@ public class ForgotPasswordMenu : IScreen
 		this.state = ForgotPasswordState.WAITING_USER;
     }
 
+    //empty until its issue
+    public void Update()
+    {
+    }
+
     public void RealUpdate(float p_deltaTime)
     {
     }

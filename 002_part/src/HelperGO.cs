@@ -2,30 +2,6 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Function to register the AWAKE, START, UPDATE, FIXED_UPDATE, LATE_UPDATE, ON_GUI,
-/// 	ON_SERVER_INITIALIZED and ON_CONNECTED_TO_SERVER methods.
-/// 	void MyFunctionUpdate()
-/// </summary>
-public delegate void HelperGODelegate();
-/// <summary>
-/// Same function to register the ON_DISCONNECTED_FROM_SERVER method.
-/// 	void MyFunctionOnDisconnectedFromServer(NetworkDisconnection p_info)
-/// </summary>
-public delegate void HelperGODelegateNDisconnection(NetworkDisconnection p_info);
-/// <summary>
-/// Same function to register the ON_PLAYER_CONNECTED and ON_PLAYER_DISCONNECTED method.
-/// 	void MyFunctionOnPlayerConnected(NetworkPlayer p_player)
-/// </summary>
-public delegate void HelperGODelegateNPlayer(NetworkPlayer p_player);
-/// <summary>
-/// Same function to register the ON_FAILED_TO_CONNECT and ON_FAILED_TO_CONNECT_TO_MASTER_SERVER
-/// 	method.
-///
-/// 	void MyFunctionOnFailedToConnect(NetworkConnectionError p_error)
-/// </summary>
-public delegate void HelperGODelegateNError(NetworkConnectionError p_error);
-
-/// <summary>
 /// Class is intended to solve the problem of calling UnityEngine methods inside non-monos scripts.
 /// 	Some UnityEngine functions are driven to the engine and as so we can just simply call the object.<br/>
 /// 	Ex: GameObject go = new GameObject();<br/>

@@ -35,6 +35,11 @@ public class HumanUI : IController
 		EventManager.AddListener( EventListener, "GAME" );
 	}
 	
+	//empty until its issue
+	public void Update()
+	{
+	}
+	
 	void EventListener( object sender, GlobalEvent ev )
 	{
 		// The event param is unboxed with a direct cast, so SERVE and SCORE must carry an int and
@@ -117,7 +122,7 @@ public class HumanUI : IController
 				player.Cortada();
 				break;
 			case VolleyActions.JUMPING_SERVICE:
-				if(player.GetArea(Game.ball.transform.position) == PlayerAreas.BOTTOM || 
+				if(player.GetArea(Game.ball.transform.position) == PlayerAreas.DOWN || 
 				   player.GetArea(Game.ball.transform.position) == PlayerAreas.MIDDLE)
 				{
 					// A jumping-service hit counts only after more than one second in that state

@@ -16,7 +16,7 @@ public partial class InGameChat : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-        if (SelectionScreenManager.gameType == GameType.MP)
+        if (SelectionScreenManager.gameType == GameType.MULTIPLAYER)
         {
             previousChatTop = 0;
             currentMessage = "";
@@ -29,10 +29,15 @@ public partial class InGameChat : MonoBehaviour
         }
 	}
 	
+	//messages of the CHAT context; empty until its issue
+	void ChatListener(object sender, GlobalEvent ev)
+	{
+	}
+	
 	// Update is called once per frame
 	void Update ()
 	{
-        if (SelectionScreenManager.gameType != GameType.MP)
+        if (SelectionScreenManager.gameType != GameType.MULTIPLAYER)
         {
             Destroy(gameObject);
         }

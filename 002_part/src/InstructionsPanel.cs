@@ -6,7 +6,7 @@ public class InstructionsPanel : MonoBehaviour {
 		if(guiTexture.color == Color.grey)
 			Tween.Add(guiTexture, "color", Color.clear, 1, 0, Transition.OutCubic, delegate(object sender, TweenEvent ev)
 			{
-				if(ev.type == TweenState.COMPLETE)
+				if(ev.type == TweenEvent.COMPLETE)
 					guiTexture.enabled = false;
 			});
 	}

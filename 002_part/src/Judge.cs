@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class Judge : MonoBehaviour
 {
+	enum Characters { ALICE, MARCELA, GISELI, MAYARA }//serve rotation's names for the slot ids (Game.players index): 0, 1 team 0; 2, 3 team 1
 	NetworkView nv;
 	public static int[] teamTouches = new int[2];
 	public static int[] score = new int[2];
@@ -199,7 +200,7 @@ public partial class Judge : MonoBehaviour
 		if(Game.players[p_playerId].team != p_team)
 			return;
 		
-		if(Game.state == GameStates.OK)
+		if(Game.state == GameStates.INGAME)
 		{
 			teamTouches[p_team]++;
 			lastTeamTouched = p_team;
@@ -249,7 +250,7 @@ public partial class Judge : MonoBehaviour
 		if(p_team < 0 || p_team >= score.Length)
 			return;
 		
-		if(SelectionScreenManager.gameType == GameModes.SINGLE)
+		if(SelectionScreenManager.gameType == GameType.SINGLEPLAYER)
 		{
 			if(score[0] > 3 || score[1] > 3)
 			{
@@ -270,6 +271,12 @@ public partial class Judge : MonoBehaviour
 		EventManager.Dispatch(this, "SHOW_PLACAR_3D", "HUD", 0);
 		EventManager.TimedEvent(2.0f, this, "SOUND_VINHETAS", "SOUND", p_team);
 		EventManager.TimedEvent(2.5f, this, "FADE_IN", "HUD", 0);
+	}
+	
+	//empty until its issue: the ball touched the ground at p_ballHitPoint
+	[RPC]
+	private void VoteBallGround(Vector3 p_ballHitPoint)
+	{
 	}
 	
 	[RPC]

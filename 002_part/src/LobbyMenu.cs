@@ -241,6 +241,13 @@ public partial class LobbyMenu : IScreen
     }
 	
     /*
+        Eventos do ChatControl (empty until its issue)
+    */
+    private void ChatListener(object p_sender, GlobalEvent p_evt)
+    {
+    }
+	
+    /*
         Atualiza o controle
     */
     public void RealUpdate(float p_deltaTime)
@@ -997,6 +1004,11 @@ public partial class LobbyMenu : IScreen
 		}
 		
 		GUI.EndScrollView();
+    }
+	
+	//empty until its issue
+	private void DrawPlayers()
+    {
     }
 	
 	private void DrawRooms()

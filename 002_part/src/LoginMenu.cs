@@ -69,6 +69,11 @@ public class LoginMenu : IScreen
         }
     }
 
+    //empty until its issue
+    public void Update()
+    {
+    }
+
     public void RealUpdate(float p_deltaTime)
     {
     }

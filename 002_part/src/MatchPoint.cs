@@ -15,7 +15,7 @@ public class MatchPoint : MonoBehaviour
 				Tween.Add(guiTexture, "color", Color.grey, 1f, 0, Transition.OutCubic);
 				Tween.Add(guiTexture, "color", Color.clear, 1, 5, Transition.OutCubic, delegate(object s, TweenEvent evt)
 				{
-					if(evt.type == TweenState.COMPLETE)
+					if(evt.type == TweenEvent.COMPLETE)
 						guiTexture.enabled = false;
 				});
 		break;

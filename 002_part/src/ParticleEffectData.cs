@@ -7,4 +7,11 @@ public partial class ParticleEffectData : IClonable {
 	public string eventSent;
 	//parâmetro do evento
 	public Vector3 param;
+	
+	public object Clone() {
+		ParticleEffectData c = new ParticleEffectData();
+		c.eventSent = this.eventSent;
+		c.param = this.param;
+		return c;
+	}
 }

@@ -45,6 +45,10 @@ public class RegisterMenu : IScreen {
         guiSkin = p_guiSkin;
     }
 
+    //empty until its issue
+    public void Update() {
+    }
+
     public void RealUpdate( float p_deltaTime ) {
 
     }

@@ -33,7 +33,7 @@ public class SOLVAZATracking
 		ConnectionObject conn = new ConnectionObject(TRACK_ADDRESS);
 		conn.AddField("track","sala"); 
 		conn.AddField("nome_sala",p_nome); 
-		conn.AddField("tipo_usuario", p_tipoUsuario == SOLVAZATrackingUserType.Desktop ? 0 : 1); 
+		conn.AddField("tipo_usuario", p_tipoUsuario == SOLVAZATrackingUserType.VISITANTE ? 0 : 1); 
 		conn.Send();
 	}
 
@@ -70,7 +70,7 @@ public class SOLVAZATracking
 		conn.AddField("track","user");
 		if (sessionId > 0)
 			conn.AddField("session_id",sessionId);
-		conn.AddField("game_type",gameType == SOLVAZATrackingGameType.Outdoor ? 0 : 1);
+		conn.AddField("game_type",gameType == SOLVAZATrackingGameType.MULTIPLAYER ? 0 : 1);
 		conn.AddField("tempo_jogo",(int)gameTime);
 		conn.AddField("tempo_chat",(int)chatTime);
 		conn.AddField("partidas_iniciadas",startedGames);
@@ -113,7 +113,7 @@ public class SOLVAZATracking
 		conn.AddField("u2", p_u2); 
 		conn.AddField("u3", p_u3); 
 		conn.AddField("u4", p_u4);         		
-		conn.AddField("tipo_jogo",gameType == SOLVAZATrackingGameType.Outdoor ? 0 : 1);
+		conn.AddField("tipo_jogo",gameType == SOLVAZATrackingGameType.MULTIPLAYER ? 0 : 1);
 		conn.Send();
 	}
     
@@ -123,7 +123,7 @@ public class SOLVAZATracking
 		conn.AddField("track","atletas"); 
 		conn.AddField("jogador1", p_jogador1); 
 		conn.AddField("jogador2", p_jogador2); 
-		conn.AddField("tipo_jogo",gameType == SOLVAZATrackingGameType.Outdoor ? 0 : 1);
+		conn.AddField("tipo_jogo",gameType == SOLVAZATrackingGameType.MULTIPLAYER ? 0 : 1);
 		conn.Send();
 	}
     

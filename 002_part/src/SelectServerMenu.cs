@@ -384,7 +384,7 @@ public class SelectServerMenu : IScreen {
                                 if (Time.time - lastClick < doubleClickDelay) {
                                     if (desiredServer != null) {
                                         
-                                        SOLVAZATracking.TrackSala(desiredServer.gameName, Game.client.type == ClientType.ANONYMOUS ? SOLVAZATrackingUserType.ANONYMOUS : SOLVAZATrackingUserType.REGISTERED);
+                                        SOLVAZATracking.TrackSala(desiredServer.gameName, Game.client.type == ClientType.GUEST ? SOLVAZATrackingUserType.VISITANTE : SOLVAZATrackingUserType.REGISTRADO);
 
                                         roomPassword = "";
 
@@ -440,7 +440,7 @@ public class SelectServerMenu : IScreen {
                     // Coneccao com o servidor
                     if (desiredServer != null) {
 
-                        SOLVAZATracking.TrackSala(desiredServer.gameName, Game.client.type == ClientType.ANONYMOUS ? SOLVAZATrackingUserType.ANONYMOUS : SOLVAZATrackingUserType.REGISTERED);
+                        SOLVAZATracking.TrackSala(desiredServer.gameName, Game.client.type == ClientType.GUEST ? SOLVAZATrackingUserType.VISITANTE : SOLVAZATrackingUserType.REGISTRADO);
 
                         roomPassword = "";
 

@@ -59,7 +59,7 @@ public class StageSelect : MonoBehaviour, IScreen
                             // s later.
                             Timer.TimedFunction(0.0f, SelectionScreenManager.buttonReturn, "MotionHide");
 
-                            if (SelectionScreenManager.gameType == GameType.REDE)
+                            if (SelectionScreenManager.gameType == GameType.MULTIPLAYER)
                             {
                                 Timer.TimedFunction(1.3f, SelectionScreenManager.buttonReturn, "MotionShow");
                             }
@@ -72,7 +72,7 @@ public class StageSelect : MonoBehaviour, IScreen
             }
             else
             {
-                if (SelectionScreenManager.gameType == GameType.REDE)
+                if (SelectionScreenManager.gameType == GameType.MULTIPLAYER)
                 {
                     if (Network.isServer)
                     {

@@ -65,7 +65,7 @@ public class TeamSelect : MonoBehaviour, IScreen
             {
                 // Network games flag a return to the lobby and the host unregisters. Every case
                 // disconnects, fades for 1 s and loads level 1 after 1.1 s.
-                if (SelectionScreenManager.gameType == GameType.REDE)
+                if (SelectionScreenManager.gameType == GameType.MULTIPLAYER)
                 {
                     if (Network.isServer)
                     {
@@ -155,7 +155,7 @@ public class TeamSelect : MonoBehaviour, IScreen
 
         for (int i = 0; i < 4; i++)
         {
-            if (SelectionScreenManager.playersSelect[i].playerType == PlayerSelect.PlayerType.HUMAN)
+            if (SelectionScreenManager.playersSelect[i].playerType == PlayerType.HUMAN)
             {
                 SelectionScreenManager.playersSelect[i].myGamePad = gamePads[nGamePadHumano];
                 gamePads[nGamePadHumano].playerName.text = SelectionScreenManager.playersSelect[i].name;
@@ -360,7 +360,7 @@ public class TeamSelect : MonoBehaviour, IScreen
 
         for (int i = 0; i < 4; i++)
         {
-            if (SelectionScreenManager.playersSelect[i].playerType == PlayerSelect.PlayerType.HUMAN)
+            if (SelectionScreenManager.playersSelect[i].playerType == PlayerType.HUMAN)
             {
                 if (SelectionScreenManager.playersSelect[i].myGamePad.isLeftSide)
                 {

@@ -18,7 +18,7 @@ public class UsersControl : MonoBehaviour {
 	void Update(){
 		onlinePlayers = users.Count;
 		
-		if(Main.appType == AppType.SERVER && guests != null){
+		if(Main.appType == ApplicationType.LOBBY_SERVER && guests != null){
 			for(int i = 0; i < guests.Length; i++){
 				if(guests[i] > 0){
 					if(users != null && users.ContainsKey(-1 * i)){

@@ -27,4 +27,10 @@ public class Versus : MonoBehaviour, IScreen
     {
         return 0;
     }
+
+    //empty until its issue
+    public float Show(float p_delay)
+    {
+        return 0;
+    }
 }

@@ -463,7 +463,7 @@ public partial class VolleyIA : IController {
                         // INGAME.
                         Timer timer = new Timer(1.0F);
                         timer.AddListener(delegate(object sender, TimerEvent ev) {
-                            if (ev.type == Timer.COMPLETE) {
+                            if (ev.type == TimerEvent.COMPLETE) {
                                 player.NormalService(player.IAAttackTarget(enemy[0].transform.position, enemy[1].transform.position));
                                 EventManager.TimedEvent(1.3f, this, "CHANGE_STATE", "GAME", GameStates.INGAME);
                             }
@@ -473,7 +473,7 @@ public partial class VolleyIA : IController {
                             Timer.TimedFunction(2.0F, this, "IAJumpingService");
                             Timer timer = new Timer(3.1F);
                             timer.AddListener(delegate(object sender, TimerEvent ev) {
-                                if (ev.type == Timer.COMPLETE) {
+                                if (ev.type == TimerEvent.COMPLETE) {
                                 player.JumpingServiceHit(player.IAAttackTarget(enemy[0].transform.position, enemy[1].transform.position), 0.2F);
                                 EventManager.TimedEvent(0.5F, this, "CHANGE_STATE", "GAME", GameStates.INGAME);
                                 }
@@ -526,6 +526,10 @@ public partial class VolleyIA : IController {
         }
 		
 	}
+
+    //Computes the environment fields (ball sides and hits, distances, block position, closest enemy); empty until its issue
+    void UpdateEnvironment() {
+    }
 
     /// <summary>
     /// Order matters: environment data feeds intention, which feeds the move and action patterns

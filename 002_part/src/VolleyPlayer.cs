@@ -259,8 +259,8 @@ public partial class VolleyPlayer : IReplayable
         animationManager.Register(VolleyAnimations.FINAL_DEFEAT_2, "finalDefeat2"+gender, 2.2f, WrapMode.Loop);
         animationManager.Register(VolleyAnimations.MANCHETE_FORTE_1,"mancheteForte1"+gender, 2f, WrapMode.Default);
         animationManager.Register(VolleyAnimations.MANCHETE_FORTE_2, "mancheteForte2"+gender,3.5f, WrapMode.Default);
-        animationManager.Register(VolleyAnimations.LEFT_ATTACK_JUMP, new AnimationInfo("leftAttackJump",.1f), 3f, WrapMode.Default);
-        animationManager.Register(VolleyAnimations.RIGHT_ATTACK_JUMP, new AnimationInfo("rightAttackJump",.1f), 3f, WrapMode.Default);
+        animationManager.Register(VolleyAnimations.JUMP_LEFT_ATTACK, new AnimationInfo("leftAttackJump",.1f), 3f, WrapMode.Default);
+        animationManager.Register(VolleyAnimations.JUMP_RIGHT_ATTACK, new AnimationInfo("rightAttackJump",.1f), 3f, WrapMode.Default);
         animationManager.Register(VolleyAnimations.MANCHETE_LOW, "lowManchete"+gender, 2.5f, WrapMode.Default);
         animationManager.Register(VolleyAnimations.LEFT_ATTACK_FALL, "leftAttackFall", 2f, WrapMode.Default);
         animationManager.Register(VolleyAnimations.RIGHT_ATTACK_FALL, "rightAttackFall", 2f, WrapMode.Default);
@@ -305,6 +305,11 @@ public partial class VolleyPlayer : IReplayable
         atributtes.Update();
     }
 
+    //Main player movement updater (empty until its issue)
+    public void UpdateMovement()
+    {
+    }
+
 	//Main player action state updater
     public void UpdateAction()
     {
@@ -333,8 +338,8 @@ public partial class VolleyPlayer : IReplayable
                     else
                         if (movementState == PlayerMovements.MOVING)
                         {
-                            if (atributtes.leftHanded) animationKey.value = VolleyAnimations.LEFT_ATTACK_JUMP;
-                            else animationKey.value = VolleyAnimations.RIGHT_ATTACK_JUMP;
+                            if (atributtes.leftHanded) animationKey.value = VolleyAnimations.JUMP_LEFT_ATTACK;
+                            else animationKey.value = VolleyAnimations.JUMP_RIGHT_ATTACK;
                         }
                         else
                             animationKey.value = VolleyAnimations.JUMP;
