@@ -154,7 +154,7 @@ namespace Player
 					endsFrame = true;
 					return true;
 				case "key":
-					if (!Enum.TryParse(rest, true, out KeyCode key) || key == KeyCode.None)
+					if (!Enum.TryParse(rest, true, out KeyCode key) || !Enum.IsDefined(key) || key == KeyCode.None)
 					{
 						output.WriteLine("key: no key called \"" + rest + "\"");
 						return true;

@@ -366,7 +366,7 @@ namespace UnityEngine.StandIn
 
 		internal static readonly GUISkin DefaultSkin = new GUISkin { name = "default" };
 
-		private static readonly Dictionary<MonoBehaviour, int> depths = new Dictionary<MonoBehaviour, int>();
+		private static readonly Dictionary<MonoBehaviour, int> depths = new Dictionary<MonoBehaviour, int>(ReferenceEqualityComparer.Instance);
 		private static readonly Dictionary<string, ControlId> names = new Dictionary<string, ControlId>();
 		private static readonly List<Clip> clips = new List<Clip>();
 		private static MonoBehaviour owner;

@@ -8,20 +8,13 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	/// <summary>The keys the game and the device commands name.</summary>
+	/// <summary>The keys the game names (Return), and those the device needs to edit text.</summary>
 	public enum KeyCode
 	{
 		None = 0,
 		Backspace = 8,
-		Tab = 9,
 		Return = 13,
-		Escape = 27,
-		Space = 32,
-		Delete = 127,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276
+		Space = 32
 	}
 
 	public static class Input
