@@ -4,11 +4,7 @@
 // Services program is the master server.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -36,7 +32,7 @@ public class NetworkTransportTests : IDisposable
 	[Fact]
 	public void RefusalsFullServerAndLostConnectionsReachBothSides()
 	{
-		int port = FreePort();
+		int port = PeerProcess.FreePort();
 		Network.incomingPassword = "secret";
 		Assert.Equal(NetworkConnectionError.NoError, Network.InitializeServer(1, port));
 		Assert.Empty(recorder.lines);
@@ -63,7 +59,7 @@ public class NetworkTransportTests : IDisposable
 			b.Expect("OnDisconnectedFromServer Disconnected");
 
 			// This side as the client: the server's process ends.
-			int port2 = FreePort();
+			int port2 = PeerProcess.FreePort();
 			b.Send("server " + port2 + " 4");
 			b.Expect("OnServerInitialized");
 			Assert.Equal(NetworkConnectionError.NoError, Network.Connect(new[] { "127.0.0.1" }, port2));
@@ -82,7 +78,7 @@ public class NetworkTransportTests : IDisposable
 	[Fact]
 	public void RpcsReachTheViewWithTheSameIdInOrderThroughTheServer()
 	{
-		int port = FreePort();
+		int port = PeerProcess.FreePort();
 		Network.InitializeServer(4, port);
 		using (PeerProcess a = new PeerProcess(), b = new PeerProcess())
 		{
@@ -114,16 +110,16 @@ public class NetworkTransportTests : IDisposable
 	[Fact]
 	public void MasterServerListsAHostWithItsPlayersUntilItsProcessEnds()
 	{
-		int masterPort = FreePort();
+		int masterPort = PeerProcess.FreePort();
 		string before = Environment.GetEnvironmentVariable("UNITY_MASTER");
 		Environment.SetEnvironmentVariable("UNITY_MASTER", "127.0.0.1:" + masterPort);
 		try
 		{
-			using (PeerProcess master = PeerProcess.Services("--web", FreePort().ToString(), "--master", masterPort.ToString()))
+			using (PeerProcess master = PeerProcess.Services("--web", PeerProcess.FreePort().ToString(), "--master", masterPort.ToString()))
 			using (PeerProcess host = new PeerProcess())
 			{
 				master.Expect("master server: 127.0.0.1:" + masterPort);
-				int port = FreePort();
+				int port = PeerProcess.FreePort();
 				host.Send("server " + port + " 8");
 				host.Expect("OnServerInitialized");
 				host.Send("register SOLVAZA2 S#Lobby hello");
@@ -171,15 +167,6 @@ public class NetworkTransportTests : IDisposable
 			"expected '" + line + "' here; got: " + string.Join(" | ", recorder.lines));
 	}
 
-	private static int FreePort()
-	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
 	/// <summary>Prints what the other peers' script prints (tests/NetPeer/Program.cs).</summary>
 	public class Recorder : MonoBehaviour
 	{
@@ -194,72 +181,5 @@ public class NetworkTransportTests : IDisposable
 		private void OnPlayerConnected(NetworkPlayer p) { lines.Add("OnPlayerConnected " + p); }
 		private void OnPlayerDisconnected(NetworkPlayer p) { lines.Add("OnPlayerDisconnected " + p); }
 		private void OnDisconnectedFromServer(NetworkDisconnection d) { lines.Add("OnDisconnectedFromServer " + d); }
-	}
-
-	/// <summary>A program of the build (the NetPeer or the Services program) run with "dotnet", its
-	/// output lines collected; waiting for a line keeps this process's frames running.</summary>
-	private sealed class PeerProcess : IDisposable
-	{
-		private readonly Process process;
-		private readonly List<string> lines = new List<string>();
-
-		public PeerProcess() : this("tests/NetPeer", "NetPeer.dll")
-		{
-			Expect("ready");
-		}
-
-		public static PeerProcess Services(params string[] args)
-		{
-			return new PeerProcess("stubs/Services", "Services.dll", args);
-		}
-
-		private PeerProcess(string project, string dll, params string[] args)
-		{
-			string baseDir = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-			string framework = Path.GetFileName(baseDir);
-			string configuration = Path.GetFileName(Path.GetDirectoryName(baseDir));
-			string root = baseDir;
-			while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-			string path = Path.Combine(root, project, "bin", configuration, framework, dll);
-			ProcessStartInfo start = new ProcessStartInfo("dotnet")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				UseShellExecute = false,
-			};
-			start.ArgumentList.Add(path);
-			foreach (string a in args) start.ArgumentList.Add(a);
-			process = Process.Start(start);
-			process.OutputDataReceived += (sender, e) =>
-			{
-				if (e.Data != null)
-					lock (lines) lines.Add(e.Data);
-			};
-			process.BeginOutputReadLine();
-		}
-
-		public string[] Lines
-		{
-			get { lock (lines) return lines.ToArray(); }
-		}
-
-		public void Send(string command)
-		{
-			process.StandardInput.WriteLine(command);
-			process.StandardInput.Flush();
-		}
-
-		public void Expect(string line)
-		{
-			Assert.True(Engine.RunUntil(() => Lines.Contains(line), 10f),
-				"expected '" + line + "' from the peer; it printed: " + string.Join(" | ", Lines));
-		}
-
-		public void Dispose()
-		{
-			if (!process.HasExited) process.Kill();
-			process.WaitForExit();
-			process.Dispose();
-		}
 	}
 }
