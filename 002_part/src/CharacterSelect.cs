@@ -272,8 +272,8 @@ public class CharacterSelect : MonoBehaviour, IScreen
                 SelectionScreenManager.characterSlots[i].nameUsuario.text = "CPU";
                 SelectionScreenManager.characterSlots[i].sombraNameUsuario.text = "CPU";
 
-                SelectionScreenManager.characterSlots[0].setaDireita.renderer.material.SetTexture("_MainTex", texturaArrowOn);
-                SelectionScreenManager.characterSlots[0].setaEsquerda.renderer.material.SetTexture("_MainTex", texturaArrowOn);
+                SelectionScreenManager.characterSlots[i].setaDireita.renderer.material.SetTexture("_MainTex", texturaArrowOn);
+                SelectionScreenManager.characterSlots[i].setaEsquerda.renderer.material.SetTexture("_MainTex", texturaArrowOn);
             }
             Timer.TimedFunction(1.5f, SelectionScreenManager.buttonReturn, "MotionShow");
         }

@@ -95,7 +95,6 @@ public class ChatControl : MonoBehaviour {
 			if (!flooding)
 			{
 				MessageData l_msg = (MessageData)p_evt.param;
-				l_msg.valid = IsValid(l_msg.message);
 				if (l_msg.valid < 0)
 				{
 					EventManager.Dispatch(this, "MESSAGE_INVALID", "CHAT", l_msg.valid);

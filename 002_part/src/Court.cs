@@ -101,10 +101,15 @@ public partial class Court {
 		return rect;
 	}
 	
-	//empty until its issue: the best free place beside p_occupied
+	//the best free place beside p_occupied: the middle of the other half (in z) of its side
 	public static Vector3 BestPosition(Vector3 p_occupied)
 	{
-		return Vector3.zero;
+		Vector3 best = new Vector3(Court.WIDTH*0.25f, 0f, Court.HEIGHT*0.25f);
+		if(GetSide(p_occupied) == CourtSides.NEGATIVE)
+			best.x = -best.x;
+		if(p_occupied.z > 0f)
+			best.z = -best.z;
+		return best;
 	}
 	
 	public static Vector3 BestPosition(Vector3 p_occupied, Vector3 p_ref0, Vector3 p_ref1)
@@ -114,10 +119,26 @@ public partial class Court {
 		return bestPos;
 	}
 	
-	//empty until its issue: the best place to attack against players at p_p0 and p_p1
+	//the best place to attack against players at p_p0 and p_p1: the cell of their side farthest
+	//from the point between them (the deeper one of a tie), p_factor of the way from the middle of that side
 	public static Vector3 BestAttack(Vector3 p_p0, Vector3 p_p1, float p_factor)
 	{
-		return Vector3.zero;
+		float sign = GetSide(p_p0) == CourtSides.POSITIVE ? 1f : -1f;
+		Vector3 between = (p_p0 + p_p1)*0.5f;
+		Vector3 best = Vector3.zero;
+		float bestDistance = -1f;
+		for(int col = (int)(Court.COLUMNS*0.5f) - 1; col >= 0; col--)
+			for(int row = -(int)(Court.ROWS*0.5f); row < (int)(Court.ROWS*0.5f); row++)
+			{
+				Vector3 cell = QuadrantCenter(QuadrantById(sign > 0f ? col : -col - 1, row));
+				float distance = Vector3.Distance(cell, between);
+				if(distance > bestDistance)
+				{
+					best = cell;
+					bestDistance = distance;
+				}
+			}
+		return Vector3.Lerp(new Vector3(sign*Court.WIDTH*0.25f, 0f, 0f), best, p_factor);
 	}
 	
 	public static Vector3 BestAttack(Vector3 p_p0, Vector3 p_p1)

@@ -39,14 +39,52 @@ public partial class EffectManager : MonoBehaviour, IReplayable {
 		
 		//PARTICULAS FIXAS NA BOLA - tempo guardo e depois passo pra dentro da bola
 		ballTrail = ((GameObject) gameEffects["ballTrail"]).transform;
+		
+		ReplayManager.Add(this);
 	}
 	
-	//effect events of EFFECTS and GAME; empty until its issue
+	//effect events of EFFECTS and GAME
 	void EventListener(object sender, GlobalEvent ev) {
+		switch(ev.name){
+		case "INITIALIZATIONS_DONE":
+			ballTrail.parent = Game.ball.transform;
+			ballTrail.localPosition = Vector3.zero;
+			break;
+		
+		//each touch shows an effect at the ball, stronger for a faster ball, the spike's own for a spike
+		case "PLAYER_HIT_BALL":
+			VolleyActions action = ((jogo.Touch)ev.param).action;
+			if(action == VolleyActions.RAISING_BALL)
+				break;
+			string effect = "EFFECT_HIT_LOW";
+			if(action == VolleyActions.CORTADA || action == VolleyActions.JUMPING_SERVICE)
+				effect = "EFFECT_CORTADA";
+			else if(Game.ball.speed > 20f)
+				effect = "EFFECT_HIT_STR";
+			else if(Game.ball.speed > 10f)
+				effect = "EFFECT_HIT_MID";
+			EventManager.Dispatch(this, effect, "EFFECTS", Game.ball.position);
+			break;
+		
+		//an effect plays where the event says, and is kept for the replay
+		default:
+			if(!gameEffects.ContainsKey(ev.name))
+				break;
+			currentEvent = ev.name;
+			param = (Vector3)ev.param;
+			GameObject effectObject = (GameObject) gameEffects[ev.name];
+			effectObject.transform.position = param;
+			effectObject.particleEmitter.emit = true;
+			Timer.TimedAttrib(0.3f, effectObject.particleEmitter, "emit", false);
+			break;
+		}
 	}
 	
-	//usado no replay; pd is filled by its issue
+	//usado no replay: the effect sent since the last frame, sent once
 	public IClonable ReplayREC(){
+		pd.eventSent = currentEvent;
+		pd.param = param;
+		currentEvent = "";
 		return pd;
 	}
 	

@@ -37,9 +37,20 @@ public class ForgotPasswordMenu : IScreen
 		this.state = ForgotPasswordState.WAITING_USER;
     }
 
-    //empty until its issue
     public void Update()
     {
+        GUI.skin = this.guiSkin;
+        this.window = new Rect(Screen.width * 0.6f, Screen.height * 0.5f - 110, 230, 140);
+        GUI.Box(this.window, "", GUI.skin.GetStyle("window"));
+
+        switch (this.state)
+        {
+            case ForgotPasswordState.WAITING_USER: DrawMain(); break;
+            case ForgotPasswordState.CONNECTING_SERVER: DrawConnectingServer(); break;
+            case ForgotPasswordState.SERVER_ERROR: DrawServerError(); break;
+            case ForgotPasswordState.EMAIL_SENDED: DrawEmailSended(); break;
+            case ForgotPasswordState.INVALID_EMAIL: DrawInvalidEmail(); break;
+        }
     }
 
     public void RealUpdate(float p_deltaTime)

@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
+using jogo;
 
 /// <summary>
-/// Match controller of the game scene. For now only the state the other scripts share through it.
+/// Match controller of the game scene: creates the ball and the four players, ticks them and the
+/// replay, moves the ball on the players' touches and leads the match from the versus screen to the
+/// end of the set. It also holds the state the other scripts share through it.
 /// </summary>
 public class Game : MonoBehaviour {
 	#region Constants
@@ -21,5 +24,162 @@ public class Game : MonoBehaviour {
 	public static Dictionary<Characters, string> charNames = new Dictionary<Characters, string>();//shown name of each character
 	public static int maxPoints;//points that end the match
 	public static float inactivityTime;//seconds since the local player's last input
+	#endregion
+	
+	#region Inspector Variables
+	public GameObject ballObject;//the ball, with its Shadow child
+	public Collider netCollider;
+	public GameObject[] playerObjects;//by slot id: named with the slot id last, holding the character's model
+	public AnimationClip[] animations;//the players' clips
+	public AudioClip soundTrack, soundTrackFast;
+	public Camera gameCamera;//the camera of play, after the versus screen
+	public int points = 12;//points that end the match
+	public float versusTime = 3f;//the versus screen's time
+	public float replayTime = 6f;//the replay's time, and the most it records
+	#endregion
+	
+	#region Unity Engine Functions
+	void Awake() {
+		ReplayManager.Initialize(30, (int)replayTime);
+		state = GameStates.VERSUS;
+		maxPoints = points;
+		foreach(Characters character in System.Enum.GetValues(typeof(Characters)))
+			charNames[character] = System.Globalization.CultureInfo.InvariantCulture.TextInfo.ToTitleCase(character.ToString().Replace('_', ' ').ToLower());
+		
+		ball = new Ball2(ballObject, netCollider);
+		players = new VolleyPlayer[MAX_CLIENTS];
+		for(int i = 0; i < MAX_CLIENTS; i++) {
+			// The local user plays his slot; the server plays the computer's slots; the others come over the network.
+			PlayerType type = PlayerType.NETWORK;
+			if(i == client.slotId && !selectedPlayers[i].isIA)
+				type = PlayerType.HUMAN;
+			else if(selectedPlayers[i].isIA && !Network.isClient)
+				type = PlayerType.IA;
+			players[i] = new VolleyPlayer(playerObjects[i], type, selectedPlayers[i].character, i, animations);
+		}
+		for(int i = 0; i < MAX_CLIENTS; i++)
+			players[i].SetPartner();
+	}
+	
+	void Start() {
+		EventManager.AddListener(EventListener, "GAME");
+		// Sent once every script has started.
+		EventManager.TimedEvent(0f, this, "INITIALIZATIONS_DONE", "GAME");
+	}
+	
+	void Update() {
+		for(int i = 0; i < MAX_CLIENTS; i++)
+			players[i].Update();
+		ReplayManager.Update();
+	}
+	
+	// The ball steps its curve by the fixed step; during the replay the replay moves it.
+	void FixedUpdate() {
+		if(state != GameStates.REPLAY)
+			ball.Update();
+	}
+	
+	void LateUpdate() {
+		DataManager.Update();
+		Timer.Update();
+		Tween.Update();
+	}
+	#endregion
+	
+	#region Events
+	void EventListener(object sender, GlobalEvent ev) {
+		switch(ev.name) {
+		case "INITIALIZATIONS_DONE":
+			EventManager.Dispatch(this, "SOUND_GAME_TRACK", "SOUND", soundTrack);
+			EventManager.Dispatch(this, "SOUND_CREATE_FAST_TRACK", "SOUND", soundTrackFast);
+			break;
+		case "CHANGE_STATE":
+			switch((GameStates)ev.param) {
+			// After the versus screen the serve starts, on the camera of play.
+			case GameStates.BEGINING:
+				CameraManager.gamePlayCamera = gameCamera.name;
+				EventManager.TimedEvent(versusTime, this, "CHANGE_CAMERA", "HUD", gameCamera.name);
+				EventManager.TimedEvent(versusTime, this, "CHANGE_STATE", "GAME", GameStates.SERVICE);
+				break;
+			// After the replay, the next serve, or the end when a team reached maxPoints.
+			case GameStates.REPLAY:
+				if(Judge.score[Judge.lastTeamScored] >= maxPoints)
+					EventManager.TimedEvent(replayTime, this, "CHANGE_STATE", "GAME", GameStates.END);
+				else
+					EventManager.TimedEvent(replayTime, this, "NEW_SERVICE", "GAME", Judge.CalculateNextToServe(Judge.lastTeamScored));
+				break;
+			}
+			break;
+		case "PLAYER_HIT_BALL":
+			HitBall((Touch)ev.param);
+			break;
+		// The server holds the ball; a new rally starts.
+		case "SNAP_BALL":
+			ball.Snap(players[(int)ev.param].serviceRef);
+			ball.hittedNet = false;
+			break;
+		case "SNAP_BALL_SERVICE":
+			Judge.lastAction = VolleyActions.SERVING;
+			break;
+		// The ball falls from the net with the rebound it worked out.
+		case "BALL_HIT_NET":
+			ball.StartPhysic(ball.v0Aux);
+			EventManager.Dispatch(this, "NET_ANIMATION", "GAME", ball.position);
+			break;
+		case "BALL_NETWORK_HIT_GROUND":
+			EventManager.Dispatch(this, "BALL_HIT_GROUND", "GAME", ball.position);
+			break;
+		// Single player leaves its own server.
+		case "LOAD_MAIN_MENU":
+			Network.Disconnect();
+			LoadManager.LoadLevel((string)ev.param);
+			break;
+		case "LOAD_LEVEL":
+			LoadManager.LoadLevel((string)ev.param);
+			break;
+		}
+	}
+	
+	/// <summary>
+	/// The ball leaves the touch's snap reference for its target. A pass's target carries its arc
+	/// (degrees above the lowest arc over the net) in y. The toss of a serve is no touch; every other
+	/// touch is counted after the last action has been judged.
+	/// </summary>
+	void HitBall(Touch p_touch) {
+		Vector3 target = p_touch.target;
+		target.y = 0;
+		ball.Snap(p_touch.snapReference);
+		bool spike = false;
+		switch(p_touch.action) {
+		case VolleyActions.RAISING_BALL:
+			// Up to the touch's height and back down at the target.
+			float flightTime = 2f * Mathf.Sqrt(2f * p_touch.height / (ball.gravity * ball.gravity_ratio));
+			ball.Rise(p_touch.height, (target.x - ball.x) / flightTime);
+			return;
+		case VolleyActions.NORMAL_SERVICE:
+			ball.Touch(target, p_touch.player.atributtes.service, 0, 0);
+			break;
+		case VolleyActions.JUMPING_SERVICE:
+			ball.Spike(target, p_touch.player.atributtes.service, 0);
+			spike = true;
+			break;
+		case VolleyActions.CORTADA:
+			if(ball.InsideBestSpikeArea())
+				EventManager.Dispatch(this, "SPIKE_ON_TIME", "HUD", 0);
+			ball.Spike(target, p_touch.player.atributtes.power, 0);
+			spike = true;
+			break;
+		case VolleyActions.LARGADINHA:
+			ball.Largada(target, 1, 0, 0);
+			break;
+		default:
+			ball.Touch(target, 1, p_touch.target.y, 0);
+			break;
+		}
+		EventManager.Dispatch(this, spike ? "SOUND_CORTADA_HIT" : "SOUND_NORMAL_HIT", "SOUND", p_touch.player.id);
+		EventManager.Dispatch(this, "PLAYER_TOUCHED", "GAME", p_touch.player.id);
+		if(p_touch.action != VolleyActions.NORMAL_SERVICE && p_touch.action != VolleyActions.JUMPING_SERVICE)
+			Judge.lastAction = p_touch.action;
+	}
 	#endregion
 }

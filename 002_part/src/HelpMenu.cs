@@ -97,11 +97,10 @@ public class HelpMenu : IScreen
     /// </summary>
     private List<TextItem> InitializeList(string p_xml)
     {
-        p_xml = Set3DText.ReplaceReturn(p_xml);
-        
         List<TextItem> temp = new List<TextItem>();
         if((p_xml != null) && (p_xml != ""))
         {
+            p_xml = Set3DText.ReplaceReturn(p_xml);
             XML helpXml = new XML(p_xml);
 
             XML item = helpXml[new string(Config.LANGUAGE.ToString().ToLower().ToCharArray())]["item"];

@@ -35,9 +35,20 @@ public class HumanUI : IController
 		EventManager.AddListener( EventListener, "GAME" );
 	}
 	
-	//empty until its issue
+	/// <summary>
+	/// Reads the buttons and moves the player with the axes, turned round on camera2 as
+	/// PlayerAttackTarget does.
+	/// </summary>
 	public void Update()
 	{
+		defenseButton.Update(Time.deltaTime);
+		attackButton.Update(Time.deltaTime);
+		jumpButton.Update(Time.deltaTime);
+		
+		movementVector = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
+		if (CameraManager.activeCamera == "camera2")
+			movementVector = -movementVector;
+		player.Move(movementVector);
 	}
 	
 	void EventListener( object sender, GlobalEvent ev )

@@ -273,10 +273,19 @@ public partial class Judge : MonoBehaviour
 		EventManager.TimedEvent(2.5f, this, "FADE_IN", "HUD", 0);
 	}
 	
-	//empty until its issue: the ball touched the ground at p_ballHitPoint
+	//the ball touched the ground at p_ballHitPoint: the first vote of a rally in play scores it
 	[RPC]
 	private void VoteBallGround(Vector3 p_ballHitPoint)
 	{
+		if(Game.state != GameStates.INGAME && Game.state != GameStates.SERVICE)
+			return;
+		
+		validBallHitPoint = p_ballHitPoint;
+		nv.RPC("BallHitGroundAudio", RPCMode.All, validBallHitPoint);
+		// The serve's touch comes before INGAME, so a serve nobody touched counts for the server's team.
+		if(lastTeamTouched < 0)
+			lastTeamTouched = Game.players[lastCharServed].team;
+		CalculateScore(validBallHitPoint);
 	}
 	
 	[RPC]

@@ -69,9 +69,24 @@ public class LoginMenu : IScreen
         }
     }
 
-    //empty until its issue
     public void Update()
     {
+        GUI.skin = guiSkin;
+        window = new Rect(Screen.width * 0.6f, Screen.height * 0.5f - 110, 230, 215);
+        GUI.Box(window, "", GUI.skin.GetStyle("window"));
+
+        switch (state)
+        {
+            case LoginState.WAITING_USER: DrawMainScreen(); break;
+            case LoginState.CONNECTING_SERVER: DrawConnectinServerScreen(); break;
+            case LoginState.SERVER_ERROR: DrawServerErrorScreen(); break;
+            case LoginState.LOGGED: DrawLoggedScreen(); break;
+            case LoginState.ALREADY_LOGGED: DrawAlreadyLoggedScreen(); break;
+            case LoginState.INVALID_USERNAME_PASSWORD: DrawInvalidDataScreen(); break;
+            default: // the version check: its message only, left with the back button
+                GUI.Label(new Rect(window.x + 5, window.y + 70, window.width - 10, 100), AllTexts.GetText(state == LoginState.CHECKING_VERSION ? "checkingGameVersion" : state == LoginState.WRONG_VERSION ? "wrongVersion" : "notConnected"));
+                break;
+        }
     }
 
     public void RealUpdate(float p_deltaTime)

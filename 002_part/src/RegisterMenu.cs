@@ -45,8 +45,23 @@ public class RegisterMenu : IScreen {
         guiSkin = p_guiSkin;
     }
 
-    //empty until its issue
     public void Update() {
+        GUI.skin = guiSkin;
+        window = new Rect(Screen.width * 0.6f, Screen.height * 0.5f - 110, 230, 225);
+        GUI.Box(window,"",GUI.skin.GetStyle("window"));
+
+        switch(state) {
+            case RegisterState.WAITING_USER: DrawMain(); break;
+            case RegisterState.CONNECTING_SERVER: DrawConnectingServer(); break;
+            case RegisterState.SERVER_ERROR: DrawServerError(); break;
+            case RegisterState.LOGGED: DrawLogged(); break;
+            case RegisterState.INVALID_DATA: DrawInvalidData(); break;
+            case RegisterState.EMAIL_EXISTS: DrawEmailExists(); break;
+            case RegisterState.NICKNAME_EXISTS: DrawNicknameExists(); break;
+            default: // the version check: its message only, left with the back button
+                GUI.Label(new Rect(window.x + 5,window.y + 70,window.width - 10,100),AllTexts.GetText(state == RegisterState.CHECKING_VERSION ? "checkingGameVersion" : state == RegisterState.WRONG_VERSION ? "wrongVersion" : "notConnected"));
+                break;
+        }
     }
 
     public void RealUpdate( float p_deltaTime ) {

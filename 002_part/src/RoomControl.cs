@@ -314,7 +314,7 @@ public class RoomControl : MonoBehaviour {
 	
 	void OnServerInitialized()
 	{
-		if(Main.appType == ApplicationType.GAME_CLIENT && SelectionScreenManager.gameType != GameType.MULTIPLAYER)
+		if(Main.appType == ApplicationType.GAME_CLIENT)
 		{
 			MasterServer.updateRate = 5;
 			MasterServer.RegisterHost("SOLVAZA2", Config.ROOM_TO_ENTER, Game.client.nickname);
@@ -324,6 +324,7 @@ public class RoomControl : MonoBehaviour {
 	
 	void StartRoom()
 	{
+		SelectionScreenManager.gameType = GameType.MULTIPLAYER;//the owner hosts the room's game
 		Network.Disconnect();
 		Network.useNat = MenuManager.useNat;
 		Network.incomingPassword = Config.ROOM_PASSWORD;

@@ -432,7 +432,7 @@ public class SelectionScreenNetControl : MonoBehaviour {
 				PlayerSelect player = SelectionScreenManager.playersSelect[p_slot];
 				player.ID = p_userId;
 	
-				if(Network.isServer && p_userId == Game.client.userId) //userId = user.id (ver depois), client é nossa sessão na tela, e uma sessão que é lobby??
+				if(p_slot == 0) //the host registers itself in slot 0 (Start) and moderates
 	            {
 	                    player.connectionType = ConnectionType.MODERATOR;
 	            }

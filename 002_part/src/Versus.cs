@@ -28,9 +28,25 @@ public class Versus : MonoBehaviour, IScreen
         return 0;
     }
 
-    //empty until its issue
+    /// <summary>
+    /// Shows each slot's player, character name and picture, then dispatches START_GAME, on which
+    /// the server loads the match.
+    /// </summary>
     public float Show(float p_delay)
     {
+        for (int i = 0; i < 4; i++)
+        {
+            CharacterSlot slot = SelectionScreenManager.characterSlots[i];
+            namesUsuario[i].text = slot.nameUsuario.text;
+            sombrasUsuario[i].text = slot.nameUsuario.text;
+            namesJogadores[i].text = slot.nameJogador.text;
+            sombrasJogadores[i].text = slot.nameJogador.text;
+            imagensJogadores[i].material.SetTexture("_MainTex", texturesJogadores[slot.characterChoosed]);
+        }
+
+        // Timers tick twice a frame on this screen, so this is about 4 s: the camera's 3.2 s travel
+        // to the versus, then a moment on it.
+        EventManager.TimedEvent(p_delay + 8f, this, "START_GAME");
         return 0;
     }
 }

@@ -527,8 +527,25 @@ public partial class VolleyIA : IController {
 		
 	}
 
-    //Computes the environment fields (ball sides and hits, distances, block position, closest enemy); empty until its issue
+    //Computes the environment fields (ball sides and hits, distances, block position, closest enemy)
     void UpdateEnvironment() {
+        ballNextSide = Court.GetSide(ball.target);
+        ballCurrentSide = Court.GetSide(ball.position);
+        ballHits = Judge.teamTouches[player.team];
+        enemyballHits = Judge.teamTouches[enemy[0].team];
+        ballTargetPartnerDistance = MathHelper.GetPlanarDistance(ball.target, partner.position2D);
+        ballTargetPlayerDistance = MathHelper.GetPlanarDistance(ball.target, player.position2D);
+        ballHeight = ball.y;
+        playerBallDistance = MathHelper.GetPlanarDistance(ball.position, player.position2D);
+        partnerBallDistance = MathHelper.GetPlanarDistance(ball.position, partner.position2D);
+        Vector3 bestPosition = Court.BestPosition(partner.transform.position, enemy[0].transform.position, enemy[1].transform.position);
+        defensePositionDistance = MathHelper.GetPlanarDistance(bestPosition, player.position2D);
+        // The server only slides along z, so only the z gap counts.
+        servicePositionDistance = Mathf.Abs(bestPosition.z - player.transform.position.z);
+        closestEnemy = MathHelper.GetPlanarDistance(ball.position, enemy[0].position2D) < MathHelper.GetPlanarDistance(ball.position, enemy[1].position2D) ? enemy[0] : enemy[1];
+        // The block is at the net on this side, facing the enemy nearest the ball.
+        blockPos = new Vector3(player.side == CourtSides.POSITIVE ? .5f : -.5f, 0, closestEnemy.transform.position.z);
+        playerNetDistance = Mathf.Abs(player.transform.position.x);
     }
 
     /// <summary>

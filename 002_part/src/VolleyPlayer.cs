@@ -305,9 +305,47 @@ public partial class VolleyPlayer : IReplayable
         atributtes.Update();
     }
 
-    //Main player movement updater (empty until its issue)
+    //Main player movement updater
     public void UpdateMovement()
     {
+        switch (actionState)
+        {
+            case VolleyActions.PEIXINHO:
+                PeixinhoLoop();
+                break;
+            case VolleyActions.JUMPING_SERVICE:
+                {
+                    // Runs under the toss once it is up (0.7 s) and jumps at 1 s.
+                    jumpingServiceTimer += Time.deltaTime;
+                    if (!jumpedService && jumpingServiceTimer >= .7f)
+                        MoveToPoint(Game.ball.position);
+                    if (!jumpedService && jumpingServiceTimer >= 1f)
+                    {
+                        jumpedService = true;
+                        movement.y = atributtes.impulse;
+                    }
+                }
+                break;
+        }
+        if (movementState == PlayerMovements.MOVING_TO_POINT)
+        {
+            timeToReach -= Time.deltaTime;
+            if (timeToReach <= 0)
+            {
+                movement.x = 0;
+                movement.z = 0;
+                movementState = PlayerMovements.IDLE;
+            }
+        }
+        ApplyGravity();
+        controller.Move(movement * atributtes.speed * Time.deltaTime);
+
+        if (actionState == VolleyActions.FREE && movementState != PlayerMovements.IDLE)
+            transform.rotation = LookToDirection(movement);
+        // An attack in the air ends when the player is back on the ground.
+        if ((controller.collisionFlags & CollisionFlags.Below) != 0 && movement.y <= 0 &&
+            (actionState == VolleyActions.CORTADA || actionState == VolleyActions.LARGADINHA || actionState == VolleyActions.JUMPING_SERVICE_HIT))
+            actionState = VolleyActions.FREE;
     }
 
 	//Main player action state updater

@@ -1,9 +1,9 @@
 // Part of the stand-in for the Unity player: the device input and the screen. Commands (one a
 // line, from standard input, a script or a test) are applied at the start of a frame:
-//   click <text or name>   press and release the pointer on the IMGUI control with that text in the
-//                          last repaint (a label names the text field drawn right after it, a named
-//                          field its name), else on the GUIText / GUITexture / TextMesh / collider
-//                          object with that name or text
+//   click <text or name>   bring the pointer, then press and release it, on the IMGUI control with
+//                          that text in the last repaint (a label names the text field drawn right
+//                          after it, a named field its name, a control without text its style), else
+//                          on the GUIText / GUITexture / TextMesh / collider object with that name or text
 //   hover <text or name>   move the pointer there
 //   type <text>            type the characters (they go to the focused text field)
 //   key <KeyCode>          a key down and up
@@ -141,13 +141,13 @@ namespace Player
 						output.WriteLine(verb + ": nothing on the screen is called \"" + rest + "\"");
 						return true;
 					}
+					// As a real pointer, a click first comes over its target (a frame), then presses.
+					bool moved = Input.mousePosition.x != target.Point.x || Input.mousePosition.y != target.Point.y || Engine.PointerTarget != target.Collider;
 					Point(target);
-					if (verb == "click")
-					{
-						Input.SetMouseButton(0, true);
-						releaseMouse = true;
-					}
 					endsFrame = true;
+					if (verb == "hover" || moved) return verb == "hover";
+					Input.SetMouseButton(0, true);
+					releaseMouse = true;
 					return true;
 				case "type":
 					foreach (char c in Unquote(rest)) Input.PressKey(KeyCode.None, c);
@@ -252,7 +252,7 @@ namespace Player
 			{
 				GuiControl c = drawn[i];
 				bool byText = Normalize(c.Text) == wanted;
-				bool byName = c.Name != null && Normalize(c.Name) == wanted;
+				bool byName = (c.Name ?? (c.Text.Length == 0 ? c.Style : null)) is string name && Normalize(name) == wanted;
 				if (!byText && !byName) continue;
 				GuiControl chosen = c;
 				if (c.Kind == "Label" && i + 1 < drawn.Count && drawn[i + 1].Kind == "TextField") chosen = drawn[i + 1];
@@ -344,6 +344,7 @@ namespace Player
 			{
 				s.Write("[" + c.Kind + "] " + Format(c.Rect) + " " + Quote(c.Text));
 				if (c.Name != null) s.Write(" name=" + c.Name);
+				else if (c.Text.Length == 0 && c.Style != null) s.Write(" style=" + c.Style);
 				if (c.Focused) s.Write(" focused");
 				s.WriteLine();
 			}

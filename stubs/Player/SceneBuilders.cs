@@ -12,6 +12,9 @@ namespace Player
 		public static void RegisterAll(ApplicationType applicationType)
 		{
 			Engine.RegisterScene("01_presentation", () => Presentation.Build(applicationType));
+			Engine.RegisterScene("02_main_menu", MainMenuScene.Build);
+			Engine.RegisterScene("03_selection_screen", Selection.Build);
+			Engine.RegisterScene("04_game", Match.Build);
 		}
 	}
 }

@@ -266,7 +266,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Plays its states one at a time: time advances by speed; a clip that is not looped or
-	/// clamped stops at its end and the next queued one starts.</summary>
+	/// clamped shows its end for a frame, then stops and the next queued one starts.</summary>
 	public class Animation : Behaviour, ITicking
 	{
 		private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
@@ -355,6 +355,12 @@ namespace UnityEngine
 				s.time += deltaTime * s.speed;
 				WrapMode mode = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
 				if (mode == WrapMode.Loop || mode == WrapMode.ClampForever || s.time < s.length) continue;
+				// The last frame shows the clip at its end; the next one stops it.
+				if (s.time - deltaTime * s.speed < s.length)
+				{
+					s.time = s.length;
+					continue;
+				}
 				s.playing = false;
 				s.time = 0f;
 				if (queued.Count > 0)
@@ -486,7 +492,9 @@ namespace UnityEngine
 	public static class Physics
 	{
 		/// <summary>There is no geometry: a ray cast from a camera through the pointer hits the
-		/// collider the device input says is under the pointer; other rays hit nothing.</summary>
+		/// collider the device input says is under the pointer, or, where that one is on no layer of
+		/// the mask, the collider of an object holding it (a parent's collider encloses its
+		/// children's); other rays hit nothing.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			return Raycast(ray, out hitInfo, distance, ~0);
@@ -498,7 +506,9 @@ namespace UnityEngine
 			Collider target = Engine.PointerTarget;
 			if (!ray.fromCamera || target == null || target.destroyed || !target.gameObject.activeInHierarchy) return false;
 			if (ray.screenPoint.x != Input.mousePosition.x || ray.screenPoint.y != Input.mousePosition.y) return false;
-			if ((layerMask & (1 << target.gameObject.layer)) == 0) return false;
+			while (target != null && (layerMask & (1 << target.gameObject.layer)) == 0)
+				target = target.transform.parent == null ? null : target.transform.parent.gameObject.GetComponent<Collider>();
+			if (target == null) return false;
 			hitInfo.collider = target;
 			hitInfo.point = target.transform.position;
 			return true;

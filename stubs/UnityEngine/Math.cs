@@ -61,6 +61,11 @@ namespace UnityEngine
 			return new Vector3(v.x, v.y, 0f);
 		}
 
+		public static implicit operator Vector2(Vector3 v)
+		{
+			return new Vector2(v.x, v.y);
+		}
+
 		public override string ToString()
 		{
 			return "(" + MathUtil.Format(x) + ", " + MathUtil.Format(y) + ")";

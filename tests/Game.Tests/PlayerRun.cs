@@ -17,15 +17,20 @@ namespace Game.Tests
 		public PlayerRun(ApplicationType applicationType)
 		{
 			Environment.SetEnvironmentVariable("UNITY_PREFS", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".prefs"));
+			SceneBuilders.RegisterAll(applicationType);
+			Device = new Device(Output);
+			Device.Attach();
+			Restart();
+		}
+
+		/// <summary>Starts the player again as a new process would, with the preferences read back from their file.</summary>
+		public void Restart()
+		{
 			PlayerPrefs.Reload();
 			Engine.Reset();
 			Tween.CancelAll();
 			Timer.Clear();
 			EventManager.ClearAll();
-
-			SceneBuilders.RegisterAll(applicationType);
-			Device = new Device(Output);
-			Device.Attach();
 			Engine.LoadLevelNow(0);
 		}
 

@@ -4,9 +4,17 @@
 //   server PORT CAPACITY [PASSWORD] | connect PORT [PASSWORD] | disconnect | exit (ends at once)
 //   rpc METHOD All|Others|Server|N INT... (METHOD is Note(int) or Notes(int, int): count from a number)
 //   register GAMETYPE NAME COMMENT (player count updates every second)
+// and, for the selection tests (tests/Game.Tests/SelectionTests.cs), as a game client with the
+// player's scene builders:
+//   room NAME USERID LOBBYPORT  a guest in the lobby scene (02), member of the room whose game is
+//                     NAME, with what the lobby hands on (the lobby at LOBBYPORT); then RoomControl's
+//                     START_ROOM_CLIENT: find the room's host on the master, reconnect. From then on
+//                     what the game logs is printed too
+//   device COMMAND    a device command of the player (stubs/Player/Device.cs), e.g. device screen
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
+using Player;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -37,10 +45,31 @@ public static class Program
 		}
 	}
 
+	private static Device device;
+
 	private static void Run(string[] c, NetworkView view)
 	{
 		switch (c[0])
 		{
+		case "room":
+			SceneBuilders.RegisterAll(ApplicationType.GAME_CLIENT);
+			Console.SetError(Console.Out);
+			device = new Device(Console.Out);
+			device.Attach();
+			global::Main.appType = ApplicationType.GAME_CLIENT;
+			Config.LANGUAGE = AllTexts.Languages.EN;
+			AllTexts.Initialize();
+			AllTexts.Update();
+			Game.client = new Client { userId = int.Parse(c[2]), type = ClientType.GUEST };
+			Config.ROOM_TO_ENTER = Config.ROOM_NAME = c[1];
+			Config.desiredServer = new HostData { gameName = "S#Lobby", ip = new[] { "127.0.0.1" }, port = int.Parse(c[3]) };
+			Engine.LoadLevelNow(1);
+			Engine.Step();
+			EventManager.Dispatch(null, "START_ROOM_CLIENT", "ROOM");
+			break;
+		case "device":
+			device.Enqueue(string.Join(" ", c, 1, c.Length - 1));
+			break;
 		case "server":
 			Network.incomingPassword = c.Length > 3 ? c[3] : "";
 			Console.WriteLine("server " + Network.InitializeServer(int.Parse(c[2]), int.Parse(c[1])));

@@ -53,9 +53,10 @@ namespace UnityEngine.StandIn
 		}
 
 		#region What MasterServer calls
+		/// <summary>A host without a name (a single-player game's local server) is not listed.</summary>
 		internal static void Register(string gameType, string gameName, string comment)
 		{
-			registrationWanted = true;
+			registrationWanted = !string.IsNullOrEmpty(gameName);
 			regType = gameType ?? "";
 			regName = gameName ?? "";
 			regComment = comment ?? "";

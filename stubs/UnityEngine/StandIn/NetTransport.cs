@@ -124,6 +124,9 @@ namespace UnityEngine.StandIn
 		{
 			if (role != Role.None) return NetworkConnectionError.AlreadyConnectedToAnotherServer;
 			TcpListener l = new TcpListener(IPAddress.Loopback, port);
+			// Unity's networking leaves no closed connection waiting on the port: a server can listen
+			// there again at once (elsewhere than Windows this still refuses a second listener).
+			if (!OperatingSystem.IsWindows()) l.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 			try
 			{
 				l.Start();
