@@ -95,10 +95,8 @@ public class Game : MonoBehaviour {
 			break;
 		case "CHANGE_STATE":
 			switch((GameStates)ev.param) {
-			// After the versus screen the serve starts, on the camera of play.
+			// After the versus screen the serve starts.
 			case GameStates.BEGINING:
-				CameraManager.gamePlayCamera = gameCamera.name;
-				EventManager.TimedEvent(versusTime, this, "CHANGE_CAMERA", "HUD", gameCamera.name);
 				EventManager.TimedEvent(versusTime, this, "CHANGE_STATE", "GAME", GameStates.SERVICE);
 				break;
 			// After the replay, the next serve, or the end when a team reached maxPoints.
@@ -110,8 +108,18 @@ public class Game : MonoBehaviour {
 				break;
 			}
 			break;
+		// Every peer turns to the camera of play after the versus screen.
+		case "STATE_CHANGED":
+			if((GameStates)ev.param == GameStates.BEGINING) {
+				CameraManager.gamePlayCamera = gameCamera.name;
+				EventManager.TimedEvent(versusTime, this, "CHANGE_CAMERA", "HUD", gameCamera.name);
+			}
+			break;
+		// The toucher's peer tells the others, who move the ball the same way from the same place.
 		case "PLAYER_HIT_BALL":
-			HitBall((Touch)ev.param);
+			Touch touch = (Touch)ev.param;
+			networkView.RPC("NetworkHitBall", RPCMode.Others, touch.player.id, (int)touch.action, touch.target, touch.height, touch.snapReference.position);
+			HitBall(touch);
 			break;
 		// The server holds the ball; a new rally starts.
 		case "SNAP_BALL":
@@ -121,8 +129,10 @@ public class Game : MonoBehaviour {
 		case "SNAP_BALL_SERVICE":
 			Judge.lastAction = VolleyActions.SERVING;
 			break;
-		// The ball falls from the net with the rebound it worked out.
+		// The ball falls from the net with the rebound the server worked out.
 		case "BALL_HIT_NET":
+			if(Network.isServer)
+				networkView.RPC("NetworkBallHitNet", RPCMode.Others, ball.position, ball.v0Aux);
 			ball.StartPhysic(ball.v0Aux);
 			EventManager.Dispatch(this, "NET_ANIMATION", "GAME", ball.position);
 			break;
@@ -177,9 +187,52 @@ public class Game : MonoBehaviour {
 			break;
 		}
 		EventManager.Dispatch(this, spike ? "SOUND_CORTADA_HIT" : "SOUND_NORMAL_HIT", "SOUND", p_touch.player.id);
-		EventManager.Dispatch(this, "PLAYER_TOUCHED", "GAME", p_touch.player.id);
+		// The toucher's peer reports the touch to the referee.
+		if(p_touch.player.nv.isMine)
+			EventManager.Dispatch(this, "PLAYER_TOUCHED", "GAME", p_touch.player.id);
 		if(p_touch.action != VolleyActions.NORMAL_SERVICE && p_touch.action != VolleyActions.JUMPING_SERVICE)
 			Judge.lastAction = p_touch.action;
+	}
+	#endregion
+	
+	#region Network
+	/// <summary>Another peer's touch, from where the ball was there.</summary>
+	[RPC]
+	void NetworkHitBall(int p_playerId, int p_action, Vector3 p_target, float p_height, Vector3 p_position) {
+		Touch touch = new Touch();
+		touch.player = players[p_playerId];
+		touch.action = (VolleyActions)p_action;
+		touch.target = p_target;
+		touch.height = p_height;
+		ball.position = p_position;
+		touch.snapReference = ball.transform;
+		HitBall(touch);
+	}
+	
+	[RPC]
+	void NetworkBallHitNet(Vector3 p_position, Vector3 p_velocity) {
+		ball.position = p_position;
+		ball.v0Aux = p_velocity;
+		EventManager.Dispatch(this, "BALL_HIT_NET", "GAME", ball);
+	}
+	
+	// On the server: a client left, everyone is told whose player it was (a computer's slot may keep
+	// the peer of who left it in the selection).
+	void OnPlayerDisconnected(NetworkPlayer p_player) {
+		for(int i = 0; i < MAX_CLIENTS; i++)
+			if(!selectedPlayers[i].isIA && clients[i].netPlayer == p_player)
+				networkView.RPC("PlayerDisconnected", RPCMode.All, i);
+	}
+	
+	[RPC]
+	void PlayerDisconnected(int p_slot) {
+		EventManager.Dispatch(this, "PLAYER_HAS_DISCONECTED", "GAME", p_slot);
+	}
+	
+	// On a client: the server is gone; the HUD says so, then back to the menu (and the lobby).
+	void OnDisconnectedFromServer(NetworkDisconnection p_mode) {
+		EventManager.Dispatch(this, "DISCONNECTED_FROM_GAME_SERVER", "HUD", 0);
+		EventManager.TimedEvent(4f, this, "LOAD_LEVEL", "GAME", "02_main_menu");
 	}
 	#endregion
 }

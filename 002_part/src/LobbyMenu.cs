@@ -241,10 +241,19 @@ public partial class LobbyMenu : IScreen
     }
 	
     /*
-        Eventos do ChatControl (empty until its issue)
+        Eventos do ChatControl
     */
     private void ChatListener(object p_sender, GlobalEvent p_evt)
     {
+        switch (p_evt.name)
+        {
+            case "MESSAGE_RECEIVED":
+            case "MESSAGE_FLOODING":
+            case "MESSAGE_INVALID":
+                //Rola o chat ate a ultima mensagem
+                chatScroll.y = Mathf.Infinity;
+                break;
+        }
     }
 	
     /*
@@ -1006,9 +1015,99 @@ public partial class LobbyMenu : IScreen
 		GUI.EndScrollView();
     }
 	
-	//empty until its issue
 	private void DrawPlayers()
     {
+		Rect usersConteinerRect = new Rect(safeFrameRect.x+safeFrameRect.width*0.51f,safeFrameRect.y+50+40,safeFrameRect.width*0.49f,safeFrameRect.height*0.4f);
+		
+		GUI.Box (usersConteinerRect,"",GUI.skin.GetStyle("window"));
+		
+		Rect titleRect = new Rect(usersConteinerRect.x,usersConteinerRect.y,usersConteinerRect.width,30);
+		GUI.Box (titleRect,"",GUI.skin.GetStyle("windowTitle"));
+		
+		Rect titleLabelRect = new Rect(usersConteinerRect.x+10,usersConteinerRect.y+5,300,30);
+		GUI.Label (titleLabelRect,AllTexts.GetText ("players"),GUI.skin.GetStyle("title"));
+		
+		Rect subTitleRect = new Rect(usersConteinerRect.x,usersConteinerRect.y+5,usersConteinerRect.width - 15,20);
+		GUILayout.BeginArea(subTitleRect);
+		GUILayout.Label (UsersControl.users.Count+" "+AllTexts.GetText ("online"),GUI.skin.GetStyle("windowSubtitle"));
+		GUILayout.EndArea();
+		
+		Rect usersHeaderRect = new Rect(usersConteinerRect.x,usersConteinerRect.y+30,usersConteinerRect.width,20);
+		GUI.Box (usersHeaderRect,"",GUI.skin.GetStyle("headerBackground"));
+		
+		Rect nickName = new Rect(usersConteinerRect.x + 10,usersConteinerRect.y+30,300,20);
+		GUI.Label (nickName,AllTexts.GetText ("nickname"),GUI.skin.GetStyle("descriptors"));
+		Rect roomName = new Rect(usersConteinerRect.x + usersConteinerRect.width*0.50f + 10,usersConteinerRect.y+30,300,20);
+		GUI.Label (roomName,AllTexts.GetText ("roomName"),GUI.skin.GetStyle("descriptors"));
+		Rect divisao = new Rect(usersConteinerRect.x + usersConteinerRect.width*0.50f,usersConteinerRect.y+30,3,20);
+		GUI.Label (divisao,"",GUI.skin.GetStyle ("barraDivisao"));
+		
+		Rect usersFooterRect = new Rect(usersConteinerRect.x,usersConteinerRect.y + usersConteinerRect.height - 30,usersConteinerRect.width,30);
+		GUI.Box (usersFooterRect,"",GUI.skin.GetStyle("windowFooter"));
+		
+		//A lista mudou: volta ao topo
+		if(updateUserScroll)
+        {
+			userScroll = Vector2.zero;
+			updateUserScroll = false;
+		}
+		
+		float maxPos = UsersControl.users.Count * 22;
+		
+		if(maxPos < usersConteinerRect.height - 90)
+			maxPos = usersConteinerRect.height - 90;
+		
+		userScroll = GUI.BeginScrollView (new Rect(usersConteinerRect.x,usersConteinerRect.y+55,usersConteinerRect.width-5,usersConteinerRect.height - 90),userScroll,new Rect(0,0,usersConteinerRect.width-25,maxPos),false,true);
+		
+		object[] usersList = new object[UsersControl.users.Count];
+		UsersControl.users.Values.CopyTo(usersList,0);
+		
+		usersPosY = 0f;
+		
+		for(int i=0;i<usersList.Length;i++)
+        {
+			UserData user = (UserData)usersList[i];
+			
+			Rect userRect = new Rect(1f,usersPosY,usersConteinerRect.width-25,20);
+			Rect mousePosRect = new Rect(usersConteinerRect.x,UnityEngine.Screen.height - (usersConteinerRect.y+55+userRect.height+usersPosY) + userScroll.y ,userRect.width,userRect.height);
+			GUI.Label (userRect,"",GUI.skin.GetStyle ("linhaConteudo"));
+			
+			Rect nickLabelRect = new Rect(10,usersPosY,usersConteinerRect.width*0.50f - 10,20);
+			GUI.Label (nickLabelRect,user.userNick);
+			
+			Rect roomLabelRect = new Rect(usersConteinerRect.width*0.50f + 10,usersPosY,usersConteinerRect.width*0.50f - 35,20);
+			GUI.Label (roomLabelRect,user.roomName);
+			
+			if(selectedUser == user.userId)
+            {
+				GUI.Label(userRect, "", lobbySkin.GetStyle("conteudoSelecionado"));
+				
+				//Duplo clique convida o jogador para a sala do dono
+				if (mousePosRect.Contains(Input.mousePosition) && Event.current.type == EventType.MouseDown && Event.current.button == 0)
+                {
+					if (Time.time - lastClick < doubleClickDelay && myUser != null && myUser.controlRoom && user.userId != Game.client.userId)
+                    {
+						lastRoomIn = myUser.roomName;
+						EventManager.Dispatch(this, "SEND_INVITE", "ROOM", selectedUser);
+						state = LobbyStates.INVITE_SENDED;
+						Timer.TimedAttrib(4, this, "state", LobbyMenu.LobbyStates.IDLE);
+					}else{
+						lastClick = Time.time;
+					}
+				}
+			}else if(mousePosRect.Contains(Input.mousePosition)){
+				GUI.Label(userRect, "", lobbySkin.GetStyle("conteudoOver"));
+				if(Event.current.type == EventType.MouseDown && Event.current.button == 0)
+				{
+					selectedUser = user.userId;
+					lastClick = Time.time;
+				}
+			}
+			
+			usersPosY = usersPosY + 22;
+		}
+		
+		GUI.EndScrollView();
     }
 	
 	private void DrawRooms()

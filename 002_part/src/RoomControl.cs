@@ -103,7 +103,7 @@ public class RoomControl : MonoBehaviour {
 			counter += Time.deltaTime;
 		}
 		
-		if(Network.isServer && Main.appType == ApplicationType.GAME_CLIENT)
+		if(Network.isServer && Main.appType == ApplicationType.LOBBY_SERVER)
 		{
 			GetRunningRooms();
 			
@@ -560,7 +560,7 @@ public class RoomControl : MonoBehaviour {
 						}
 						_roomTo.players[i] = 0;
 						_roomTo.full = false;
-						if(p_userToKick ==Game.client.userId)
+						if(Network.isClient && p_userToKick ==Game.client.userId)
 							EventManager.Dispatch(this, "KICKED_FROM_ROOM", "ROOM", _roomTo.name);
 						
 						i = _roomTo.maxUsers;
@@ -612,7 +612,7 @@ public class RoomControl : MonoBehaviour {
 				if(LobbyMenu.selectedRoom == p_roomName)
 					LobbyMenu.selectedRoom = "";
 				
-				if(Main.appType == ApplicationType.GAME_CLIENT)
+				if(Main.appType == ApplicationType.LOBBY_SERVER)
 				{
 					AuxRoom _aux = new AuxRoom();
 					_aux.roomName = p_roomName;

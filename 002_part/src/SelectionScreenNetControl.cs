@@ -61,6 +61,7 @@ public class SelectionScreenNetControl : MonoBehaviour {
 					Game.clients[playerOrder] = Game.user;
 					Game.user.ip = Network.player.externalIP;
 					Game.user.port = Network.player.port;
+					Game.user.netPlayer = Network.player;
 					Game.selectedPlayers[playerOrder].isIA = false;
 					Game.selectedPlayers[playerOrder].character = Characters.MARLON;
 					Game.client.slotId = playerOrder;

@@ -2,8 +2,9 @@
 // line, from standard input, a script or a test) are applied at the start of a frame:
 //   click <text or name>   bring the pointer, then press and release it, on the IMGUI control with
 //                          that text in the last repaint (a label names the text field drawn right
-//                          after it, a named field its name, a control without text its style), else
-//                          on the GUIText / GUITexture / TextMesh / collider object with that name or text
+//                          after it, a named field its name, a control without text its style, or
+//                          else its kind, e.g. TextField), else on the GUIText / GUITexture /
+//                          TextMesh / collider object with that name or text
 //   hover <text or name>   move the pointer there
 //   type <text>            type the characters (they go to the focused text field)
 //   key <KeyCode>          a key down and up
@@ -252,7 +253,7 @@ namespace Player
 			{
 				GuiControl c = drawn[i];
 				bool byText = Normalize(c.Text) == wanted;
-				bool byName = (c.Name ?? (c.Text.Length == 0 ? c.Style : null)) is string name && Normalize(name) == wanted;
+				bool byName = (c.Name ?? (c.Text.Length == 0 ? c.Style ?? c.Kind : null)) is string name && Normalize(name) == wanted;
 				if (!byText && !byName) continue;
 				GuiControl chosen = c;
 				if (c.Kind == "Label" && i + 1 < drawn.Count && drawn[i + 1].Kind == "TextField") chosen = drawn[i + 1];

@@ -600,7 +600,11 @@ namespace UnityEngine.StandIn
 		internal static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
 		{
 			CurrentEvent();
-			PushClip(new Vector2(position.x - scrollPosition.x, position.y - scrollPosition.y), position);
+			// The content shows scrolled no further than its end: a position past it (the game sets
+			// Infinity) shows the end, as the content grows too
+			float x = Mathf.Clamp(scrollPosition.x, 0f, Mathf.Max(viewRect.width - position.width, 0f));
+			float y = Mathf.Clamp(scrollPosition.y, 0f, Mathf.Max(viewRect.height - position.height, 0f));
+			PushClip(new Vector2(position.x - x, position.y - y), position);
 			return scrollPosition;
 		}
 

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class MainMenuTests : IDisposable
+	public partial class MainMenuTests : IDisposable
 	{
 		private readonly string web = Environment.GetEnvironmentVariable("UNITY_WEB");
 		private readonly string master = Environment.GetEnvironmentVariable("UNITY_MASTER");

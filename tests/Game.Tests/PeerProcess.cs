@@ -1,5 +1,5 @@
-// Test helper: runs a program of the build (tests/NetPeer, or stubs/Services) as another process and
-// collects what it prints; used by the network and the web service tests.
+// Test helper: runs a program of the build (tests/NetPeer, stubs/Services or stubs/Player) as another
+// process and collects what it prints; used by the network, the web service and the lobby tests.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,7 +10,7 @@ using System.Net.Sockets;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>A program of the build (the NetPeer or the Services program) run with "dotnet", its
+/// <summary>A program of the build (the NetPeer, Services or Player program) run with "dotnet", its
 /// output lines collected; waiting for a line keeps this process's frames running.</summary>
 internal sealed class PeerProcess : IDisposable
 {
@@ -25,6 +25,11 @@ internal sealed class PeerProcess : IDisposable
 	public static PeerProcess Services(params string[] args)
 	{
 		return new PeerProcess("stubs/Services", "Services.dll", args);
+	}
+
+	public static PeerProcess Player(params string[] args)
+	{
+		return new PeerProcess("stubs/Player", "Player.dll", args);
 	}
 
 	private PeerProcess(string project, string dll, params string[] args)

@@ -1,11 +1,12 @@
 // Part of the stand-in for the Unity player: the builder of scene 04_game, the match. Only what its
-// scripts look up: Game with the ball (Shadow child), the net's collider and the four players (named
-// with their slot id last; CharacterController, the selected character's model with its bones, touch
-// dummies, NetworkView and AnimationSync, the power bar, the emitters and a NickDisplay), Judge with
-// its scene NetworkView, Net, the HUD (GameHUD, CameraManager with the named cameras, Placar,
-// MatchPoint, the camera, instructions, exit, sound and full screen buttons, the versus screen and
-// the end screen with FinalScreen), ReplayControl, EffectManager with its effects, InGameChat,
-// SoundManager, SetResolution and a few scenery components. The art is blank placeholders.
+// scripts look up: Game with its scene NetworkView, the ball (Shadow child), the net's collider and the
+// four players (named with their slot id last; CharacterController, the selected character's model
+// with its bones, touch dummies, NetworkView (a human slot's handed to its client) and AnimationSync,
+// the power bar, the emitters and a NickDisplay), Judge and ChatControl with their scene NetworkViews,
+// Net, the HUD (GameHUD, CameraManager with the named cameras, Placar, MatchPoint, the camera,
+// instructions, exit, sound and full screen buttons, the versus screen and the end screen with
+// FinalScreen), ReplayControl, EffectManager with its effects, InGameChat, SoundManager,
+// SetResolution and a few scenery components. The art is blank placeholders.
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -32,7 +33,9 @@ namespace Player
 			GameObject[] playerObjects = new GameObject[Game.MAX_CLIENTS];
 			for (int i = 0; i < playerObjects.Length; i++) playerObjects[i] = PlayerObject(i, places[i]);
 
-			Game game = new GameObject("Game").AddComponent<Game>();
+			GameObject gameObject = new GameObject("Game");
+			gameObject.AddComponent<NetworkView>().SetSceneViewID(Scene, 2);
+			Game game = gameObject.AddComponent<Game>();
 			game.ballObject = ballObject;
 			game.netCollider = netCollider;
 			game.playerObjects = playerObjects;
@@ -45,6 +48,9 @@ namespace Player
 			judgeObject.AddComponent<Judge>();
 			new GameObject("ReplayControl").AddComponent<ReplayControl>();
 			Effects();
+			GameObject chatObject = new GameObject("ChatControl");
+			chatObject.AddComponent<NetworkView>().SetSceneViewID(Scene, 3);
+			chatObject.AddComponent<ChatControl>();
 			new GameObject("InGameChat").AddComponent<InGameChat>().skin = Engine.Asset<GUISkin>("chat skin");
 			Sounds();
 
@@ -64,7 +70,12 @@ namespace Player
 
 			GameObject model = Make(Game.selectedPlayers[slot].character.ToString().ToLower(), player.transform, Vector3.zero);
 			model.AddComponent<Animation>();
-			model.AddComponent<NetworkView>().SetSceneViewID(Scene, 10 + slot);
+			NetworkView view = model.AddComponent<NetworkView>();
+			view.SetSceneViewID(Scene, 10 + slot);
+			// A human slot's player is his peer's, in every process; the server keeps the computer's
+			// (and single player's user's, who has no peer).
+			NetworkPlayer owner = Game.clients[slot].netPlayer;
+			if (!Game.selectedPlayers[slot].isIA && owner != default(NetworkPlayer)) view.SetOwner(owner);
 			model.AddComponent<AnimationSync>();
 			Bones(model.transform);
 

@@ -194,7 +194,7 @@ namespace Player
 			stage.sombraNameQuadra = Text("sombraNameQuadra", root);
 			stage.fundoPainel = Mesh("fundoPainel", root);
 			stage.fundoPainel.materials = new[] { new Material(), new Material() };
-			stage.texturesPaineis = Textures("painel quadra ", Enum.GetNames(typeof(Stages)));
+			stage.texturesPaineis = Textures("painel quadra ", Enum.GetNames(typeof(Stages))[..4]);
 			stage.positionQuadras = new Vector3[4];
 			stage.selectedCenario = new Renderer[4];
 			for (int j = 0; j < 4; j++)

@@ -94,6 +94,9 @@ namespace UnityEngine.StandIn
 		public static void Step()
 		{
 			Input.NewFrame();
+			// As Unity's delayed startup: what was loaded or created late in the last frame starts
+			// before this frame's network messages and mouse events.
+			StartPending();
 			FrameStarting?.Invoke();
 			MousePointer.SendMouseMessages();
 			StartPending();
