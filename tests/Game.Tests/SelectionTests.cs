@@ -1,7 +1,7 @@
 // J15-J17, the selection screen (scene 03): single player from the main menu to the load of the
 // match (J16); a room's start, with this process as the owner and a tests/NetPeer process as the
 // member who finds the owner's game on the master stand-in and reconnects (J15), their selection
-// together and the way back to the lobby (J17); then the rules the screens rest on.
+// together and the way back to the lobby (J17), also with a second member; then the rules the screens rest on.
 extern alias GameCode;
 using System;
 using System.IO;
@@ -109,18 +109,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheReturnButtonTakesTheOwnerAndTheMemberBackToTheLobby()
+		public void TheReturnButtonTakesTheOwnerAndTheMembersBackToTheLobby()
 		{
-			using (Room room = new Room())
+			using (Room room = new Room(2))
 			{
+				// The first member sees the second, who came later, as a player, not as the CPU.
+				room.Shows("[TextMesh] playerName2 \"Visitor8\"");
 				room.Run.Do("click Return_Button", "wait 2");
 				Assert.StartsWith("level 1 02_main_menu", room.Run.Screen());
 				room.Lobby.Expect("OnPlayerConnected 1");
 				Assert.True(Network.isClient);
 
-				// The member is told the host left, then goes back to the lobby as well.
+				// The members are told the host left, then go back to the lobby as well.
 				room.Shows("level 1 02_main_menu");
 				room.Lobby.Expect("OnPlayerConnected 2");
+				room.Lobby.Expect("OnPlayerConnected 3");
 			}
 		}
 
@@ -180,14 +183,14 @@ namespace Game.Tests
 			return SelectionScreenManager.characterSlots;
 		}
 
-		/// <summary>A started room of two, both on the team select: the master stand-in, a stand-in of
-		/// the lobby (a peer that only listens), this process as the owner and a peer as the member.</summary>
+		/// <summary>A started room of two (or three), all on the team select: the master stand-in, a stand-in of
+		/// the lobby (a peer that only listens), this process as the owner and a peer as each member (7, then 8).</summary>
 		private sealed class Room : IDisposable
 		{
-			public readonly PeerProcess Master, Lobby, Member;
+			public readonly PeerProcess Master, Lobby, Member, Other;
 			public readonly PlayerRun Run;
 
-			public Room()
+			public Room(int members = 1)
 			{
 				int masterPort = PeerProcess.FreePort(), lobbyPort = PeerProcess.FreePort();
 				Environment.SetEnvironmentVariable("UNITY_MASTER", "127.0.0.1:" + masterPort);
@@ -196,8 +199,10 @@ namespace Game.Tests
 				Lobby = new PeerProcess();
 				Lobby.Send("server " + lobbyPort + " 8");
 				Member = new PeerProcess();
+				if (members > 1) Other = new PeerProcess();
 				Run = MainMenu();
 				HandOnToTheOwner();
+				Config.ROOM_CONNECTED_PLAYERS = members + 1;
 				Config.desiredServer = new HostData { gameName = "S#Lobby", ip = new[] { "127.0.0.1" }, port = lobbyPort };
 				// This process runs frames faster than the member: no wait for players runs out here.
 				Config.maxWaitTime = 1000f;
@@ -205,7 +210,9 @@ namespace Game.Tests
 				EventManager.Dispatch(null, "START_ROOM_SERVER", "ROOM");
 				Assert.True(Engine.RunUntil(() => Application.loadedLevel == 2, 10f));
 				Member.Send("room " + ROOM + " 7 " + lobbyPort);
-				Assert.True(Engine.RunUntil(() => SelectionScreenManager.numberHumanPlayers == 2 && SelectionScreenManager.currentScreen != null, 20f));
+				Assert.True(Engine.RunUntil(() => Network.connections.Length == 1 && SelectionScreenManager.numberHumanPlayers == 2, 20f));
+				Other?.Send("room " + ROOM + " 8 " + lobbyPort);
+				Assert.True(Engine.RunUntil(() => SelectionScreenManager.numberHumanPlayers == members + 1 && SelectionScreenManager.currentScreen != null, 20f));
 				Shows("[TextMesh] playerName0 \"Visitor5\"");
 				Run.Do("wait 1");
 			}
@@ -225,6 +232,7 @@ namespace Game.Tests
 			{
 				Run.Dispose();
 				Member.Dispose();
+				Other?.Dispose();
 				Lobby.Dispose();
 				Master.Dispose();
 			}

@@ -7,6 +7,7 @@
 // NetworkViews and the LobbyServer. The art is blank placeholders.
 using UnityEngine;
 using UnityEngine.StandIn;
+using static Player.SceneParts;
 
 namespace Player
 {
@@ -16,19 +17,9 @@ namespace Player
 
 		public static void Build()
 		{
-			// The camera looks along z: 3D items at z 10, one unit is about 66 pixels. The background
-			// camera is 16:10, so SetResolution keeps the menu camera on the whole screen and the
-			// pointer unshifted (no GUI element here is drawn through a camera).
-			Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
-			camera.tag = "MainCamera";
-			Camera back = new GameObject("Back Camera").AddComponent<Camera>();
-			back.rect = new Rect(0f, 0.1f, 1f, 0.8f);
-			camera.gameObject.AddComponent<SetResolution>().backCam = back;
-
-			GameObject soundObject = new GameObject("SoundManager");
-			soundObject.AddComponent<AudioSource>();
-			string[] sounds = { "click", "introMenu", "trackMenu", "menusPassage", "okSound" };
-			soundObject.AddComponent<SoundManager>().allGameSounds = System.Array.ConvertAll(sounds, Engine.Asset<AudioClip>);
+			// The camera looks along z: 3D items at z 10, one unit is about 66 pixels.
+			Camera camera = MainCamera();
+			Sounds(new[] { "click", "introMenu", "trackMenu", "menusPassage", "okSound" });
 
 			MenuManager menu = new GameObject("MenuManager").AddComponent<MenuManager>();
 			menu.skin = Engine.Asset<GUISkin>("menu skin");
@@ -62,18 +53,18 @@ namespace Player
 
 			// The top right buttons hang above the screen; MotionShow slides them down into sight.
 			menu.soundButton = Button<SoundButton>("Sound_Button", -150f);
-			menu.soundButton.desenho = Drawing(menu.soundButton);
+			menu.soundButton.desenho = Drawing(menu.soundButton, "_desenho");
 			menu.soundButton.texturaLigado = Engine.Asset<Texture2D>("sound on");
 			menu.soundButton.texturaDesligado = Engine.Asset<Texture2D>("sound off");
 			menu.fullScreenButton = Button<FullScreen_Button>("FullScreen_Button", -100f);
-			menu.fullScreenButton.desenho = Drawing(menu.fullScreenButton);
+			menu.fullScreenButton.desenho = Drawing(menu.fullScreenButton, "_desenho");
 			menu.exitButton = Button<Exit_Button>("Exit_Button", -50f);
-			menu.exitButton.desenho = Drawing(menu.exitButton);
+			menu.exitButton.desenho = Drawing(menu.exitButton, "_desenho");
 			menu.exitButton.skin = menu.skin;
 
-			Lobby<UsersControl>(1);
-			Lobby<RoomControl>(2);
-			Lobby<ChatControl>(3);
+			Networked<UsersControl>(Scene, 1);
+			Networked<RoomControl>(Scene, 2);
+			Networked<ChatControl>(Scene, 3);
 			new GameObject("LobbyServer").AddComponent<LobbyServer>();
 		}
 
@@ -119,47 +110,18 @@ namespace Player
 			return segment;
 		}
 
-		/// <summary>A lobby controller on its own object, with its scene NetworkView.</summary>
-		private static void Lobby<T>(int viewNumber) where T : MonoBehaviour
-		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.AddComponent<NetworkView>().SetSceneViewID(Scene, viewNumber);
-			go.AddComponent<T>();
-		}
-
 		/// <summary>A button of the top right corner, with its drawing as a child.</summary>
 		private static T Button<T>(string name, float x) where T : Button2D
 		{
 			GUITexture texture = Make(name, null, new Vector3(1f, 1f, 0f)).AddComponent<GUITexture>();
 			texture.pixelInset = new Rect(x, 0f, 40f, 40f);
-			T button = texture.gameObject.AddComponent<T>();
-			button.thisGUITexture = texture;
-			button.normalTexture2D = Engine.Asset<Texture2D>(name);
-			button.mouseOverTexture2D = Engine.Asset<Texture2D>(name + "_over");
-			button.clickedTexture2D = Engine.Asset<Texture2D>(name + "_clicked");
-			return button;
-		}
-
-		private static GUITexture Drawing(Button2D button)
-		{
-			GUITexture drawing = Make(button.name + "_desenho", button.transform, Vector3.zero).AddComponent<GUITexture>();
-			drawing.pixelInset = button.thisGUITexture.pixelInset;
-			drawing.texture = Engine.Asset<Texture2D>(button.name + "_desenho");
-			return drawing;
+			return SceneParts.Button<T>(texture, "_");
 		}
 
 		private static GameObject Text(string name, Transform parent, Vector3 localPosition)
 		{
 			GameObject go = Make(name, parent, localPosition);
 			go.AddComponent<TextMesh>();
-			return go;
-		}
-
-		private static GameObject Make(string name, Transform parent, Vector3 localPosition)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent;
-			go.transform.localPosition = localPosition;
 			return go;
 		}
 	}

@@ -10,6 +10,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
+using static Player.SceneParts;
 
 namespace Player
 {
@@ -33,9 +34,7 @@ namespace Player
 			GameObject[] playerObjects = new GameObject[Game.MAX_CLIENTS];
 			for (int i = 0; i < playerObjects.Length; i++) playerObjects[i] = PlayerObject(i, places[i]);
 
-			GameObject gameObject = new GameObject("Game");
-			gameObject.AddComponent<NetworkView>().SetSceneViewID(Scene, 2);
-			Game game = gameObject.AddComponent<Game>();
+			Game game = Networked<Game>(Scene, 2);
 			game.ballObject = ballObject;
 			game.netCollider = netCollider;
 			game.playerObjects = playerObjects;
@@ -43,14 +42,10 @@ namespace Player
 			game.soundTrack = Engine.Asset<AudioClip>("soundTrack");
 			game.soundTrackFast = Engine.Asset<AudioClip>("soundTrackFast");
 
-			GameObject judgeObject = new GameObject("Judge");
-			judgeObject.AddComponent<NetworkView>().SetSceneViewID(Scene, 1);
-			judgeObject.AddComponent<Judge>();
+			Networked<Judge>(Scene, 1);
 			new GameObject("ReplayControl").AddComponent<ReplayControl>();
 			Effects();
-			GameObject chatObject = new GameObject("ChatControl");
-			chatObject.AddComponent<NetworkView>().SetSceneViewID(Scene, 3);
-			chatObject.AddComponent<ChatControl>();
+			Networked<ChatControl>(Scene, 3);
 			new GameObject("InGameChat").AddComponent<InGameChat>().skin = Engine.Asset<GUISkin>("chat skin");
 			Sounds();
 
@@ -84,15 +79,8 @@ namespace Player
 			Make("footEmitter", player.transform, Vector3.zero).AddComponent<ParticleEmitter>();
 			Make("fallEffect", player.transform, Vector3.zero).AddComponent<ParticleEmitter>();
 
-			GameObject nick = Make("nick" + slot, player.transform, new Vector3(0f, 2.8f, 0f));
-			nick.AddComponent<TextMesh>();
-			nick.AddComponent<MeshRenderer>();
-			foreach (string drop in new[] { "nickDrop1", "nickDrop2" })
-			{
-				GameObject dropObject = Make(drop, nick.transform, Vector3.zero);
-				dropObject.AddComponent<TextMesh>();
-				dropObject.AddComponent<MeshRenderer>();
-			}
+			GameObject nick = MeshText("nick" + slot, player.transform, new Vector3(0f, 2.8f, 0f)).gameObject;
+			foreach (string drop in new[] { "nickDrop1", "nickDrop2" }) MeshText(drop, nick.transform, Vector3.zero);
 			NickDisplay display = nick.AddComponent<NickDisplay>();
 			display.id = slot;
 			display.skin = Engine.Asset<GUISkin>("nick skin");
@@ -143,12 +131,10 @@ namespace Player
 		/// <summary>The clips the match's sound events play, by name.</summary>
 		private static void Sounds()
 		{
-			GameObject soundObject = new GameObject("SoundManager");
-			soundObject.AddComponent<AudioSource>();
 			var names = new System.Collections.Generic.List<string> { "Loop2", "oferecimento", "obvorix", "click" };
 			foreach (var numbered in new[] { ("grito", 11), ("gritoFem", 4), ("bola passe", 8), ("cortada", 5), ("bolaChao", 3) })
 				for (int i = 1; i <= numbered.Item2; i++) names.Add(numbered.Item1 + i);
-			soundObject.AddComponent<SoundManager>().allGameSounds = names.ConvertAll(Engine.Asset<AudioClip>).ToArray();
+			SceneParts.Sounds(names.ToArray());
 		}
 		#endregion
 
@@ -210,12 +196,12 @@ namespace Player
 			hud.connectionError = Text("connectionError", 0.5f, 0.5f);
 			hud.connectionError.enabled = false;
 			hud.exitButton = Button<Exit_Button>("Exit_Button", -40f);
-			hud.exitButton.desenho = Drawing(hud.exitButton);
+			hud.exitButton.desenho = Drawing(hud.exitButton, "Drawing");
 			hud.exitButton.skin = Engine.Asset<GUISkin>("exit skin");
 			hud.soundButton = Button<SoundButton>("soundButton", -80f);
-			hud.soundButton.desenho = Drawing(hud.soundButton);
+			hud.soundButton.desenho = Drawing(hud.soundButton, "Drawing");
 			hud.fullButton = Button<FullScreen_Button>("fullScreenButton", -120f);
-			hud.fullButton.desenho = Drawing(hud.fullButton);
+			hud.fullButton.desenho = Drawing(hud.fullButton, "Drawing");
 
 			hud.elements3d = new[]
 			{
@@ -235,34 +221,16 @@ namespace Player
 			}
 
 			Versus();
-			// The background camera is 16:10, as in the main menu, so SetResolution keeps the HUD on
-			// the whole screen and the pointer unshifted (the stand-in draws no GUI element through a camera).
 			GameObject guiCamera = Make("GUICamera", null, Vector3.zero);
 			guiCamera.AddComponent<Camera>();
 			guiCamera.AddComponent<GUILayer>();
-			Camera back = Make("backCamera", null, Vector3.zero).AddComponent<Camera>();
-			back.rect = new Rect(0f, 0.1f, 1f, 0.8f);
-			guiCamera.AddComponent<SetResolution>().backCam = back;
+			BackCamera(guiCamera, "backCamera");
 		}
 
 		/// <summary>A button of the HUD's top right corner with its drawing on top.</summary>
 		private static T Button<T>(string name, float x) where T : Button2D
 		{
-			GUITexture texture = Texture(name, 1f, 1f, new Rect(x, 0f, 32f, 32f), true);
-			T button = texture.gameObject.AddComponent<T>();
-			button.thisGUITexture = texture;
-			button.normalTexture2D = Engine.Asset<Texture2D>(name);
-			button.mouseOverTexture2D = Engine.Asset<Texture2D>(name + "_over");
-			button.clickedTexture2D = Engine.Asset<Texture2D>(name + "_clicked");
-			return button;
-		}
-
-		/// <summary>The drawing over a button, a child of it.</summary>
-		private static GUITexture Drawing(Button2D button)
-		{
-			GUITexture drawing = Texture(button.name + "Drawing", 1f, 1f, button.thisGUITexture.pixelInset, true);
-			drawing.transform.parent = button.transform;
-			return drawing;
+			return SceneParts.Button<T>(Texture(name, 1f, 1f, new Rect(x, 0f, 32f, 32f), true), "_");
 		}
 
 		/// <summary>The versus screen, taken away by its AutoDestroy once the match is ready.</summary>
@@ -342,14 +310,6 @@ namespace Player
 		#endregion
 
 		#region Helpers
-		private static GameObject Make(string name, Transform parent, Vector3 localPosition)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent;
-			go.transform.localPosition = localPosition;
-			return go;
-		}
-
 		private static GameObject Animated(string name)
 		{
 			GameObject go = Make(name, null, Vector3.zero);

@@ -35,8 +35,7 @@ namespace Player
 		/// <summary>A flag of 64 x 42 pixels centred at (x, 0.25) of the screen.</summary>
 		private static GUITexture Flag(string name, AllTexts.Languages language, float x)
 		{
-			GameObject flag = new GameObject(name);
-			flag.transform.position = new Vector3(x, 0.25f, 0f);
+			GameObject flag = SceneParts.Make(name, null, new Vector3(x, 0.25f, 0f));
 			GUITexture texture = flag.AddComponent<GUITexture>();
 			texture.pixelInset = new Rect(-32f, -21f, 64f, 42f);
 			LanguageSelection selection = flag.AddComponent<LanguageSelection>();

@@ -11,6 +11,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
+using static Player.SceneParts;
 
 namespace Player
 {
@@ -20,27 +21,15 @@ namespace Player
 
 		public static void Build()
 		{
-			// The background camera is 16:10, as in the main menu, so SetResolution keeps the camera on
-			// the whole screen and the pointer unshifted (the stand-in draws no GUI element through a camera).
-			Camera mainCamera = new GameObject("Main Camera").AddComponent<Camera>();
-			mainCamera.tag = "MainCamera";
-			Camera backCamera = new GameObject("Back Camera").AddComponent<Camera>();
-			backCamera.rect = new Rect(0f, 0.1f, 1f, 0.8f);
-			mainCamera.gameObject.AddComponent<SetResolution>().backCam = backCamera;
-
-			GameObject soundObject = new GameObject("SoundManager");
-			soundObject.AddComponent<AudioSource>();
-			string[] sounds = { "Loop3", "Loop5", "Loop6", "vs", "characterOver", "characterSelected", "okSound",
+			Camera mainCamera = MainCamera();
+			Sounds(new[] { "Loop3", "Loop5", "Loop6", "vs", "characterOver", "characterSelected", "okSound",
 				"grito1", "grito2", "grito3", "grito4", "grito5", "grito6", "grito7", "grito8", "grito9",
-				"gritoFem1", "gritoFem2", "gritoFem3", "gritoFem4" };
-			soundObject.AddComponent<SoundManager>().allGameSounds = Array.ConvertAll(sounds, Engine.Asset<AudioClip>);
+				"gritoFem1", "gritoFem2", "gritoFem3", "gritoFem4" });
 
 			GUISkin skin = Engine.Asset<GUISkin>("selection skin");
 			GameObject root = new GameObject("SelectionScreen");
 			root.SetActiveRecursively(false);
-			GameObject netObject = new GameObject("SelectionScreenNetControl");
-			netObject.AddComponent<NetworkView>().SetSceneViewID("03_selection_screen", 1);
-			SelectionScreenNetControl net = netObject.AddComponent<SelectionScreenNetControl>();
+			SelectionScreenNetControl net = Networked<SelectionScreenNetControl>("03_selection_screen", 1);
 			net.selectionScreen = root;
 			net.skin = skin;
 
@@ -78,13 +67,13 @@ namespace Player
 			back.texto = Label("returnText", back.gameObject, 17f);
 			back.sombraTexto = Label("returnTextShadow", back.gameObject, 15f);
 			SoundButton audio = Button<SoundButton>("Sound_Button", "audioButton", root, 0.85f, 40f, 40f);
-			audio.desenho = Picture("Sound_Button_desenho", audio.gameObject);
+			audio.desenho = Drawing(audio, "_desenho");
 			audio.texturaLigado = Engine.Asset<Texture2D>("sound on");
 			audio.texturaDesligado = Engine.Asset<Texture2D>("sound off");
 			FullScreen_Button full = Button<FullScreen_Button>("FullScreen_Button", "fullButton", root, 0.9f, 40f, 40f);
-			full.desenho = Picture("FullScreen_Button_desenho", full.gameObject);
+			full.desenho = Drawing(full, "_desenho");
 			Exit_Button exit = Button<Exit_Button>("Exit_Button", "exitButton", root, 0.95f, 40f, 40f);
-			exit.desenho = Picture("Exit_Button_desenho", exit.gameObject);
+			exit.desenho = Drawing(exit, "_desenho");
 			exit.skin = skin;
 
 			screens.guiTextureReturn = back.thisGUITexture;
@@ -225,10 +214,7 @@ namespace Player
 		/// <summary>A new object under the parent, at the parent's place.</summary>
 		private static GameObject Child(string name, GameObject parent)
 		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = Vector3.zero;
-			return go;
+			return Make(name, parent.transform, Vector3.zero);
 		}
 
 		private static Renderer Mesh(string name, GameObject parent)
@@ -246,9 +232,7 @@ namespace Player
 
 		private static TextMesh Text(string name, GameObject parent)
 		{
-			TextMesh text = Child(name, parent).AddComponent<TextMesh>();
-			text.gameObject.AddComponent<MeshRenderer>();
-			return text;
+			return MeshText(name, parent.transform, Vector3.zero);
 		}
 
 		private static TextMeshToolTip MeshTip(string name, GameObject parent)
@@ -264,15 +248,6 @@ namespace Player
 			texture.transform.position = new Vector3(x, y, 0f);
 			texture.pixelInset = inset;
 			return texture;
-		}
-
-		/// <summary>A button's drawing, over the button's own texture.</summary>
-		private static GUITexture Picture(string name, GameObject button)
-		{
-			GUITexture texture = button.GetComponent<GUITexture>();
-			GUITexture picture = Gui(name, button, texture.transform.position.x, 1f, texture.pixelInset);
-			picture.texture = Engine.Asset<Texture2D>(name);
-			return picture;
 		}
 
 		private static GUIText Label(string name, GameObject button, float y)
@@ -294,13 +269,8 @@ namespace Player
 		/// <summary>A button at the top of the screen, out of sight until MotionShow.</summary>
 		private static T Button<T>(string name, string tag, GameObject parent, float x, float width, float height) where T : Button2D
 		{
-			GUITexture texture = Gui(name, parent, x, 1f, new Rect(0f, 0f, width, height));
-			T button = texture.gameObject.AddComponent<T>();
+			T button = SceneParts.Button<T>(Gui(name, parent, x, 1f, new Rect(0f, 0f, width, height)), " ");
 			button.tag = tag;
-			button.thisGUITexture = texture;
-			button.normalTexture2D = Engine.Asset<Texture2D>(name);
-			button.mouseOverTexture2D = Engine.Asset<Texture2D>(name + " over");
-			button.clickedTexture2D = Engine.Asset<Texture2D>(name + " clicked");
 			return button;
 		}
 

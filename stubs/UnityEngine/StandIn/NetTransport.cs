@@ -467,9 +467,10 @@ namespace UnityEngine.StandIn
 				{
 				case TO_ALL:
 				case TO_OTHERS:
-					Invoke(call);
+					// Relayed first, so that what the server sends while running it reaches the others after it.
 					foreach (Peer p in clients.ToArray())
 						if (p != peer && p.welcomed) Write(p, Prefixed(frame));
+					Invoke(call);
 					break;
 				case TO_SERVER:
 					Invoke(call);
