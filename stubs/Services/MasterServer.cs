@@ -14,6 +14,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine.StandIn;
 
 public static class MasterServerStandIn
 {
@@ -60,8 +61,7 @@ public static class MasterServerStandIn
 				string line;
 				while ((line = reader.ReadLine()) != null)
 				{
-					string[] f = line.Split('\t');
-					for (int i = 0; i < f.Length; i++) f[i] = Unescape(f[i]);
+					string[] f = MasterLine.Fields(line);
 					switch (f[0])
 					{
 					case "REGISTER":
@@ -104,7 +104,7 @@ public static class MasterServerStandIn
 							foreach (Host x in hosts)
 							{
 								if (x.gameType != gameType) continue;
-								writer.WriteLine(string.Join("\t", "HOST", Escape(x.name), Escape(x.comment), x.ip, x.port.ToString(),
+								writer.WriteLine(string.Join("\t", "HOST", MasterLine.Escape(x.name), MasterLine.Escape(x.comment), x.ip, x.port.ToString(),
 									x.connectedPlayers.ToString(), x.playerLimit.ToString(), x.passwordProtected ? "1" : "0", x.useNat ? "1" : "0"));
 							}
 						}
@@ -134,27 +134,5 @@ public static class MasterServerStandIn
 	{
 		int.TryParse(s, out int value);
 		return value;
-	}
-
-	private static string Escape(string s)
-	{
-		return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-	}
-
-	private static string Unescape(string s)
-	{
-		if (s.IndexOf('\\') < 0) return s;
-		StringBuilder b = new StringBuilder();
-		for (int i = 0; i < s.Length; i++)
-		{
-			if (s[i] != '\\' || i + 1 == s.Length)
-			{
-				b.Append(s[i]);
-				continue;
-			}
-			char c = s[++i];
-			b.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
-		}
-		return b.ToString();
 	}
 }

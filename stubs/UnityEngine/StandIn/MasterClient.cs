@@ -184,7 +184,7 @@ namespace UnityEngine.StandIn
 				reading.Start();
 			}
 			string[] escaped = new string[fields.Length];
-			for (int i = 0; i < fields.Length; i++) escaped[i] = Escape(fields[i]);
+			for (int i = 0; i < fields.Length; i++) escaped[i] = MasterLine.Escape(fields[i]);
 			try
 			{
 				writer.WriteLine(string.Join("\t", escaped));
@@ -213,8 +213,7 @@ namespace UnityEngine.StandIn
 				string line;
 				while ((line = reader.ReadLine()) != null)
 				{
-					string[] f = line.Split('\t');
-					for (int i = 0; i < f.Length; i++) f[i] = Unescape(f[i]);
+					string[] f = MasterLine.Fields(line);
 					if (f[0] == "HOST" && f.Length >= 9)
 					{
 						incoming.Add(new HostData
@@ -245,28 +244,6 @@ namespace UnityEngine.StandIn
 			{
 				if (connection == tcp) CloseConnection();
 			});
-		}
-
-		private static string Escape(string s)
-		{
-			return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-		}
-
-		private static string Unescape(string s)
-		{
-			if (s.IndexOf('\\') < 0) return s;
-			StringBuilder b = new StringBuilder();
-			for (int i = 0; i < s.Length; i++)
-			{
-				if (s[i] != '\\' || i + 1 == s.Length)
-				{
-					b.Append(s[i]);
-					continue;
-				}
-				char c = s[++i];
-				b.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
-			}
-			return b.ToString();
 		}
 		#endregion
 	}
