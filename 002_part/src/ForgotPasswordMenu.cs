@@ -213,12 +213,11 @@ public class ForgotPasswordMenu : IScreen
 						        break;
 					
 					        case -1: // Usuário inexistente
-						        this.state = ForgotPasswordState.SERVER_ERROR;
+						        this.state = ForgotPasswordState.INVALID_EMAIL;
 						        break;
 						
-					        // A mail-send failure is shown to the user as an invalid address.
 					        case -2: // Erro no envio de e-mail...
-						        this.state = ForgotPasswordState.INVALID_EMAIL;
+						        this.state = ForgotPasswordState.SERVER_ERROR;
 						        break;
 						
 					        case -3: // Falta de parâmetros...

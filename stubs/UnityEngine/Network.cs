@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
-// The transport tests' second peer (tests/NetPeer) numbers its views and reads what arrived.
+// The tests' peer program (tests/NetPeer) numbers its view.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("NetPeer")]
 
 namespace UnityEngine
@@ -272,17 +272,18 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A ping to a peer: every peer is on this machine, so it is answered at once.</summary>
+	/// <summary>A ping to a peer: the echo goes out at once; it is done when the reply comes or a
+	/// second has passed without one.</summary>
 	public sealed class Ping
 	{
-		private readonly int measured;
+		private readonly System.Threading.Tasks.Task<int> measured;
 
 		public Ping(string address)
 		{
 			measured = NetTransport.PingMilliseconds(address);
 		}
 
-		public bool isDone { get { return true; } }
-		public int time { get { return measured; } }
+		public bool isDone { get { return measured.IsCompleted; } }
+		public int time { get { return isDone ? measured.Result : -1; } }
 	}
 }

@@ -179,7 +179,7 @@ namespace Game.Tests
 				run.Do("click Cancel");
 				run.Do(recover);
 				run.Do("type nobody@example.org", "click OK");
-				See(run, AllTexts.GetText("serverError"));
+				See(run, AllTexts.GetText("invalidEmail"));
 			}
 		}
 

@@ -60,7 +60,7 @@ public class WebServiceTests : IDisposable
 		Call(h => DataManager.RecoverPassword(email, h), forgot.OnRetrievePassword);
 		Assert.Equal("EMAIL_SENDED", State(forgot));
 		Call(h => DataManager.RecoverPassword(Unique(), h), forgot.OnRetrievePassword);
-		Assert.Equal("SERVER_ERROR", State(forgot));
+		Assert.Equal("INVALID_EMAIL", State(forgot));
 	}
 
 	[Fact]

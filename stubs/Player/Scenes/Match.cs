@@ -6,7 +6,7 @@
 // Net, the HUD (GameHUD, CameraManager with the named cameras, Placar, MatchPoint, the camera,
 // instructions, exit, sound and full screen buttons, the versus screen and the end screen with
 // FinalScreen), ReplayControl, EffectManager with its effects, InGameChat, SoundManager,
-// SetResolution and a few scenery components. The art is blank placeholders.
+// SetResolution and the scenery components. The art is blank placeholders.
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -293,19 +293,35 @@ namespace Player
 		#endregion
 
 		#region Scenery
-		/// <summary>The crowd, a shield facing the camera and scrolling water and lights.</summary>
+		/// <summary>The crowd, a shield facing the camera, scrolling water, lights, signs and sky, turning
+		/// ornaments and a car on its path.</summary>
 		private static void Scenery()
 		{
 			GameObject crowd = Make("torcida", null, new Vector3(0f, 0f, 12f));
 			crowd.AddComponent<Animation>();
 			crowd.AddComponent<Torcida>().torcida = new[] { new TorcidaSt { name = "torcida1", time = 4f }, new TorcidaSt { name = "torcida2", time = 3f } };
 			Make("escudo", null, new Vector3(10f, 2f, 8f)).AddComponent<Billboard>();
-			GameObject water = Make("agua", null, new Vector3(0f, -1f, 20f));
-			water.AddComponent<MeshRenderer>();
-			water.AddComponent<MainTexHorizontalScroller>();
-			GameObject lights = Make("luzes", null, new Vector3(0f, 6f, 12f));
-			lights.AddComponent<MeshRenderer>();
-			lights.AddComponent<LightMapScroller>();
+			Scrolled<MainTexHorizontalScroller>("agua", new Vector3(0f, -1f, 20f));
+			Scrolled<LightMapScroller>("luzes", new Vector3(0f, 6f, 12f));
+			Scrolled<AllMaterialsScroller>("placas", new Vector3(0f, 1f, 10f));
+			Scrolled<BumpAndMainTexScroller>("ondas", new Vector3(0f, -1f, 30f));
+			Scrolled<LightMapAndMainTexScroller>("refletores", new Vector3(0f, 8f, 12f));
+			Scrolled<MainTexSlowScroller>("nuvens", new Vector3(0f, 30f, 40f));
+			Scrolled<MainTexVerticalScroller>("telao", new Vector3(-10f, 4f, 12f));
+			Scrolled<UVScroller>("reflexo", new Vector3(0f, -1f, 25f));
+			Make("enfeite", null, new Vector3(-10f, 2f, 8f)).AddComponent<SimpleRotate>();
+			Make("catavento", null, new Vector3(12f, 5f, 10f)).AddComponent<RotateInAxis>().axis = new Vector3(0f, 0f, 90f);
+			GameObject car = Make("carro", null, Vector3.zero);
+			car.AddComponent<carsManager>();
+			Make("roda", car.transform, new Vector3(0.8f, 0.3f, 1.2f)).AddComponent<carWheelRotation>();
+		}
+
+		/// <summary>A blank mesh with the scroller of its material.</summary>
+		private static void Scrolled<T>(string name, Vector3 position) where T : Component
+		{
+			GameObject go = Make(name, null, position);
+			go.AddComponent<MeshRenderer>();
+			go.AddComponent<T>();
 		}
 		#endregion
 

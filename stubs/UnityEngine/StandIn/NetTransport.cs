@@ -869,10 +869,23 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		/// <summary>Milliseconds to this machine; -1 for any other address, which is never contacted.</summary>
-		internal static int PingMilliseconds(string address)
+		/// <summary>The round trip of an echo to the address, in milliseconds rounded up; -1 where no
+		/// reply comes within a second.</summary>
+		internal static async Task<int> PingMilliseconds(string address)
 		{
-			return address == "127.0.0.1" || address == "localhost" ? 2 : -1;
+			try
+			{
+				using (System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping())
+				{
+					System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+					System.Net.NetworkInformation.PingReply reply = await ping.SendPingAsync(address, 1000);
+					return reply.Status == System.Net.NetworkInformation.IPStatus.Success ? (int)Math.Ceiling(watch.Elapsed.TotalMilliseconds) : -1;
+				}
+			}
+			catch (Exception)
+			{
+				return -1;
+			}
 		}
 		#endregion
 	}
