@@ -118,7 +118,8 @@ namespace Game.Tests
 				room.Run.Do("click Return_Button", "wait 2");
 				Assert.StartsWith("level 1 02_main_menu", room.Run.Screen());
 				room.Lobby.Expect("OnPlayerConnected 1");
-				Assert.True(Network.isClient);
+				// The lobby prints the connection as it sends its welcome, which the owner reads on a later frame.
+				Assert.True(Engine.RunUntil(() => Network.isClient, 5f));
 
 				// The members are told the host left, then go back to the lobby as well.
 				room.Shows("level 1 02_main_menu");
