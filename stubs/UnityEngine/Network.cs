@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
-// The tests' peer program (tests/NetPeer) numbers its view.
+// The tests' peer program (tests/NetPeer) makes the network players it hands on to a match.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("NetPeer")]
 
 namespace UnityEngine

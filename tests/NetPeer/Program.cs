@@ -1,6 +1,6 @@
-// A peer of the lobby, selection and networked match tests: one object with a NetworkView (id
-// "test:1") and a script that prints the players that connect, one line each. It runs frames and
-// takes one command a line on standard input:
+// A peer of the lobby, selection and networked match tests: one object with a script that prints
+// the players that connect, one line each. It runs frames and takes one command a line on standard
+// input:
 //   server PORT CAPACITY [PASSWORD] | connect PORT [PASSWORD] | disconnect | exit (ends at once)
 // and, for the selection tests (tests/Game.Tests/SelectionTests.cs), as a game client with the
 // player's scene builders:
@@ -24,10 +24,7 @@ public static class Program
 {
 	public static void Main()
 	{
-		GameObject go = new GameObject("Peer");
-		NetworkView view = go.AddComponent<NetworkView>();
-		view.SetSceneViewID("test", 1);
-		go.AddComponent<PeerScript>();
+		new GameObject("Peer").AddComponent<PeerScript>();
 
 		BlockingCollection<string> commands = new BlockingCollection<string>();
 		Thread reading = new Thread(() =>
