@@ -1,7 +1,7 @@
 // A peer of the lobby, selection and networked match tests: one object with a script that prints
 // the players that connect, one line each. It runs frames and takes one command a line on standard
 // input:
-//   server PORT CAPACITY [PASSWORD] | connect PORT [PASSWORD] | disconnect | exit (ends at once)
+//   server PORT CAPACITY | connect PORT [PASSWORD] | disconnect | exit (ends at once)
 // and, for the selection tests (tests/Game.Tests/SelectionTests.cs), as a game client with the
 // player's scene builders:
 //   room NAME USERID LOBBYPORT  a guest in the lobby scene (02), member of the room whose game is
@@ -113,7 +113,6 @@ public static class Program
 			device.Enqueue(string.Join(" ", c, 1, c.Length - 1));
 			break;
 		case "server":
-			Network.incomingPassword = c.Length > 3 ? c[3] : "";
 			Console.WriteLine("server " + Network.InitializeServer(int.Parse(c[2]), int.Parse(c[1])));
 			break;
 		case "connect":
