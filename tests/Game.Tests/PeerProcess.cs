@@ -1,5 +1,5 @@
 // Test helper: runs a program of the build (tests/NetPeer, stubs/Services or stubs/Player) as another
-// process and collects what it prints; used by the network, the web service and the lobby tests.
+// process and collects what it prints; used by the web service, menu, lobby, selection and match tests.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
