@@ -38,6 +38,8 @@ public class AllTexts
 				if(con.error == null){
 					xmlData = con.data;
 					ChangeLanguage(Config.LANGUAGE);
+				}else{
+					WebDebugger.Log("AllTexts: " + con.error);
 				}
 				con.Dispose();
 				con = null;

@@ -117,7 +117,7 @@ public class Ball : IReplayable
 
 	public Vector4 SpikeHeightToPlanePosition(float p_height) {
 		// Same as above on the spike arc, with height measured as the drop from start.y.
-		float num = Arc.Inverse((this.start.y - p_height) / this.start.y,1.4f);
+		float num = Arc.Inverse((this.start.y - p_height) / this.start.y,this.spikeCurve);
 		Vector4 b = Vector3.Lerp(this.start, this.target, num);
 		b.y = p_height;
 		b.w = Mathf.Max((num - this.frame) / 0.5f * this.power, 0);
@@ -299,10 +299,10 @@ public class Ball : IReplayable
 			this.canHitGround = false;
 		}else if(this.IsHitNet()) {
 			Vector3 vector = this.vector;
-			// Below the net tape the ball bounces back toward negative x; above it the ball drops
+			// Below the net tape the ball bounces back the way it came; above it the ball drops
 			// over the top.
 			if(this.y < Court.NET_HEIGHT - Court.NET_TOP_OFFSET){
-				vector.x =-Mathf.Abs(vector.x);
+				vector.x =-vector.x;
 			}else{
 				vector.y =-Mathf.Abs(vector.y);
 				this.y = Court.NET_HEIGHT + this.radius + 0.05f;
@@ -336,14 +336,14 @@ public class Ball : IReplayable
 		// net. Dividing by d.x fails when the path runs parallel to the net.
 		float num = d.z / d.x;
 		float num2 = vector2.z - num * vector2.x;
-		Vector3 vector3 = new Vector3(0f, 0f, num * vector2.x + num2);
+		Vector3 vector3 = new Vector3(0f, 0f, num2);
 		float num3 = Vector3.Distance(vector2, vector3);
 		float num4 = Vector3.Distance(vector2, vector);
 		float p_ratio = num3 / num4;
 		float num5 = Parabola.Sample(p_ratio);
 		// The apex is scaled so the parabola clears the net plus p_offset and a ball diameter at
 		// the crossing ratio.
-		return (Court.NET_HEIGHT + p_offset + this.radius*2f) * num5;
+		return (Court.NET_HEIGHT + p_offset + this.radius*2f) / num5;
 	}
 
 	public IClonable ReplayREC() {

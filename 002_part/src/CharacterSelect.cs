@@ -258,6 +258,11 @@ public class CharacterSelect : MonoBehaviour, IScreen
         SelectionScreenManager.characterSlots[1].currentSelection = 2;
         SelectionScreenManager.characterSlots[2].currentSelection = 9;
         SelectionScreenManager.characterSlots[3].currentSelection = 11;
+        // The hover starts from these selections, so hovering any other face changes it.
+        for (int i = 0; i < 4; ++i)
+        {
+            cursorCurrentPosition[i] = SelectionScreenManager.characterSlots[i].currentSelection;
+        }
 
         if (SelectionScreenManager.gameType == GameType.SINGLEPLAYER)
         {

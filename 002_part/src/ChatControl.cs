@@ -103,7 +103,7 @@ public class ChatControl : MonoBehaviour {
 				//sends the message to the server
 				if (Network.isServer)
 				{
-					ServerMessage(l_msg.senderId, l_msg.message, l_msg.valid);
+					ServerMessage(l_msg.senderId, l_msg.message, l_msg.valid, new NetworkMessageInfo());
 				} else
 					nv.RPC("ServerMessage", RPCMode.Server, l_msg.senderId, l_msg.message, l_msg.valid);
 			} else {
@@ -149,7 +149,7 @@ public class ChatControl : MonoBehaviour {
     /// <summary>
     /// Function that is called only on server side.
     /// The client users send RPC to this method, then the server sends the message
-    /// to the clients
+    /// to the clients, as the user of that id only when that user's player sent it
     /// 
     /// IMPORTANT: This is only an intermediate
     /// </summary>
@@ -159,13 +159,16 @@ public class ChatControl : MonoBehaviour {
     /// <param name="p_message">
     /// The message.
     /// </param>
+    /// <param name="p_info">
+    /// Who sent it; the server's own call passes a new one, which is the server's.
+    /// </param>
 	[RPC]
-    public void ServerMessage(int p_userId, string p_message, int p_valid)
+    public void ServerMessage(int p_userId, string p_message, int p_valid, NetworkMessageInfo p_info)
     {
 		if (Network.isServer)
 		{
 			string p_senderName = "";
-			if (UsersControl.users.ContainsKey(p_userId))
+			if (UsersControl.users.ContainsKey(p_userId) && ((UserData)UsersControl.users[p_userId]).netPlayer == p_info.sender)
 			{
 				UserData l_user = (UserData)UsersControl.users[p_userId];
 				p_senderName = l_user.userNick;
@@ -175,7 +178,7 @@ public class ChatControl : MonoBehaviour {
 					bool found = false;
 					for (int i=0;i<Game.MAX_CLIENTS;i++)
 					{
-						if (Game.clients[i].userId == p_userId)
+						if (Game.clients[i].userId == p_userId && Game.clients[i].netPlayer == p_info.sender)
 						{
 							p_senderName = Game.clients[i].userNick;
 							found = true;

@@ -140,7 +140,9 @@ public class DataManager
 			HttpWebRequest req = (HttpWebRequest)WebRequest.Create("http://www2.telrivex.example/service.asmx/islogged");
 			req.Method = "POST";
 			CookieContainer cookCon = new CookieContainer();
-			cookCon.Add(currentCookie);
+			// No session cookie is kept yet: the request then goes without one.
+			if(currentCookie != null)
+				cookCon.Add(currentCookie);
 			
 			req.CookieContainer = cookCon;
 			
@@ -153,7 +155,8 @@ public class DataManager
 			
 			req.ContentType = "application/x-www-form-urlencoded";
 			req.ContentLength = bytes.Length;
-			req.CookieContainer.Add(currentCookie);
+			if(currentCookie != null)
+				req.CookieContainer.Add(currentCookie);
 			System.IO.Stream os = req.GetRequestStream();
 			os.Write(bytes, 0, bytes.Length);
 			os.Close();

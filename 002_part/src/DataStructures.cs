@@ -75,11 +75,11 @@ public class Dictionary
 			{
 				if (i < 0)
 				{
-					// Once the lists are full, FixedList.Add silently drops the item while count
-					// still rises.
+					// Once the lists are full, FixedList.Add silently drops the item and count
+					// stays with what is stored.
 					index.Add(key);
 					data.Add(value);
-					count++;
+					count = index.Count;
 				}
 				else
 					data[i] = value;

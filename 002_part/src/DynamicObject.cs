@@ -140,14 +140,14 @@ class DynamicObject
 	public	object	this[string p_name]
 	{
 		// The indexer reads and writes members of this instance by name, including those declared
-		// in subclasses only when read.
+		// in subclasses.
 		get { return GetValue((object) this, p_name); }
-		set { SetValue<DynamicObject, object>(this, p_name, value); }
+		set { SetValue((object) this, p_name, value); }
 	}
 
 	public object Invoke(string p_name, params object[] p_args)
 	{
-		return Invoke<DynamicObject>(this, p_name, p_args);
+		return Invoke((object) this, p_name, p_args);
 	}	
 	
 	// -------------------------------

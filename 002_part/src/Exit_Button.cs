@@ -107,7 +107,7 @@ public class Exit_Button : Button2D
                             switch(Application.platform) {
                                 case RuntimePlatform.OSXWebPlayer:
                                 case RuntimePlatform.WindowsWebPlayer: {
-                                    if(SelectionScreenManager.gameType == GameType.SINGLEPLAYER){
+                                    if(SelectionScreenManager.gameType == GameType.MULTIPLAYER){
                                         if(Network.isServer) MasterServer.UnregisterHost();
                                         Network.Disconnect();
                                         Config.reconnectToLobby = true;

@@ -37,13 +37,15 @@ public class FixedList : FixedArray
 		if (p_index > count)
 			p_index = count;
 		
+		// When already full, the new item is dropped with count unchanged.
+		if (count >= Length)
+			return;
+		
 		int i = 0;
 		
 		for (i = count; i > p_index; i--)
 			list[i] = list[i - 1];
 		
-		// When already full, the shift spills into the spare slot and the new item is dropped with
-		// count unchanged.
 		if (i < list.Length)
 		{
 			list[i] = p_data;
@@ -62,9 +64,9 @@ public class FixedList : FixedArray
 	
 	public object RemoveAt(int p_index)
 	{
-		// RemoveAt never checks for an empty list, so count can go negative.
-		if (p_index > count)
-			p_index = count;
+		// An index at or past the count holds no item: nothing is removed.
+		if (p_index >= count)
+			return null;
 		
 		object i = list[p_index];
 		

@@ -278,6 +278,8 @@ public class HelperGO : MonoBehaviour
 		{
 		case FunctionType.AWAKE:
 			instance.awake += p_function;
+			// The helper woke when Initialize added it, so the function runs now.
+			p_function();
 			break;
 		case FunctionType.START:
 			instance.start += p_function;

@@ -800,6 +800,9 @@ public partial class LobbyMenu : IScreen
             }else if (RoomControl.runningRooms.ContainsKey(selectedRoom)){
                 if (roomPassword != "" && roomPassword != null && roomPassword.Length > 0)
                 {
+					Config.ROOM_PASSWORD = roomPassword;
+					roomPassword = "";
+                    state = LobbyStates.IDLE;
                     EventManager.Dispatch(this, "JOIN_ROOM", "ROOM", selectedRoom);
                 }
             }
@@ -1372,9 +1375,9 @@ public partial class LobbyMenu : IScreen
                         {
                             RoomData tempRoom = null;
 
-                            if (RoomControl.rooms.ContainsKey(selectedRoom))
+                            if (RoomControl.runningRooms.ContainsKey(selectedRoom))
                             {
-                                tempRoom = (RoomData)RoomControl.rooms[selectedRoom];
+                                tempRoom = (RoomData)RoomControl.runningRooms[selectedRoom];
 
                                 if (tempRoom.password != "" && tempRoom.password != null)
                                 {

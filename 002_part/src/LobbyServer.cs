@@ -60,6 +60,12 @@ public class LobbyServer : MonoBehaviour
 		Initialize();
 	}
 	
+	// A game client destroys this object in Start: its listener goes with it.
+	void OnDestroy()
+	{
+		EventManager.RemoveListener(EventListener);
+	}
+	
 	private void EventListener(object p_sender, GlobalEvent p_evt)
 	{
 		switch (p_evt.name)
@@ -108,6 +114,7 @@ public class LobbyServer : MonoBehaviour
 	void ConnectionTest()
 	{
 		natCapable = Network.TestConnection();
+		Network.useNat = false;
 		
 		switch (natCapable)
 		{
@@ -137,8 +144,6 @@ public class LobbyServer : MonoBehaviour
 		{
 			connectionTested = true;	
 		}
-		
-		Network.useNat = false;
 	}
 
     void OnGUI()
@@ -183,9 +188,8 @@ public class LobbyServer : MonoBehaviour
         Network.incomingPassword = p_serverData.gamePassword;
 		
 		serverData = p_serverData;
-		NetworkConnectionError error = Network.InitializeServer(50, p_serverData.port);
-		
 		Network.useNat = !Network.HavePublicAddress();
+		NetworkConnectionError error = Network.InitializeServer(p_serverData.maxPlayers + p_serverData.maxSpectators, p_serverData.port);
 		
 		if (error != NetworkConnectionError.NoError)
 		{
@@ -206,7 +210,9 @@ public class LobbyServer : MonoBehaviour
 		
 		MasterServer.updateRate = 5;
 		MasterServer.dedicatedServer = true;
-		MasterServer.RegisterHost("SOLVAZA2", "S#" + serverData.gameName, serverData.gamePassword);
+		// The password stays on this server (Network.incomingPassword); the master's host data only
+		// tells that there is one.
+		MasterServer.RegisterHost("SOLVAZA2", "S#" + serverData.gameName, "");
 		Config.GAME_NAME = serverData.gameName;
 		ChangeState(ServerStates.RUNNING);
 	}
@@ -217,7 +223,7 @@ public class LobbyServer : MonoBehaviour
 		if (p_error != NetworkConnectionError.NoError)
 		{
 			DebugConsole.Log("Trying to register again...");
-			OnServerInitialized();
+			Timer.TimedFunction(MasterServer.updateRate, this, "OnServerInitialized");
 		}
 	}
 	

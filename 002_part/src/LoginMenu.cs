@@ -64,6 +64,7 @@ public class LoginMenu : IScreen
             catch (Exception error)
             {
                 WebDebugger.Log("Error loading xml file: " + error.Message);
+                state = LoginState.NOT_CONNECTED;
             }
 
         }
@@ -289,10 +290,11 @@ public class LoginMenu : IScreen
 
                                     DataManager.loggedIn = true;
 
+                                    // Remembering keeps the e-mail only; no password is kept on disk.
                                     if (remember)
                                     {
                                         PlayerPrefs.SetString("loginUsername", loginUsername);
-                                        PlayerPrefs.SetString("loginPassword", loginPassword);
+                                        PlayerPrefs.SetString("loginPassword", "");
                                     }
                                     else
                                     {
@@ -315,6 +317,9 @@ public class LoginMenu : IScreen
                             case -4:
                                 state = LoginState.SERVER_ERROR;
                                 break;
+                            default:
+                                state = LoginState.SERVER_ERROR;
+                                break;
                         }
                     }
                     else
@@ -326,6 +331,10 @@ public class LoginMenu : IScreen
                 {
                     state = LoginState.SERVER_ERROR;
                 }
+            }
+            else
+            {
+                state = LoginState.SERVER_ERROR;
             }
         }
     }

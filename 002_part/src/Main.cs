@@ -93,7 +93,7 @@ public class Main : MonoBehaviour {
 				if(!File.Exists(gooFile))
 				{
 					SOLVAZATracking.TrackInstalado();
-					File.Create(gooFile);
+					File.Create(gooFile).Close();
 				}
 				break;
 			}

@@ -66,7 +66,7 @@ public class MultipartedAudio : MonoBehaviour
 			if(timeLeft <= 0.05f){
 				if(random){
 					int temp = Random.Range(0, parts.Length);
-					while(temp == currentPart && alreadyPlayed[temp]){
+					while(parts.Length > 1 && (temp == currentPart || alreadyPlayed[temp])){
 						temp = Random.Range(0, parts.Length);
 					}
 					currentPart = temp;

@@ -33,6 +33,10 @@ public class NickDisplay : MonoBehaviour {
 		textMesh.text = userNick;
 	}
 
+	void OnDestroy() {
+		EventManager.RemoveListener(EventListener, "GAME");
+	}
+
 	void Update() {
 		if(CameraManager.activeTransform != null){
 			// Vector from the tag to the camera; it is negated below so the text faces the camera

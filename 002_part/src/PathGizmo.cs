@@ -126,7 +126,7 @@ public class PathGizmo : MonoBehaviour
 			  	p_gravity,         // GRAVITY
 		  	  	0.0f);		
 			float ang_step = (step * 2.0f);
-			while(ang_step <= 80.0f)
+			while(ang_step <= 80.0f * GRADRAD)
 			{
 				ang = (b_angle + ang_step);
 				test_proj = Projectile.Create (

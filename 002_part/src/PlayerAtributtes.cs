@@ -536,10 +536,9 @@ public class PlayerAtributtes
 							// catch below. Ranges already applied by then stay changed.
 							foreach( XmlNode range in rangeList )
 							{
-								// float.Parse follows the current culture, so the decimal
-								// separator in the file must match it.
-								float min = float.Parse( range.Attributes["min"].Value );
-								float max = float.Parse( range.Attributes["max"].Value );
+								// The file's numbers use a dot, whatever the device's culture.
+								float min = float.Parse( range.Attributes["min"].Value, ApplicationManager.FloatInfo() );
+								float max = float.Parse( range.Attributes["max"].Value, ApplicationManager.FloatInfo() );
 								
 								string id = range.Attributes["label"].Value;
 								
@@ -606,31 +605,31 @@ public class PlayerAtributtes
 											case "blockRange":
 												// These are raw factors that go through the same
 												// setters as the constructor.
-												this.blockRange = float.Parse( attribute.Attributes["value"].Value );
+												this.blockRange = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											case "jumpHeight":
-												this.maxJumpHeight = float.Parse( attribute.Attributes["value"].Value );
+												this.maxJumpHeight = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											case "levantamento":
-												this.levantamento = float.Parse( attribute.Attributes["value"].Value );
+												this.levantamento = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											case "power":
-												this.power = float.Parse( attribute.Attributes["value"].Value );
+												this.power = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											case "precision":
-												this.precision = float.Parse( attribute.Attributes["value"].Value );
+												this.precision = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											case "radius":
-												this.radius = float.Parse( attribute.Attributes["value"].Value );
+												this.radius = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											case "service":
-												this.service = float.Parse( attribute.Attributes["value"].Value );
+												this.service = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											case "speed":
-												this.speed = float.Parse( attribute.Attributes["value"].Value );
+												this.speed = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											case "block":
-												this.block = float.Parse( attribute.Attributes["value"].Value );
+												this.block = float.Parse( attribute.Attributes["value"].Value, ApplicationManager.FloatInfo() );
 												break;
 											default:
 												break;

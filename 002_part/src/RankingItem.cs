@@ -32,7 +32,8 @@ public class RankingItem
         }
         set
         {
-            _nome.text = value.ToUpper();
+            if (_nome != null)
+                _nome.text = value.ToUpper();
         }
     }
 
@@ -52,7 +53,8 @@ public class RankingItem
             {
                 nums += "0";
             }
-            _medals.text = nums + value;
+            if (_medals != null)
+                _medals.text = nums + value;
         }
     }
 
@@ -72,7 +74,8 @@ public class RankingItem
             {
                 nums += "0";
             }
-            _vitorias.text = nums + value;
+            if (_vitorias != null)
+                _vitorias.text = nums + value;
         }
     }
 
@@ -92,7 +95,8 @@ public class RankingItem
             {
                 nums += "0";
             }
-            _partidas.text = "/" + nums +  value;
+            if (_partidas != null)
+                _partidas.text = "/" + nums +  value;
         }
     }
 

@@ -97,6 +97,7 @@ public class RegisterMenu : IScreen {
             catch (Exception e)
             {
                 WebDebugger.Log("Error loading xml file: " + e.Message);
+                state = RegisterState.NOT_CONNECTED;
             }
         }
     }
@@ -326,7 +327,7 @@ public class RegisterMenu : IScreen {
     public void OnRegisterDone(string p_error,string p_data) {
 
         // A non-empty error string means failure. The check calls Length, so the error must not be
-        // null. If the data is null or empty, the state is left as it is.
+        // null. Null or empty data is a server error too.
         if(p_error.Length > 0) {
             state = RegisterState.SERVER_ERROR;
         }
@@ -353,8 +354,7 @@ public class RegisterMenu : IScreen {
                     if(xmlDoc.GetElementsByTagName("status")[0] != null) {
 
                         // Status codes: 0 means registered, -2 means the e-mail is taken, -3 means
-                        // the nickname is taken, and -1 and -4 are server errors. Any other value
-                        // leaves the state unchanged.
+                        // the nickname is taken, and -1, -4 and any other value are server errors.
                         int status = int.Parse(xmlDoc.GetElementsByTagName("status")[0].InnerText);
 
                         switch(status) {
@@ -416,6 +416,10 @@ public class RegisterMenu : IScreen {
                             case -4 :
                                 state = RegisterState.SERVER_ERROR;
                             break;
+
+                            default :
+                                state = RegisterState.SERVER_ERROR;
+                            break;
                         }
                     }
                     else {
@@ -425,6 +429,9 @@ public class RegisterMenu : IScreen {
                 else {
                     state = RegisterState.SERVER_ERROR;
                 }
+            }
+            else {
+                state = RegisterState.SERVER_ERROR;
             }
         }
     }

@@ -172,9 +172,9 @@ public class ReplayManager
 				if( recordTime >= max_time ) recordTime = max_time;
 				
 				record_frame += dt;
-				// One sample per elapsed record interval; the remainder carries, so the average
-				// rate holds.
-				if( record_frame >= secondPerRecordFrame )
+				// One sample per elapsed record interval, several in a long frame; the remainder
+				// carries, so the average rate holds.
+				while( record_frame >= secondPerRecordFrame )
 				{
 					record_frame -= secondPerRecordFrame;
 					

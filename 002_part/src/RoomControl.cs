@@ -180,6 +180,8 @@ public class RoomControl : MonoBehaviour {
 				}
 			}
 		}
+		else
+			EventManager.Dispatch(this, "FAILED_TO_CONNECT_TO_LOBBY", "SCREEN", p_error);
 	}
 	
 	private void EventListener(object p_sender, GlobalEvent p_evt)
@@ -218,7 +220,7 @@ public class RoomControl : MonoBehaviour {
 				RoomData _room2;
 				_room2 = (RoomData)p_evt.param;
 				nv.RPC("DestroyRoom",RPCMode.Others, _room2.name, _room2.ownerNP);
-				DestroyRoom(_room2.name, _room2.ownerNP);
+				DestroyRoom(_room2.name, _room2.ownerNP, new NetworkMessageInfo());
 			}
 			break;
 		case "JOIN_ROOM":
@@ -294,6 +296,9 @@ public class RoomControl : MonoBehaviour {
 			}
 			
 			Network.Disconnect();
+			testedWithNat = false;
+			testedWithoutNat = false;
+			testedInverseNat = false;
 			MasterServer.ClearHostList();
 			counter = 0;
 			MasterServer.RequestHostList("SOLVAZA2");
@@ -392,15 +397,16 @@ public class RoomControl : MonoBehaviour {
 			EventManager.Dispatch(this, "CANT_CREATE_ROOM", "ROOM");
 	}
 	
+	// The owner named in p_caller must be who sent the call; the server ("0") may act for an owner.
 	[RPC]
-	public void DestroyRoom(string p_roomName, NetworkPlayer p_caller)
+	public void DestroyRoom(string p_roomName, NetworkPlayer p_caller, NetworkMessageInfo p_info)
 	{
 		if(rooms.ContainsKey(p_roomName))
 		{
 			RoomData _room;
 			_room = (RoomData)rooms[p_roomName];
 			
-			if(p_caller == _room.ownerNP)
+			if(p_caller == _room.ownerNP && (p_info.sender == p_caller || p_info.sender.ToString() == "0"))
 			{
 				if(UsersControl.users.ContainsKey(_room.ownerId))
 				{
@@ -460,7 +466,7 @@ public class RoomControl : MonoBehaviour {
 					else if(_roomTo.players[i] == 0)
 					{
 						_roomTo.players[i] = p_userId;
-						if(i == _roomTo.maxUsers - 1)
+						if(System.Array.IndexOf(_roomTo.players, 0, 0, _roomTo.maxUsers) < 0)
 							_roomTo.full = true;
 						
 						if(p_caller == Network.player)
@@ -520,7 +526,7 @@ public class RoomControl : MonoBehaviour {
 	}
 	
 	[RPC]
-	public void InviteToRoom(int p_userToInvite, string p_roomName, NetworkPlayer p_caller)
+	public void InviteToRoom(int p_userToInvite, string p_roomName, NetworkPlayer p_caller, NetworkMessageInfo p_info)
 	{
 		if(UsersControl.users != null && Game.client != null && p_userToInvite == Game.client.userId)
 		{
@@ -529,7 +535,7 @@ public class RoomControl : MonoBehaviour {
 			if(!_ud2.inRoom && !_ud2.controlRoom && rooms.ContainsKey(p_roomName))
 			{
 				RoomData _room = (RoomData)rooms[p_roomName];
-				if(_room.ownerNP == p_caller)
+				if(_room.ownerNP == p_caller && p_info.sender == p_caller)
 				{
 					EventManager.Dispatch(this, "INVITE_RECEIVED", "ROOM", _room);
 					_room = null;
@@ -539,12 +545,12 @@ public class RoomControl : MonoBehaviour {
 	}
 	
 	[RPC]
-	public void KickPlayer(int p_userToKick, string p_roomName, NetworkPlayer p_caller)
+	public void KickPlayer(int p_userToKick, string p_roomName, NetworkPlayer p_caller, NetworkMessageInfo p_info)
 	{
 		if(rooms.ContainsKey(p_roomName))
 		{
 			RoomData _roomTo = (RoomData)rooms[p_roomName];
-			if(p_caller == _roomTo.ownerNP)
+			if(p_caller == _roomTo.ownerNP && p_info.sender == p_caller)
 			{
 				for(int i = 0; i < _roomTo.maxUsers; i++)
 				{
@@ -571,23 +577,27 @@ public class RoomControl : MonoBehaviour {
 	}
 	
 	[RPC]
-	public void StartGame(string p_roomName, NetworkPlayer p_caller, string p_roomToEnter)
+	public void StartGame(string p_roomName, NetworkPlayer p_caller, string p_roomToEnter, NetworkMessageInfo p_info)
 	{
-		Config.ROOM_TO_ENTER = p_roomToEnter;
 		if(rooms.ContainsKey(p_roomName))
 		{
 			RoomData _roomTo = (RoomData)rooms[p_roomName];
-			if(_roomTo.ownerNP == p_caller)
+			if(_roomTo.ownerNP == p_caller && p_info.sender == p_caller)
 			{
 				int i = 0;
+				// Only the room's owner and members take the game's name.
 				if(p_caller == Network.player)
+				{
+					Config.ROOM_TO_ENTER = p_roomToEnter;
 					EventManager.Dispatch(this, "START_ROOM_SERVER", "ROOM");
+				}
 				else if(Network.isClient)
 				{
 					while(i < _roomTo.maxUsers)
 					{
 						if(_roomTo.players[i] == Game.client.userId)
 						{
+							Config.ROOM_TO_ENTER = p_roomToEnter;
 							Config.ROOM_NAME = _roomTo.name;
 							EventManager.Dispatch(this, "START_ROOM_CLIENT", "ROOM");
 							i = _roomTo.maxUsers;

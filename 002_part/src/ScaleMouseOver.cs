@@ -30,7 +30,7 @@ public class ScaleMouseOver : MonoBehaviour {
 			if(alreadyOn)
 			{
 				alreadyOn = false;
-				Tween.Add(guiTexture, "pixelInset", new Rect(guiTexture.pixelInset.x, guiTexture.pixelInset.y, width, height), 0.1f, 0.0f, Transition.InOutCubic);
+				Tween.Add(guiTexture, "pixelInset", new Rect(guiTexture.pixelInset.x+2.5f, guiTexture.pixelInset.y+2.5f, width, height), 0.1f, 0.0f, Transition.InOutCubic);
 			}
 		}
 	}

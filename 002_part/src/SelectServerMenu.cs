@@ -58,6 +58,9 @@ public class SelectServerMenu : IScreen {
 
     private bool sended;
 
+    // Evento que leva ao lobby depois de conectar; parado se o lobby recusar a conexao
+    private Timer lobbyTimer;
+
     // Estado da tela de selecao dos servidores
     private SelectServerStates state;
 
@@ -114,6 +117,11 @@ public class SelectServerMenu : IScreen {
     /// <param name="p_error">String de erro. Se a string eh vazia, nao ha erros</param>
     /// <param name="p_data">Resposta</param>
     public void OnVersionChecked (string p_error, string p_data) {
+        // Reconectando ao lobby: a conexao em andamento segue
+        if (state == SelectServerStates.CONNECTING) {
+            return;
+        }
+
         // Registrando erro
         if (p_error != "") {
             state = SelectServerStates.NOT_CONNECTED;
@@ -139,6 +147,7 @@ public class SelectServerMenu : IScreen {
        
         } catch(Exception e) {
             WebDebugger.Log("Error loading xml file: " + e.Message);
+            state = SelectServerStates.NOT_CONNECTED;
         }
     }
 
@@ -146,7 +155,11 @@ public class SelectServerMenu : IScreen {
     private void EventListener(System.Object p_sender, GlobalEvent p_evt) {
         switch (p_evt.name) {
             case "FAILED_TO_CONNECT_TO_LOBBY":
-                state = SelectServerStates.CONNETION_ERROR;
+                // O lobby recusou a conexao: a senha eh conferida por ele
+                if (lobbyTimer != null) {
+                    lobbyTimer.Stop();
+                }
+                state = (NetworkConnectionError)p_evt.param == NetworkConnectionError.InvalidPassword ? SelectServerStates.INVALID_PASSWORD : SelectServerStates.CONNETION_ERROR;
             break;
         }
     }
@@ -320,11 +333,8 @@ public class SelectServerMenu : IScreen {
         
                 Rect okButton = new Rect(mainWindow.x + mainWindow.width - 270, mainWindow.y + mainWindow.height - 25, 85, 20);
                 if (GUI.Button(okButton, AllTexts.GetText("ok"))){
-                    // Conecta a sala
-                    if (roomPassword == desiredServer.comment)
-                        ConnectToServer(desiredServer);
-                    else
-                        state = SelectServerStates.INVALID_PASSWORD;
+                    // Conecta a sala; uma senha errada volta como FAILED_TO_CONNECT_TO_LOBBY
+                    ConnectToServer(desiredServer);
                 } else {
                     Rect cancelButton = new Rect(mainWindow.x + mainWindow.width - 180, mainWindow.y + mainWindow.height - 25, 85, 20);
                     if (GUI.Button(cancelButton, AllTexts.GetText("cancel"))) {
@@ -362,6 +372,11 @@ public class SelectServerMenu : IScreen {
                     foreach (DictionaryEntry server in auxServers) {
                         HostData hostData = ((HostData)server.Value);
 
+                        // Salas de um lobby que nao esta na lista nao tem endereco para conectar
+                        if (hostData.ip == null) {
+                            continue;
+                        }
+
                         auxPos = i * 22f;
                         Rect lineBox = new Rect(1, auxPos, mainWindow.width - 25, 20f);
                         Rect test = new Rect(mainWindow.x, Screen.height - (mainWindow.y + 55f + lineBox.height + auxPos) + scrollPosition.y, lineBox.width,  lineBox.height); 
@@ -389,7 +404,7 @@ public class SelectServerMenu : IScreen {
                                         roomPassword = "";
 
                                         // Lobby com senha
-                                        if (desiredServer.comment != null && desiredServer.comment != "") {
+                                        if (desiredServer.passwordProtected) {
                                             state = SelectServerStates.ASK_FOR_PASS;
                                         } else {
                                             ConnectToServer(desiredServer);
@@ -445,7 +460,7 @@ public class SelectServerMenu : IScreen {
                         roomPassword = "";
 
                         // Lobby com senha
-                        if (desiredServer.comment != null && desiredServer.comment != "") {
+                        if (desiredServer.passwordProtected) {
                             state = SelectServerStates.ASK_FOR_PASS;
                         } else {
                             ConnectToServer(desiredServer);
@@ -522,7 +537,7 @@ public class SelectServerMenu : IScreen {
 
             // Reconectando na mesma sala
             if(Config.reconnectToLobby){
-                roomPassword = Config.desiredServer.comment;
+                roomPassword = Config.LobbyPassword;
             }
 
             // Conectando a sala
@@ -548,8 +563,9 @@ public class SelectServerMenu : IScreen {
                 Game.client.roomServer = hostData.gameName;
 
                 Config.desiredServer = hostData;
+                Config.LobbyPassword = roomPassword;
 
-                EventManager.TimedEvent(0.5f, this, "LOBBY_MENU", "SCREEN");
+                lobbyTimer = EventManager.TimedEvent(0.5f, this, "LOBBY_MENU", "SCREEN");
             } else {
                 state = SelectServerStates.CONNETION_ERROR;
             }

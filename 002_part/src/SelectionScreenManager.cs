@@ -144,9 +144,10 @@ public class SelectionScreenManager : MonoBehaviour {
 			telaAtual = 1;
 		}
 
-		// Troca a texture do botão RET para Moderador
-		buttonReturn.normalTexture2D = returnTextureModerator;
-		buttonReturn.thisGUITexture.texture = returnTextureModerator;
+		// Troca a texture do botão RET para Moderador ou Cliente
+		Texture2D returnTexture = myPlayerSelect.connectionType == ConnectionType.MODERATOR ? returnTextureModerator : returnTextureClient;
+		buttonReturn.normalTexture2D = returnTexture;
+		buttonReturn.thisGUITexture.texture = returnTexture;
 
 		// Listens for networked screen changes; see EventListener.
 		EventManager.AddListener(EventListener);
@@ -282,6 +283,10 @@ public class SelectionScreenManager : MonoBehaviour {
 				EventManager.TimedEvent(1.5f, this, "SOUND_VERSUS_FX", "SOUND", 0);
 				break;
 			}
+
+			// The new TeamSelect goes again when a named screen was found.
+			if(tempScreen != (IScreen)tempTeamSelect)
+				Destroy(go);
 
 			ChangeScreen(tempScreen, ((ChangeScreenStruct)ev.param).up);
 			

@@ -166,9 +166,9 @@ public class SelectionScreenNetControl : MonoBehaviour {
 		//networkView.RPC() //parametros: nome do método que queremo chamar, e quem deve executar (serv, todos os outros cliente)
 		switch(ev.name) {
 			case "MOVE_CONTROL":
-				if(Network.isServer) { //Se for server, tem q fazer o envio das mensagens RPC para o server, server repassa pra todos (inclusive pra si mesmo) 
+				if(Network.isServer) { //O server executa direto; o cliente envia a RPC para o server, que repassa pra todos (inclusive pra si mesmo)
 					MoveControlServer(Game.client.slotId);
-				}
+				} else
 				networkView.RPC("MoveControlServer", RPCMode.Server, Game.client.slotId);
 				break;
 			case "CHANGE_SCREEN":
@@ -410,7 +410,6 @@ public class SelectionScreenNetControl : MonoBehaviour {
 			return;
 		}
 		if(!started) {
-			connectedPlayers++;
 			//Then he must add that player as CLIENT player
 			//Check if a user has been added twice (libconnect bug)
 			bool click = false;
@@ -423,7 +422,8 @@ public class SelectionScreenNetControl : MonoBehaviour {
 			}
 			if(click == false)
 			{
-				if(p_userId != 185 && Config.SPECTATOR) {
+				connectedPlayers++;
+				if(!(p_userId == 185 && Config.SPECTATOR)) {
 					Game.selectedPlayers[p_slot].isIA = false; 
 				}
 				

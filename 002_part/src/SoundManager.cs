@@ -286,8 +286,9 @@ public class SoundManager : MonoBehaviour {
 			
 			case "SOUND_PLAYER_SELECTED":
 				// Parameters below 17 use the male shouts. Only numbers not yet flagged are drawn,
-				// and both ranges share one flag array.
+				// and both ranges share one flag array; once a range is all flagged, the flags clear.
 				if((int)ev.param<17){
+			      if(System.Array.IndexOf(selectedSelectionSounds, false, 1, 9) < 0) System.Array.Clear(selectedSelectionSounds, 0, selectedSelectionSounds.Length);
 			      int selectedBoySoundNumber = UnityEngine.Random.Range(1, 10);
 			      while(selectedSelectionSounds[selectedBoySoundNumber]){
 			        selectedBoySoundNumber =  UnityEngine.Random.Range(1, 10);
@@ -296,6 +297,7 @@ public class SoundManager : MonoBehaviour {
 			      selectedSelectionSounds[selectedBoySoundNumber] = true;
 			      PlaySound("grito"+selectedBoySoundNumber, 0.4f);
 				}else{
+				  if(System.Array.IndexOf(selectedSelectionSounds, false, 1, 4) < 0) System.Array.Clear(selectedSelectionSounds, 0, selectedSelectionSounds.Length);
 					int selectedGirlSoundNumber = UnityEngine.Random.Range(1, 5);
 			      while(selectedSelectionSounds[selectedGirlSoundNumber]){
 			        selectedGirlSoundNumber =  UnityEngine.Random.Range(1, 5);

@@ -70,7 +70,7 @@ public class StageSelect : MonoBehaviour, IScreen
                     }
                 }
             }
-            else
+            else if (Input.GetMouseButtonDown(0))
             {
                 if (SelectionScreenManager.gameType == GameType.MULTIPLAYER)
                 {
@@ -162,7 +162,7 @@ public class StageSelect : MonoBehaviour, IScreen
         }
 
         selection.localPosition = positionQuadras[0];
-        nameQuadra.text = "ESQUINA" ; sombraNameQuadra.text = "ESQUINA";
+        nameQuadra.text = stringNamesQuadras[0] ; sombraNameQuadra.text = stringNamesQuadras[0];
 
         SelectionScreenManager.choosedStage = Stages.NONE ;
 

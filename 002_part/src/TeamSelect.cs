@@ -19,11 +19,16 @@ public class TeamSelect : MonoBehaviour, IScreen
 
     void IScreen.Update()
     {
+        // Humans' names go on pads 0, 1, … in playersSelect order, as Show hands the pads out.
         // Requires four entries in both playersSelect and gamePads.
+        int nGamePadHumano = 0;
         for (int i = 0; i < 4; i++)
         {
-            gamePads[i].playerName.text = SelectionScreenManager.playersSelect[i].name;
-            gamePads[i].playerNameSombra.text = SelectionScreenManager.playersSelect[i].name;
+            if (SelectionScreenManager.playersSelect[i].playerType != PlayerType.HUMAN)
+                continue;
+            gamePads[nGamePadHumano].playerName.text = SelectionScreenManager.playersSelect[i].name;
+            gamePads[nGamePadHumano].playerNameSombra.text = SelectionScreenManager.playersSelect[i].name;
+            nGamePadHumano++;
         }
 
         // Axis right moves the local pad only while it is on the left, and axis left only while it

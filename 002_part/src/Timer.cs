@@ -158,7 +158,7 @@ public class Timer
 	public void Start()
 	{
 		state = TimerState.RUNNING;
-		// A restarted timer only changes state; it is already in the static list.
+		// A restarted timer only changes state while it is still in the static list.
 		if( _added ) return;
 		
 		_added = true;
@@ -222,7 +222,7 @@ public class Timer
 					dispatch( TimerEvent.COMPLETE );
 					
 					// After the last repeat the timer leaves the list and skips the trailing
-					// UPDATE; _added stays true, so Start will not re-add it.
+					// UPDATE; Start adds it again.
 					if( repeat <= 0 ) { RemoveTimer( this ); return; }
 					elapsed = 0f;
 				}
@@ -334,6 +334,7 @@ public class Timer
 		int index = Array.IndexOf( list, p_timer );
 		if( index < 0 ) return;
 		
+		p_timer._added = false;
 		// Later timers shift left to keep the array packed, preserving tick order.
 		for( int i = index + 1; i < next; i++ ) list[ i - 1 ] = list[ i ];
 		if( next > 0 ) next--;
@@ -355,16 +356,20 @@ public class Timer
 		for( int i = 0; i < next; i++ )
 		{
 			if( list[ i ] == null ) continue;
-			// Ticking happens in place, so a timer removed during its own Tick shifts the next one
-			// into its slot.
-			list[ i ].Tick();
+			// Ticking happens in place; a timer removed during its own Tick shifts the next one
+			// into its slot, which is then ticked in this pass too.
+			Timer ticked = list[ i ];
+			ticked.Tick();
+			if( list[ i ] != ticked ) i--;
 		}
 	}
 	
 	public static void Clear()
 	{
 		Initialize();
-		// Only resets the count; old references stay in the array until overwritten.
+		// Only resets the count; old references stay in the array until overwritten, and their
+		// timers are added again when started.
+		for( int i = 0; i < next; i++ ) if( list[ i ] != null ) list[ i ]._added = false;
 		next = 0;
 	}
 }

@@ -60,7 +60,7 @@ public class Track : MonoBehaviour {
 		
 		// The gizmo rebuilds the curve each draw, so it reflects edited child positions in the
 		// editor without Start.
-		curve = new CatmullRom ( maxTargets );
+		curve = new CatmullRom ( base.transform.childCount );
 		transform = base.transform;
 		nodes = new Transform[ transform.childCount ];
 		

@@ -76,9 +76,10 @@ public class Trail : MonoBehaviour
 	public void OnEnable()
 	{
 		// Start already builds the trail the first time, so this runs only on later re-enables,
-		// giving a fresh queue, target object and mesh buffers.
+		// giving a fresh queue, target object and mesh buffers in place of the old ones.
 		if (enabledOnce)
 		{
+			Destroy(target);
 			maxPoint = maxPoint > 1 ? maxPoint : 2;    // CONSIDERACIONES: 2 de minimo, asegura q siempre exista al menos un quad.
 			buffer = 0;
 			createTrail();

@@ -17,6 +17,8 @@ public class Tween : ITweenable
 	
 	private static int it;
 	private static int len;
+	// Update's place in node, moved back when check removes an earlier node during Update.
+	private static int updating;
 	
 	private static TweenNode td;
 	private static TweenNode aux;
@@ -234,14 +236,14 @@ public class Tween : ITweenable
 		if ( node == null )
 			return;
 
-		for ( int i = 0; i < node.Count; i++ )
+		for ( updating = 0; updating < node.Count; updating++ )
 		{
-			td = (TweenNode) node[i];
+			td = (TweenNode) node[updating];
 						
 			if ( !td.Update() )
 			{				
-				// Decrements i so the element shifted into this slot is not skipped.
-				node.Remove( node[i--] );
+				// Decrements the place so the element shifted into this slot is not skipped.
+				node.Remove( node[updating--] );
 			}
 		}		
 	}
@@ -277,18 +279,23 @@ public class Tween : ITweenable
 					if ( td.property != aux.property )
 						continue;
 					
-					// Returns from the whole handler, so later entries in the list are not checked
-					// after the first one in another state.
+					// Entries in another state (delayed, done) are passed over.
 					if ( aux.state != TweenState.RUNNING && aux.state != TweenState.PAUSED )
-						return;
+						continue;
 					
 					if ( !td.tween.TweenOverlap( (TweenNode) p_sender, aux ) )
 					{
+						// An earlier node going shifts Update's place back with it.
+						int at = node.IndexOf( aux );
+						if ( at >= 0 && at < updating )
+							updating--;
 						node.Remove( aux );
 
 						q = ( (FixedList) cache[ td.target ] );
 						
 						q.Remove( aux );
+						it--;
+						len--;
 					}
 				}
 				

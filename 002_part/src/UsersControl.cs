@@ -150,6 +150,9 @@ public class UsersControl : MonoBehaviour {
 											Game.user.userEmail = temp.userEmail;
 											Game.user.userId = temp.userId;
 											Game.user.userNick = temp.userNick;
+											Game.user.ip = temp.ip;
+											Game.user.port = temp.port;
+											Game.user.rankingPosition = temp.rankingPosition;
 											Game.user.victoryCount = temp.victoryCount;
 										}
 									}

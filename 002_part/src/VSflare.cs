@@ -15,7 +15,8 @@ public class VSflare : MonoBehaviour
 		// Tint stays untouched for the first second, then alpha follows a down from 0.5 to 0; the
 		// component removes itself once a reaches 0.
 		if(color.a > 0 && a <= 0.5f){
-			this.renderer.material.SetColor("_TintColor",new Color(0.5f,0.5f,0.5f,a));
+			color = new Color(0.5f,0.5f,0.5f,a);
+			this.renderer.material.SetColor("_TintColor",color);
 		}else if(a <= 0){
 			Destroy(this);
 		}

@@ -67,6 +67,7 @@ public class WebDebugger {
 	
 	#region Public Functions
 	public static void Log(string p_error){
+		Initialize();
 		Log(gameIdentifier, p_error);
 	}
 	public static void Log(string p_gameIdentifier, string p_error){

@@ -103,13 +103,12 @@ public class XML : XmlDocument
 	{
 		string s = v.Text;
 		
-		// Unlike the int cast, there is no length check, so an empty string throws.
-		if (s[0] == '0' &&
+		if (s.Length >= 3 && s[0] == '0' &&
 			s[1].ToString().ToLower() == "x")
 			return uint.Parse(s.Remove(0,2),
 							System.Globalization.NumberStyles.HexNumber);
 		
-		if (s[0] == '#')
+		if (s.Length >= 2 && s[0] == '#')
 			return uint.Parse(s.Remove(0,1),
 							System.Globalization.NumberStyles.HexNumber);
 		

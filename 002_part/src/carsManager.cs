@@ -117,14 +117,15 @@ public class carsManager : MonoBehaviour {
 		
 		if (desacelerating){
 			if (currentVelocity > 0){
-				// Slows at three times the acceleration; reaching zero stops the car and the
-				// countdown restarts it.
+				// Slows at three times the acceleration; reaching zero stops the car until
+				// GoAgain.
 				currentVelocity -= acceleration*3f*Time.deltaTime;
 			}
 			else{
 				currentVelocity = 0;
 				desacelerating = false;
 				running = false;
+				startTime = Mathf.Infinity;
 			}
 		}
 		

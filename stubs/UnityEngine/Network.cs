@@ -93,20 +93,26 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>What a received RPC or state update says about its sending.</summary>
+	/// <summary>What a received RPC or state update says about its sending. One the game makes itself
+	/// (new NetworkMessageInfo(), for its own direct call of an RPC method) is the server's.</summary>
 	public struct NetworkMessageInfo
 	{
 		private readonly double sentAt;
-		internal readonly NetworkPlayer sender;
+		private readonly NetworkPlayer from;
+		private readonly bool received;
 
 		internal NetworkMessageInfo(double timestamp, NetworkPlayer sender)
 		{
 			sentAt = timestamp;
-			this.sender = sender;
+			from = sender;
+			received = true;
 		}
 
 		/// <summary>The sender's Network.time when it sent.</summary>
 		public double timestamp { get { return sentAt; } }
+
+		/// <summary>The peer that sent it, as the server saw the connection it came on.</summary>
+		public NetworkPlayer sender { get { return received ? from : new NetworkPlayer(0, 0); } }
 	}
 
 	/// <summary>The state an OnSerializeNetworkView writes on the owner and reads on the others.</summary>

@@ -82,6 +82,12 @@ public class TimerTests
 		t.Start();
 		for (int i = 0; i < 30; i++) Timer.Update();
 		Assert.Equal(2, completed);
+
+		// Started again after it is done, it runs once more.
+		t.Reset();
+		t.Start();
+		for (int i = 0; i < 30; i++) Timer.Update();
+		Assert.Equal(3, completed);
 	}
 }
 
@@ -107,5 +113,13 @@ public class TweenTests
 		Tween.Add(this, "place", new UnityEngine.Vector3(-10, 0, 0), 0.1f, Transition.Linear);
 		for (int i = 0; i < 120; i++) Tween.Update();
 		Assert.Equal(-10f, place.x, 3);
+
+		// A delayed tween listed before the running one does not keep that one running.
+		Tween.Add(this, "alpha", 0f, 0.1f, 10f, Transition.Linear, null);
+		Tween.Add(this, "alpha", 0f, 1f, Transition.Linear);
+		Tween.Update();
+		Tween.Add(this, "alpha", 5f, 0.1f, Transition.Linear);
+		for (int i = 0; i < 20; i++) Tween.Update();
+		Assert.Equal(5f, alpha, 4);
 	}
 }

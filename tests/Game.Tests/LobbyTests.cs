@@ -19,7 +19,8 @@ namespace Game.Tests
 			using (PeerProcess user = new PeerProcess())
 			{
 				lobby.Expect("Server ready.");
-				services.Expect("master server: registered SOLVAZA2 \"S#Local\" at 127.0.0.1:" + port + " (0/50 players)");
+				// Room for the configured LobbyMaxUsers.
+				services.Expect("master server: registered SOLVAZA2 \"S#Local\" at 127.0.0.1:" + port + " (0/40 players)");
 				user.Send("connect " + port);
 				lobby.Expect("User connected with ip: 127.0.0.1");
 				user.Send("disconnect");
@@ -41,6 +42,8 @@ namespace Game.Tests
 					Call(h => DataManager.Register("ana@example.org", "ana", "pw", h));
 					run.Do("click MULTIPLAYER", "click MULTIPLAYER_LOGIN", "click E-mail", "type ana@example.org", "click Password", "type pw", "click OK");
 					See(run, "[Label] (604,247,400,20) \"Local\"", "[Label] (799,247,400,20) \"1/40\"");
+					// The host data tells that there is a password, not what it is; the lobby checks it.
+					Assert.Equal("", ((HostData)SelectServerMenu.runningLobbies["Local"]).comment);
 					run.Do("click Local", "click OK", "click Password", "type wrong", "click OK");
 					See(run, AllTexts.GetText("roomInvalidPassword"));
 					run.Do("click OK", "click OK", "click Password", "type s3cret", "click OK");

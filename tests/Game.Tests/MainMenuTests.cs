@@ -138,6 +138,7 @@ namespace Game.Tests
 				See(run, AllTexts.GetText("invalidUsernamePass"));
 				run.Do("click OK", "click Password", "type pw1", "click checkboxUnchecked", "click OK");
 				See(run, AllTexts.GetText("chooseYourRoom"));
+				Assert.Equal("", PlayerPrefs.GetString("loginPassword"));
 
 				run.Restart();
 				run.Do("wait 11.2", "click flag_en", "wait 7.2", "click MULTIPLAYER", "click MULTIPLAYER_LOGIN");

@@ -51,6 +51,9 @@ namespace Game.Tests
 				Assert.Contains("[TextMesh] nameUsuario3 \"CPU\"", run.Screen());
 				// The player picks for the CPUs too: every slot's uniform arrows are on.
 				Assert.All(Slots(), s => Assert.Equal("arrow on", s.setaDireita.renderer.material.mainTexture.name));
+				// The hover starts from the shown character: the face where the cursor first stood shows too.
+				run.Do("hover face_gustavo");
+				Assert.Equal((int)Characters.GUSTAVO, Slots()[0].currentSelection);
 
 				run.Do("click face_marlon", "click face_giba", "click face_dani", "click face_bruno", "click uniformRight1", "wait 1");
 				Assert.Equal(new[] { 6, 3, 17, 0 }, Slots().Select(s => s.characterChoosed));
@@ -96,7 +99,10 @@ namespace Game.Tests
 				room.Shows("[TextMesh] nameJogador1 \"GIBA\"");
 
 				Assert.True(Engine.RunUntil(() => SelectionScreenManager.buttonOk.enableSide, 5f));
-				room.Run.Do("click Plane01", "wait 1.5", "click Quadra3");
+				room.Run.Do("click Plane01", "wait 1.5");
+				// The member's pointer resting on the return button does not take it back to the lobby.
+				room.Member.Send("device hover Return_Button");
+				room.Run.Do("wait 1", "click Quadra3");
 				room.Shows("[TextMesh] nameQuadra \"Warehouse\"");
 				room.Run.Do("click Plane01");
 				room.Shows("[TextMesh] versusNameUsuario1 \"Visitor7\"");
@@ -139,6 +145,22 @@ namespace Game.Tests
 				Assert.Same(SelectionScreenManager.stageSelect, SelectionScreenManager.currentScreen);
 				run.Do("click Quadra1", "click Plane01", "wait 1");
 				Assert.Same(SelectionScreenManager.versus, SelectionScreenManager.currentScreen);
+			}
+		}
+
+		[Fact]
+		public void MoreSelectionsThanShoutsStillPickAShout()
+		{
+			using (PlayerRun run = MainMenu())
+			{
+				// A fifth woman picked on the screen (in a network game, a second round of picks)
+				// finds every woman's shout used: the shouts start over.
+				run.Do("click SINGLE_PLAYER", "wait 1");
+				System.Threading.Tasks.Task picks = System.Threading.Tasks.Task.Run(() =>
+				{
+					for (int i = 0; i < 5; i++) EventManager.Dispatch(null, "SOUND_PLAYER_SELECTED", "SCREEN", (int)Characters.DANI);
+				});
+				Assert.True(picks.Wait(TimeSpan.FromSeconds(10)), "the fifth pick hangs");
 			}
 		}
 

@@ -86,6 +86,7 @@ namespace Player
 			screens.toolTipFullScreen = Tip("toolTipFullScreen", full.gameObject);
 			screens.toolTipExit = Tip("toolTipExit", exit.gameObject);
 			screens.returnTextureModerator = Engine.Asset<Texture2D>("return moderator");
+			screens.returnTextureClient = Engine.Asset<Texture2D>("return client");
 			screens.fadeToBlack = Child("FadeToBlack", root).AddComponent<FadeToBlack>();
 			screens.fadeToBlack.objectBlack = Gui("Black", screens.fadeToBlack.gameObject, 0f, 0f, new Rect(0f, 0f, Screen.width, Screen.height));
 			screens.fadeToBlack.objectBlack.color = new Color(0f, 0f, 0f, 0.5f);

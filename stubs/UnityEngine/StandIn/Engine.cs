@@ -251,6 +251,7 @@ namespace UnityEngine.StandIn
 			}
 			else if (obj is Component c && !(c is Transform))
 			{
+				Destroying(c);
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 			}
@@ -264,8 +265,15 @@ namespace UnityEngine.StandIn
 		private static void MarkDestroyed(GameObject go)
 		{
 			go.destroyed = true;
+			foreach (Component c in go.components.ToArray()) Destroying(c);
 			foreach (Component c in go.components) c.destroyed = true;
 			foreach (Transform child in go.transform.children.ToArray()) MarkDestroyed(child.gameObject);
+		}
+
+		/// <summary>A script that woke is told it goes (OnDestroy), as in Unity.</summary>
+		private static void Destroying(Component c)
+		{
+			if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Messages.Send(mb, "OnDestroy");
 		}
 
 		/// <summary>The component class with that name, the engine's or the game's.</summary>

@@ -463,13 +463,15 @@ namespace UnityEngine.StandIn
 			case RPC:
 				if (!peer.welcomed) return;
 				RpcCall call = ReadRpc(r);
+				// The sender is the client the call came from, whatever the client wrote.
+				call.sender = new NetworkPlayer(peer.number, peer.port);
 				switch (call.mode)
 				{
 				case TO_ALL:
 				case TO_OTHERS:
 					// Relayed first, so that what the server sends while running it reaches the others after it.
 					foreach (Peer p in clients.ToArray())
-						if (p != peer && p.welcomed) Write(p, Prefixed(frame));
+						if (p != peer && p.welcomed) Send(p, call);
 					Invoke(call);
 					break;
 				case TO_SERVER:
@@ -480,7 +482,7 @@ namespace UnityEngine.StandIn
 					else
 					{
 						Peer to = clients.Find(p => p.welcomed && p.number == call.target);
-						if (to != null) Write(to, Prefixed(frame));
+						if (to != null) Send(to, call);
 					}
 					break;
 				}
