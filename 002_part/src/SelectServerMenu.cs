@@ -58,8 +58,8 @@ public class SelectServerMenu : IScreen {
 
     private bool sended;
 
-    // Evento que leva ao lobby depois de conectar; parado se o lobby recusar a conexao
-    private Timer lobbyTimer;
+    // Conectando: o lobby aparece quando ele aceitar a conexao (a senha eh conferida por ele)
+    private bool waitingLobby;
 
     // Estado da tela de selecao dos servidores
     private SelectServerStates state;
@@ -155,10 +155,8 @@ public class SelectServerMenu : IScreen {
     private void EventListener(System.Object p_sender, GlobalEvent p_evt) {
         switch (p_evt.name) {
             case "FAILED_TO_CONNECT_TO_LOBBY":
-                // O lobby recusou a conexao: a senha eh conferida por ele
-                if (lobbyTimer != null) {
-                    lobbyTimer.Stop();
-                }
+                // O lobby recusou a conexao
+                waitingLobby = false;
                 state = (NetworkConnectionError)p_evt.param == NetworkConnectionError.InvalidPassword ? SelectServerStates.INVALID_PASSWORD : SelectServerStates.CONNETION_ERROR;
             break;
         }
@@ -173,6 +171,11 @@ public class SelectServerMenu : IScreen {
     /// </summary>
     /// <param name="p_deltaTime">Delta time</param>
     public void RealUpdate (float p_deltaTime) {
+        if (waitingLobby && Network.isClient) {
+            waitingLobby = false;
+            EventManager.TimedEvent(0.5f, this, "LOBBY_MENU", "SCREEN");
+        }
+
         // Nao atualizar se estiver na tela de espera
         if (servers == null) {
             timeOut -= p_deltaTime;
@@ -565,7 +568,7 @@ public class SelectServerMenu : IScreen {
                 Config.desiredServer = hostData;
                 Config.LobbyPassword = roomPassword;
 
-                lobbyTimer = EventManager.TimedEvent(0.5f, this, "LOBBY_MENU", "SCREEN");
+                waitingLobby = true;
             } else {
                 state = SelectServerStates.CONNETION_ERROR;
             }
