@@ -99,20 +99,19 @@ namespace UnityEngine
 	{
 		private readonly double sentAt;
 		private readonly NetworkPlayer from;
-		private readonly bool received;
 
 		internal NetworkMessageInfo(double timestamp, NetworkPlayer sender)
 		{
 			sentAt = timestamp;
 			from = sender;
-			received = true;
 		}
 
 		/// <summary>The sender's Network.time when it sent.</summary>
 		public double timestamp { get { return sentAt; } }
 
-		/// <summary>The peer that sent it, as the server saw the connection it came on.</summary>
-		public NetworkPlayer sender { get { return received ? from : new NetworkPlayer(0, 0); } }
+		/// <summary>The peer that sent it, as the server saw the connection it came on; no peer at all
+		/// (an info the game made) is the server.</summary>
+		public NetworkPlayer sender { get { return from == default(NetworkPlayer) ? new NetworkPlayer(0, 0) : from; } }
 	}
 
 	/// <summary>The state an OnSerializeNetworkView writes on the owner and reads on the others.</summary>
