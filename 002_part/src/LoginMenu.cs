@@ -315,8 +315,6 @@ public class LoginMenu : IScreen
                                 state = LoginState.ALREADY_LOGGED;
                                 break;
                             case -4:
-                                state = LoginState.SERVER_ERROR;
-                                break;
                             default:
                                 state = LoginState.SERVER_ERROR;
                                 break;

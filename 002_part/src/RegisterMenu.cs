@@ -414,9 +414,6 @@ public class RegisterMenu : IScreen {
                             break;
                             
                             case -4 :
-                                state = RegisterState.SERVER_ERROR;
-                            break;
-
                             default :
                                 state = RegisterState.SERVER_ERROR;
                             break;
