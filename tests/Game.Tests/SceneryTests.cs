@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// J23: the scenery components of 001_part on the stand-in's frame loop.
+// J23: the scenery components (material scrollers, a rotator) on the stand-in's frame loop.
 public class SceneryTests
 {
 	[Fact]
