@@ -1,12 +1,13 @@
+using UnityEngine;
+
 [System.Serializable]
-public class LightMapAndMainTexScroller : UnityEngine.MonoBehaviour {
-    public float scrollSpeed;
-    public LightMapAndMainTexScroller() => scrollSpeed = 0.1f;
+public class LightMapAndMainTexScroller : MonoBehaviour {
+    public float scrollSpeed = 0.1f;
     public void Update() {
         // The light map moves 1/15 sideways and fully vertically, while the main texture moves
         // 1/20 and 1/2, so the two layers drift apart.
-        float offset = UnityEngine.Time.time * scrollSpeed;
-        ((UnityEngine.Component)this).renderer.material.SetTextureOffset("_LightMap", new UnityEngine.Vector2(offset / 15, offset / 1));
-        ((UnityEngine.Component)this).renderer.material.SetTextureOffset("_MainTex", new UnityEngine.Vector2(offset / 20, offset / 2));
+        float offset = Time.time * scrollSpeed;
+        renderer.material.SetTextureOffset("_LightMap", new Vector2(offset / 15, offset / 1));
+        renderer.material.SetTextureOffset("_MainTex", new Vector2(offset / 20, offset / 2));
     }
 }
