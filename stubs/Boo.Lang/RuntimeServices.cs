@@ -1,6 +1,6 @@
 // Stand-in for Boo's runtime services (Boo.Lang.Runtime.RuntimeServices), which code compiled
-// from Boo calls for late-bound arithmetic and array indexing. Only the three members the game
-// calls, working on boxed numbers and arrays.
+// from Boo calls for late-bound arithmetic. Only the two members the game calls, working on boxed
+// numbers.
 using System;
 
 namespace Boo.Lang.Runtime
@@ -38,12 +38,6 @@ namespace Boo.Lang.Runtime
 				return code == TypeCode.Single ? (object)(float)result : result;
 			}
 			throw new MissingMethodException(operatorName);
-		}
-
-		/// <summary>A negative index counts from the end of the array.</summary>
-		public static int NormalizeArrayIndex(Array array, int index)
-		{
-			return index < 0 ? index + array.Length : index;
 		}
 
 		public static float UnboxSingle(object value)
