@@ -83,14 +83,13 @@ public class Ball : IReplayable
 	/// </summary>
 	public Vector3 velocity {
 		get {
-			Vector3 d = start;
-			d.y = 0.0f;
-			Vector3 b = target;
-			b.y = 0.0f;
-			Vector3 d2 = b - d;
-			d2.Normalize();
-			float dy = this.dy;
-			return new Vector3(d2.x, dy, d2.z);
+			Vector3 planarStart = start;
+			planarStart.y = 0.0f;
+			Vector3 planarTarget = target;
+			planarTarget.y = 0.0f;
+			Vector3 direction = planarTarget - planarStart;
+			direction.Normalize();
+			return new Vector3(direction.x, this.dy, direction.z);
 		}
 	}
 	
@@ -108,20 +107,20 @@ public class Ball : IReplayable
 	public Vector4 TouchHeightToPlanePosition(float p_height) {
 		// Finds the curve parameter where the parabola reaches p_height; w is how much later than
 		// the current frame that is, scaled by power and never negative.
-		float num = Parabola.Inverse(p_height / this.max_height).y;
-		Vector4 b = Vector3.Lerp(this.start, this.target, num);
-		b.y = p_height;
-		b.w = Mathf.Max((num - this.frame) / 0.5f * this.power, 0f);
-		return b;
+		float curveRatio = Parabola.Inverse(p_height / this.max_height).y;
+		Vector4 point = Vector3.Lerp(this.start, this.target, curveRatio);
+		point.y = p_height;
+		point.w = Mathf.Max((curveRatio - this.frame) / 0.5f * this.power, 0f);
+		return point;
 	}
 
 	public Vector4 SpikeHeightToPlanePosition(float p_height) {
 		// Same as above on the spike arc, with height measured as the drop from start.y.
-		float num = Arc.Inverse((this.start.y - p_height) / this.start.y,this.spikeCurve);
-		Vector4 b = Vector3.Lerp(this.start, this.target, num);
-		b.y = p_height;
-		b.w = Mathf.Max((num - this.frame) / 0.5f * this.power, 0);
-		return b;
+		float curveRatio = Arc.Inverse((this.start.y - p_height) / this.start.y,this.spikeCurve);
+		Vector4 point = Vector3.Lerp(this.start, this.target, curveRatio);
+		point.y = p_height;
+		point.w = Mathf.Max((curveRatio - this.frame) / 0.5f * this.power, 0);
+		return point;
 	}
 	
 	public bool IsHitNet() {
@@ -153,9 +152,9 @@ public class Ball : IReplayable
 	void SetupHit() {
 		this.vector = this.target - this.start;
 		this.distance = Vector3.Distance(this.start, this.target);
-		Vector3 vector = this.vector;
-		vector.y = 0.0f;
-		this.distance_xz = vector.magnitude;
+		Vector3 planarVector = this.vector;
+		planarVector.y = 0.0f;
+		this.distance_xz = planarVector.magnitude;
 		this.frame = 0.0f;
 		this.ratio = 0.0f;
 		this.SetupBallSpin(this.target, 50f);
@@ -242,17 +241,17 @@ public class Ball : IReplayable
 		case BallState.IDLE:
 			break;
 		case BallState.TOUCH:{
-			Vector3 p_xz_displacement = this.vector * frame;
-			this.position = start + p_xz_displacement;
+			Vector3 displacement = this.vector * frame;
+			this.position = start + displacement;
 				// t is the share of the planar path covered; it is NaN when start and target share
 				// the same xz.
 				float t = Vector3.Distance(new Vector3(start.x, 0f, start.z), new Vector3(position.x, 0, position.z)) / Vector3.Distance(new Vector3(start.x, 0, start.z), new Vector3(target.x, 0, target.z));
 				this.ratio = t;
-				float derive_ratio = Parabola.Sample(t);
+				float heightRatio = Parabola.Sample(t);
 				this.dy = Parabola.Derive(t);
 				this.dy *= Mathf.Abs(target.y - start.y);
 				// Linear travel from start to target height plus a parabolic bump of max_height.
-				this.y = start.y + (target.y - start.y) * t * t + derive_ratio * max_height;
+				this.y = start.y + (target.y - start.y) * t * t + heightRatio * max_height;
 				// timeAdjust is added to one frame only, to catch up with network delay, and is
 				// cleared below.
 				this.frame += (Time.deltaTime + timeAdjust) * power * 0.7f;
@@ -262,13 +261,13 @@ public class Ball : IReplayable
 			break;
 		}
 		case BallState.SPIKE:{
-			Vector3 p_xz_displacement2 = this.vector * frame;
-			this.position = start + p_xz_displacement2;
-			ratio = Vector3.Project(this.position - this.start,p_xz_displacement2.normalized).magnitude / this.distance;
-			float derive_ratio2 = Arc.Sample(ratio,this.spikeCurve);
+			Vector3 displacement = this.vector * frame;
+			this.position = start + displacement;
+			ratio = Vector3.Project(this.position - this.start,displacement.normalized).magnitude / this.distance;
+			float heightRatio = Arc.Sample(ratio,this.spikeCurve);
 				dy = Arc.Derive(ratio, spikeCurve);
 				dy *=-Mathf.Abs(target.y - start.y);
-			this.y = start.y + (target.y - start.y) * derive_ratio2;
+			this.y = start.y + (target.y - start.y) * heightRatio;
 			this.frame += Time.deltaTime + timeAdjust;
 			this.timeAdjust = 0f;
 				this.transform.RotateAround(this.spin_axis, this.spin_speed * Time.deltaTime);
@@ -298,27 +297,27 @@ public class Ball : IReplayable
 			EventManager.Dispatch(this,"BALL_NETWORK_HIT_GROUND","GAME");
 			this.canHitGround = false;
 		}else if(this.IsHitNet()) {
-			Vector3 vector = this.vector;
+			Vector3 reflected = this.vector;
 			// Below the net tape the ball bounces back the way it came; above it the ball drops
 			// over the top.
 			if(this.y < Court.NET_HEIGHT - Court.NET_TOP_OFFSET){
-				vector.x =-vector.x;
+				reflected.x =-reflected.x;
 			}else{
-				vector.y =-Mathf.Abs(vector.y);
+				reflected.y =-Mathf.Abs(reflected.y);
 				this.y = Court.NET_HEIGHT + this.radius + 0.05f;
 			}
 			
 			// Pushes the ball just clear of the net so the same hit is not detected again next
 			// frame.
 			this.x = this.x < 0 ? -(this.radius + 0.05f) : this.radius + 0.05f;
-			this.netReflect = vector;
-			vector.y = 0f;
-			this.netReflectGround = vector;
-			Vector3 p_target = this.position + this.netReflect * 0.4f;
-			p_target.y = 0;
+			this.netReflect = reflected;
+			reflected.y = 0f;
+			this.netReflectGround = reflected;
+			Vector3 reboundTarget = this.position + this.netReflect * 0.4f;
+			reboundTarget.y = 0;
 			// The rebound becomes a short, low touch toward a point 0.4 of the reflected vector
 			// ahead.
-			this.Touch(p_target, 1,1.8f, 0f);
+			this.Touch(reboundTarget, 1,1.8f, 0f);
 		}
 	}
 	
@@ -327,23 +326,23 @@ public class Ball : IReplayable
 		if(Court.GetSide(p_target) == Court.GetSide(this.position)) {
 			return Court.NET_HEIGHT + this.radius;
 		}
-		Vector3 vector = p_target;
-		vector.y = 0.0f;
-		Vector3 vector2 = this.position;
-		vector2.y = 0.0f;
-		Vector3 d = vector - vector2;
+		Vector3 planarTarget = p_target;
+		planarTarget.y = 0.0f;
+		Vector3 planarBall = this.position;
+		planarBall.y = 0.0f;
+		Vector3 d = planarTarget - planarBall;
 		// Line through the ball and target in xz; its z at x = 0 is where the path crosses the
 		// net. Dividing by d.x fails when the path runs parallel to the net.
-		float num = d.z / d.x;
-		float num2 = vector2.z - num * vector2.x;
-		Vector3 vector3 = new Vector3(0f, 0f, num2);
-		float num3 = Vector3.Distance(vector2, vector3);
-		float num4 = Vector3.Distance(vector2, vector);
-		float p_ratio = num3 / num4;
-		float num5 = Parabola.Sample(p_ratio);
+		float slope = d.z / d.x;
+		float netZ = planarBall.z - slope * planarBall.x;
+		Vector3 netCrossing = new Vector3(0f, 0f, netZ);
+		float distanceToNet = Vector3.Distance(planarBall, netCrossing);
+		float distanceToTarget = Vector3.Distance(planarBall, planarTarget);
+		float crossingRatio = distanceToNet / distanceToTarget;
+		float heightRatioAtNet = Parabola.Sample(crossingRatio);
 		// The apex is scaled so the parabola clears the net plus p_offset and a ball diameter at
 		// the crossing ratio.
-		return (Court.NET_HEIGHT + p_offset + this.radius*2f) / num5;
+		return (Court.NET_HEIGHT + p_offset + this.radius*2f) / heightRatioAtNet;
 	}
 
 	public IClonable ReplayREC() {
