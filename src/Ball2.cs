@@ -139,14 +139,14 @@ public class Ball2 : IReplayable
 		this.power = p_power;
 		this.target = p_target;
 		this.timeAdjust = p_time_adjust;
-		float p_start_angle =(10*GRADRAD);
+		float baseAngle =(10*GRADRAD);
 		// Starts at 10 degrees and steps by 0.1 degree until the arc clears the net.
-		float touchAngle = Ball2.TouchAngle(this.start, this.target, p_start_angle, this.gravity_ratio * this.gravity * this.power, Court.NET_HEIGHT, this.radius,0.1f * GRADRAD);
+		float touchAngle = Ball2.TouchAngle(this.start, this.target, baseAngle, this.gravity_ratio * this.gravity * this.power, Court.NET_HEIGHT, this.radius,0.1f * GRADRAD);
 		float adjust = p_angle_offset * GRADRAD;
-		float _startAngle = touchAngle + adjust;
+		float launchAngle = touchAngle + adjust;
 		// Caps the launch angle; the constant is close to pi, so 80 means about 80 degrees.
-		_startAngle = Mathf.Min(_startAngle,p_adjust_limit * 3.141567f/180);
-		projectile = Projectile.Create(start,target,_startAngle,gravity_ratio * gravity * power,0f);
+		launchAngle = Mathf.Min(launchAngle,p_adjust_limit * 3.141567f/180);
+		projectile = Projectile.Create(start,target,launchAngle,gravity_ratio * gravity * power,0f);
 		
 		//CORREÇÂO
 		for(float t = 0f; t < projectile.flightTime; t += Time.fixedDeltaTime) {
@@ -245,10 +245,10 @@ public class Ball2 : IReplayable
 	}
 	
 	public static void ProjGizmo(Projectile p_proj, Color p_color) {
-		int p_precision = 400;
-		for(float i = 0; i <= p_precision;i++) {
-			float ratio1 = i/p_precision;
-			float ratio2 = (i+1)/p_precision;
+		int precision = 400;
+		for(float i = 0; i <= precision;i++) {
+			float ratio1 = i/precision;
+			float ratio2 = (i+1)/precision;
 			Vector3 a = p_proj.Sample(30f * ratio1);
 			Vector3 b = p_proj.Sample(30f * ratio2);
 			if(b.y <= 0) {
@@ -326,45 +326,39 @@ public class Ball2 : IReplayable
 	}
 	
 	public static float TouchAngle(Vector3 p_start, Vector3 p_target, float p_base_angle, float p_gravity, float p_net_height, float p_ball_radius, float p_adjust_step) {
-		Vector3 p_start2 = p_start;
-		Vector3 p_end = p_target;
-		float p_angle = p_base_angle;
-		float p_radius = p_ball_radius;
-		float p_height = p_net_height;
-		float p_step = p_adjust_step;
 		float angle;
-		Projectile proj =Projectile.Create(p_start2,p_end,p_angle,p_gravity, 0);
-		angle = p_angle;
+		Projectile proj =Projectile.Create(p_start,p_target,p_base_angle,p_gravity, 0);
+		angle = p_base_angle;
 		// Net clearance is checked only when start and end lie on opposite sides of x = 0.
-		bool teste = p_start2.x * p_end.x < 0;
-		Vector3 pointNet = new Vector3(0,0,p_start2.z - (p_end.z - p_start2.z) / (p_end.x - p_start2.x) * p_start2.x);
-		Vector3 p1 = p_start2;p1.y = 0;
-		Vector3 p2 = p_end;p2.y=0;
+		bool crossesNet = p_start.x * p_target.x < 0;
+		Vector3 pointNet = new Vector3(0,0,p_start.z - (p_target.z - p_start.z) / (p_target.x - p_start.x) * p_start.x);
+		Vector3 p1 = p_start;p1.y = 0;
+		Vector3 p2 = p_target;p2.y=0;
 		float n1 = Vector3.Distance(pointNet,p1);
 		float n2 = Vector3.Distance(pointNet,p2);
 		float yNetRange = proj.RangeToHeight(n1);
 		// Ends within 2 units of the net need a clearance of three radii rather than two.
-		bool second = (n1 < 2f || n2 < 2f);
-		float tAngleMinY= p_height + (!second?p_radius * 2f:p_radius * 3f);
-		bool _while = (yNetRange <= tAngleMinY && teste);
-		if(_while) {
+		bool nearNet = (n1 < 2f || n2 < 2f);
+		float tAngleMinY= p_net_height + (!nearNet?p_ball_radius * 2f:p_ball_radius * 3f);
+		bool needsHigherAngle = (yNetRange <= tAngleMinY && crossesNet);
+		if(needsHigherAngle) {
 			Projectile safe_proj;
-			float move = p_angle + p_step;
-			safe_proj = Projectile.Create(p_start2,p_end,move,p_gravity,0);
-			float min = p_step * 2f;
+			float triedAngle = p_base_angle + p_adjust_step;
+			safe_proj = Projectile.Create(p_start,p_target,triedAngle,p_gravity,0);
+			float angleOffset = p_adjust_step * 2f;
 			// Raises the angle from base plus two steps up to about 65 degrees; if nothing clears,
 			// the last angle tried is returned.
-			while(min <= 1.1344547f) {
-				move=p_angle + min; 
-				safe_proj = Projectile.Create(p_start2,p_end,move,p_gravity,0);
+			while(angleOffset <= 1.1344547f) {
+				triedAngle=p_base_angle + angleOffset; 
+				safe_proj = Projectile.Create(p_start,p_target,triedAngle,p_gravity,0);
 				yNetRange = safe_proj.RangeToHeight(n1);
-				tAngleMinY= p_height + (!second?p_radius * 2f:p_radius * 3f);
+				tAngleMinY= p_net_height + (!nearNet?p_ball_radius * 2f:p_ball_radius * 3f);
 				if(yNetRange > tAngleMinY){
 					break;
 				}
-				min += p_step;
+				angleOffset += p_adjust_step;
 			}
-			angle = move;
+			angle = triedAngle;
 		}
 		return angle;
 	}
