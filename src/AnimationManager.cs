@@ -89,9 +89,8 @@ public class AnimationManager<TKey>
 	
 	public void Register(TKey p_key, string p_anim, float p_speed, WrapMode p_wrapMode)
 	{
-		TKey aux_key   = p_key;
 		AnimationInfo animInfo = new AnimationInfo(p_anim);
-		Register(aux_key, animInfo, p_speed, p_wrapMode);
+		Register(p_key, animInfo, p_speed, p_wrapMode);
 	}
 	
 	public void Update()

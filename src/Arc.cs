@@ -22,10 +22,9 @@ static internal class Arc {
 	
 	public static Vector3 Sample( Vector3 p_ini,Vector3 p_end,float p_r,float p_exp ) {
 		
-		Vector3 val = new Vector3(p_ini.x + (p_end.x - p_ini.x) * p_r,
-								  p_ini.y + (p_end.y - p_ini.y) * Sample(p_r,p_exp),
-								  p_ini.z + (p_end.z - p_ini.z) * p_r);
-		return val;
+		return new Vector3(p_ini.x + (p_end.x - p_ini.x) * p_r,
+						   p_ini.y + (p_end.y - p_ini.y) * Sample(p_r,p_exp),
+						   p_ini.z + (p_end.z - p_ini.z) * p_r);
 		
 	}//END SAMPLE VECTOR3 METHOD.
 	
@@ -34,9 +33,7 @@ static internal class Arc {
 		float derivedh = Derive(p_r,p_exp);
 		Vector3 deriveo = p_end - p_ini;
 		
-		Vector3 val = new Vector3(deriveo.x,derivedh*deriveo.y,deriveo.z);
-		
-		return val;
+		return new Vector3(deriveo.x,derivedh*deriveo.y,deriveo.z);
 		
 	}//END DERIVE VECTOR3 METHOD
 }//END ARC STATIC CLASS

@@ -79,8 +79,6 @@ public class BugColor : MonoBehaviour {
 	        }
 		}
 
-		Color result = new Color(r ,g , b, 1);
-		
-		return result;
+		return new Color(r ,g , b, 1);
     }
 }

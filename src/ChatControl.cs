@@ -256,7 +256,6 @@ public class ChatControl : MonoBehaviour {
 	public static int IsValid(string chatMessage)
 	{
 		messagesSent++;
-		int isValid = 1;
-		return isValid;
+		return 1;
 	}
 }

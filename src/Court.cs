@@ -114,9 +114,7 @@ public partial class Court {
 	
 	public static Vector3 BestPosition(Vector3 p_occupied, Vector3 p_ref0, Vector3 p_ref1)
 	{		
-		Vector3 bestPos = BestPosition(p_occupied);
-		
-		return bestPos;
+		return BestPosition(p_occupied);
 	}
 	
 	//the best place to attack against players at p_p0 and p_p1: the cell of their side farthest
