@@ -122,7 +122,7 @@ public class Ball2 : IReplayable
 	}
 	
 	public bool IsHitGround() {
-		return (this.y <= this.radius) ? true : false;
+		return this.y <= this.radius;
 	}
 	
 	public void Snap(Transform p_target) {

@@ -14,6 +14,6 @@ public class BestSpikeAreaEffect : MonoBehaviour {
 	
 	void Update () {
 		//caso a bola esteja dentro do alcance do melhor ponto pra passar, liga o efeito, desliga se não está
-		particleEmitter.emit = (Game.ball.InsideBestSpikeArea())?true:false;
+		particleEmitter.emit = Game.ball.InsideBestSpikeArea();
 	}
 }
