@@ -167,11 +167,11 @@ public class ChatControl : MonoBehaviour {
     {
 		if (Network.isServer)
 		{
-			string p_senderName = "";
+			string l_senderName = "";
 			if (UsersControl.users.ContainsKey(p_userId) && ((UserData)UsersControl.users[p_userId]).netPlayer == p_info.sender)
 			{
 				UserData l_user = (UserData)UsersControl.users[p_userId];
-				p_senderName = l_user.userNick;
+				l_senderName = l_user.userNick;
 			} else {
 				if (Game.clients != null)
 				{
@@ -180,18 +180,18 @@ public class ChatControl : MonoBehaviour {
 					{
 						if (Game.clients[i].userId == p_userId && Game.clients[i].netPlayer == p_info.sender)
 						{
-							p_senderName = Game.clients[i].userNick;
+							l_senderName = Game.clients[i].userNick;
 							found = true;
 						}
 						
 					}
 					if (found == false)
-						p_senderName = "INVALID";
+						l_senderName = "INVALID";
 				} else 
-					p_senderName = "INVALID";
+					l_senderName = "INVALID";
 			}
 			
-			if (p_valid > 0 && p_senderName != "INVALID")
+			if (p_valid > 0 && l_senderName != "INVALID")
 				networkView.RPC("ClientMessage", RPCMode.All, p_userId, p_message);
 			
 			DataManager.ChatLog(p_userId, p_valid, p_message, null);
