@@ -383,21 +383,21 @@ public class CharacterSelect : MonoBehaviour, IScreen
                         {
                             cursorCurrentPosition[SelectionScreenManager.myPlayerSelect.currentCharacterSlot] = i;
 
-                            ChangeCharacterStruct _struct;
-                            _struct.motion = false;
-                            _struct.selection = i;
-                            _struct.slot = SelectionScreenManager.myPlayerSelect.currentCharacterSlot;
+                            ChangeCharacterStruct changeCharacter;
+                            changeCharacter.motion = false;
+                            changeCharacter.selection = i;
+                            changeCharacter.slot = SelectionScreenManager.myPlayerSelect.currentCharacterSlot;
 
-                            EventManager.Dispatch(null, "CHANGE_CHARACTER", _struct);
+                            EventManager.Dispatch(null, "CHANGE_CHARACTER", changeCharacter);
                         }
 
                         if (Input.GetMouseButtonDown(0))
                         {
-                            CanChangeCharacter _struct = new CanChangeCharacter();
-                            _struct.slot = SelectionScreenManager.myPlayerSelect.currentCharacterSlot;
-                            _struct.selection = i;
+                            CanChangeCharacter canChange = new CanChangeCharacter();
+                            canChange.slot = SelectionScreenManager.myPlayerSelect.currentCharacterSlot;
+                            canChange.selection = i;
 
-                            EventManager.Dispatch(this, "CAN_CHANGE_CHARACTER", _struct);
+                            EventManager.Dispatch(this, "CAN_CHANGE_CHARACTER", canChange);
                         }
                     }
                     break;
@@ -414,11 +414,11 @@ public class CharacterSelect : MonoBehaviour, IScreen
                     {
                         if (Input.GetMouseButtonDown(0))
                         {
-                            ChangeUniformHelper _struct = new ChangeUniformHelper();
-                            _struct.side = false;
-                            _struct.slot = i;
+                            ChangeUniformHelper changeUniform = new ChangeUniformHelper();
+                            changeUniform.side = false;
+                            changeUniform.slot = i;
 
-                            EventManager.Dispatch(this, "CHANGE_UNIFORM", _struct);
+                            EventManager.Dispatch(this, "CHANGE_UNIFORM", changeUniform);
                         }
                     }
                     break;
@@ -430,11 +430,11 @@ public class CharacterSelect : MonoBehaviour, IScreen
                     {
                         if (Input.GetMouseButtonDown(0))
                         {
-                            ChangeUniformHelper _struct = new ChangeUniformHelper();
-                            _struct.side = true;
-                            _struct.slot = i;
+                            ChangeUniformHelper changeUniform = new ChangeUniformHelper();
+                            changeUniform.side = true;
+                            changeUniform.slot = i;
 
-                            EventManager.Dispatch(this, "CHANGE_UNIFORM", _struct);
+                            EventManager.Dispatch(this, "CHANGE_UNIFORM", changeUniform);
                         }
                     }
                     break;
