@@ -5,7 +5,7 @@ using UnityEngine;
 public class AutoDestroy : MonoBehaviour {
 
 	//tipo do evento de timer completo
-	private const int TIMER_COMPLETE = 208;
+	private const int TIMER_COMPLETE = TimerEvent.COMPLETE;
 
 	void Start () {
 		Timer t = new Timer(3.0f);
