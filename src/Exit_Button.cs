@@ -44,40 +44,40 @@ public class Exit_Button : Button2D
             // Message choice: in "04_game" a single-player match still running asks to quit the
             // match, anything else asks to return to the menu. Outside it, web players ask about
             // the menu and other platforms about exiting.
-            string p_message = "";
+            string message = "";
             if(Application.loadedLevelName == "04_game"){
                 if(SelectionScreenManager.gameType == GameType.SINGLEPLAYER){
-                    if(Game.state == GameStates.END) p_message = AllTexts.GetText("areYouSureMenu");
-                    else p_message = AllTexts.GetText("areYouSureQuitMatch");
+                    if(Game.state == GameStates.END) message = AllTexts.GetText("areYouSureMenu");
+                    else message = AllTexts.GetText("areYouSureQuitMatch");
                 }else{
-                    p_message = AllTexts.GetText("areYouSureMenu");
+                    message = AllTexts.GetText("areYouSureMenu");
                 }
             }else{
                 switch(Application.platform)
                 {
                     case RuntimePlatform.OSXWebPlayer:
                     case RuntimePlatform.WindowsWebPlayer:
-                        p_message = AllTexts.GetText("areYouSureMenu");
+                        message = AllTexts.GetText("areYouSureMenu");
                         break;
                     default:
-                        p_message = AllTexts.GetText("areYouSureExit");
+                        message = AllTexts.GetText("areYouSureExit");
                     break;
                 }
             }
             Rect dialogArea = new Rect(0, 0, Screen.width, Screen.height);
             // Centres a 320 by 68 box on the screen, e.g. at 1280x720 its corner is at (480, 326).
-            Vector2 _DialogCenter = new Vector2(dialogArea.x + 0.5f * (dialogArea.width), dialogArea.y + 0.5f * (dialogArea.height));
-            Vector2 _DialogSize = new Vector2(320.0f, 68.0f);
-            Rect le_boxRect = new Rect(_DialogCenter.x - 0.5f * (_DialogSize.x), _DialogCenter.y - 0.5f * (_DialogSize.y), _DialogSize.x, _DialogSize.y);
+            Vector2 dialogCenter = new Vector2(dialogArea.x + 0.5f * (dialogArea.width), dialogArea.y + 0.5f * (dialogArea.height));
+            Vector2 dialogSize = new Vector2(320.0f, 68.0f);
+            Rect boxRect = new Rect(dialogCenter.x - 0.5f * (dialogSize.x), dialogCenter.y - 0.5f * (dialogSize.y), dialogSize.x, dialogSize.y);
             // The window is drawn 25 pixels taller upwards to leave room for the message above the
             // buttons.
-            GUI.Box(new Rect(le_boxRect.x, le_boxRect.y - 25, le_boxRect.width, le_boxRect.height + 25), "", GUI.skin.GetStyle("window"));
-            GUILayout.BeginArea(new Rect(le_boxRect.x + 10, le_boxRect.y - 20, le_boxRect.width - 20, le_boxRect.height-10));
+            GUI.Box(new Rect(boxRect.x, boxRect.y - 25, boxRect.width, boxRect.height + 25), "", GUI.skin.GetStyle("window"));
+            GUILayout.BeginArea(new Rect(boxRect.x + 10, boxRect.y - 20, boxRect.width - 20, boxRect.height-10));
             GUILayout.BeginVertical();
-            GUILayout.Label(p_message, GUI.skin.GetStyle("alertTexts"));
+            GUILayout.Label(message, GUI.skin.GetStyle("alertTexts"));
             GUILayout.EndVertical();
             GUILayout.EndArea();
-            if( GUI.Button(new Rect(le_boxRect.x+le_boxRect.width*.5f-100+0, le_boxRect.y + le_boxRect.height  - 30 , 85, 20),AllTexts.GetText("yes") ) ){
+            if( GUI.Button(new Rect(boxRect.x+boxRect.width*.5f-100+0, boxRect.y + boxRect.height  - 30 , 85, 20),AllTexts.GetText("yes") ) ){
                 clicked = false;
                     if(Application.loadedLevelName == "04_game"){
                         // Multiplayer matches reconnect to the lobby after returning to the menu.
@@ -125,7 +125,7 @@ public class Exit_Button : Button2D
                             }
                         }
                     }
-            }else if( GUI.Button(new Rect(le_boxRect.x+le_boxRect.width*.5f+15+0, le_boxRect.y + le_boxRect.height  - 30 , 85, 20),AllTexts.GetText("no") ) ){
+            }else if( GUI.Button(new Rect(boxRect.x+boxRect.width*.5f+15+0, boxRect.y + boxRect.height  - 30 , 85, 20),AllTexts.GetText("no") ) ){
                 // "No" only closes the dialog.
                 clicked = false;
             }
