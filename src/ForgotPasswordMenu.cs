@@ -100,9 +100,9 @@ public class ForgotPasswordMenu : IScreen
 	{
 		string dots = "";
 		// Whole seconds mod 5 grow the dots from none to four, then start again.
-		int state = (int)Time.time % 5;
+		int dotCount = (int)Time.time % 5;
 		
-		switch(state)
+		switch(dotCount)
 		{
 		case 0:
 			dots = "";
