@@ -68,14 +68,14 @@ public class FixedList : FixedArray
 		if (p_index >= count)
 			return null;
 		
-		object i = list[p_index];
+		object removed = list[p_index];
 		
 		for (int j = p_index + 1; j < count; j++)
 			list[j - 1] = list[j];
 		
 		count--;
 		
-		return i;
+		return removed;
 	}
 	
 	// ---
