@@ -97,13 +97,13 @@ public class HelpMenu : IScreen
     /// </summary>
     private List<TextItem> InitializeList(string p_xml)
     {
-        List<TextItem> temp = new List<TextItem>();
+        List<TextItem> items = new List<TextItem>();
         if((p_xml != null) && (p_xml != ""))
         {
             p_xml = Set3DText.ReplaceReturn(p_xml);
             XML helpXml = new XML(p_xml);
 
-            XML item = helpXml[new string(Config.LANGUAGE.ToString().ToLower().ToCharArray())]["item"];
+            XML item = helpXml[Config.LANGUAGE.ToString().ToLower()]["item"];
             for (int count = item.Count, i = 0; i < count; i++)
             {
                 TextItem element = new TextItem();
@@ -117,9 +117,9 @@ public class HelpMenu : IScreen
                 if (item[i]["link"] != null)
                 {
                     XML link = item[i]["link"];
-                    int count2 = link.Count;
-                    element.links = new LinkItem[count2];
-                    for (int j = 0; j < count2; j++)
+                    int linkCount = link.Count;
+                    element.links = new LinkItem[linkCount];
+                    for (int j = 0; j < linkCount; j++)
                     {
                         element.links[j] = new LinkItem();
                         element.links[j].address = link[j].Text;
@@ -129,11 +129,11 @@ public class HelpMenu : IScreen
                     }
                 }
 
-                temp.Add(element);
+                items.Add(element);
             }
         }
 
-        return temp;
+        return items;
     }
 
     private void DrawList(List<TextItem> p_list)
