@@ -89,7 +89,7 @@ public class FinalScreen : MonoBehaviour {
 		
 		// Assumes exactly four players and clients, slots 0 and 1 on team 0 and slots 2 and 3 on
 		// team 1.
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < Game.MAX_CLIENTS; i++)
 		{
 			players[i].SetText(Game.selectedPlayers[i].character.ToString().ToUpper());
 			nicks[i].SetText(Game.clients[i].userNick);			
@@ -109,7 +109,7 @@ public class FinalScreen : MonoBehaviour {
             playersWon[1].SetText(Game.charNames[Game.selectedPlayers[3].character]);
 		}
 		
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < Game.MAX_CLIENTS; i++)
 		{	
 			
 			string score = Game.clients[i].medals.ToString();
@@ -152,9 +152,9 @@ public class FinalScreen : MonoBehaviour {
 			
 			int medalsTotal = 0;
 			
-			for(int count = 0; count < 4; count++)
+			for(int i = 0; i < Game.MAX_CLIENTS; i++)
 			{	
-				medalsTotal += Game.clients[count].medals;
+				medalsTotal += Game.clients[i].medals;
 			}
 
 			// The winning pair comes first in SetPoints, followed by their points, the losing pair
@@ -186,7 +186,7 @@ public class FinalScreen : MonoBehaviour {
 		{						
 			if(Game.clients[2].userNick.ToLower() != "cpu" || Game.clients[3].userNick.ToLower() != "cpu")
 			{
-				score = (float)(Game.clients[2].medals + Game.clients[3].medals);
+				score = Game.clients[2].medals + Game.clients[3].medals;
 				score *= 0.02f;
 				score = Mathf.Clamp(score, baseScore, maxScore);
 			}
@@ -200,7 +200,7 @@ public class FinalScreen : MonoBehaviour {
 		{
 			if(Game.clients[0].userNick.ToLower() != "cpu" || Game.clients[1].userNick.ToLower() != "cpu")
 			{
-				score = (float)(Game.clients[0].medals + Game.clients[1].medals);
+				score = Game.clients[0].medals + Game.clients[1].medals;
 				score *= 0.02f;
 				score = Mathf.Clamp(score, baseScore, maxScore);			
 			}
