@@ -71,8 +71,8 @@ public class GameHUD : MonoBehaviour {
 		for(int i = 0; i < placar3dPlayers.Length; i++){
 			// Slot i of the materials pairs with Game.selectedPlayers[i]; the character enum value
 			// indexes placar3dTextures, so that array must follow the enum order.
-			placar3dPlayers[i].SetTexture("_MainTex", (Texture)placar3dTextures[(int) Game.selectedPlayers[i].character]);
-			versusScreen[i].SetTexture("_MainTex", (Texture)placar3dTextures[(int) Game.selectedPlayers[i].character]);
+			placar3dPlayers[i].SetTexture("_MainTex", placar3dTextures[(int) Game.selectedPlayers[i].character]);
+			versusScreen[i].SetTexture("_MainTex", placar3dTextures[(int) Game.selectedPlayers[i].character]);
 		}
 		
 		//mostra os botões de interface
@@ -210,8 +210,8 @@ public class GameHUD : MonoBehaviour {
 			Game.players[2].transform.eulerAngles = new Vector3(90, 0, 0);
 			Game.players[3].transform.eulerAngles = new Vector3(90.0f, 0.0f, 0.0f);
 			
-			endScreenCharImages[0].SetTexture("_MainTex", (Texture) placar3dTextures[(int) Game.selectedPlayers[0].character]);
-			endScreenCharImages[1].SetTexture("_MainTex", (Texture) placar3dTextures[(int) Game.selectedPlayers[1].character]);
+			endScreenCharImages[0].SetTexture("_MainTex", placar3dTextures[(int) Game.selectedPlayers[0].character]);
+			endScreenCharImages[1].SetTexture("_MainTex", placar3dTextures[(int) Game.selectedPlayers[1].character]);
 		}
 		else{
 			Game.players[2].transform.parent = endScreenCharPlaces[0];
@@ -224,8 +224,8 @@ public class GameHUD : MonoBehaviour {
 			Game.players[2].transform.eulerAngles = Vector3.zero;
 			Game.players[3].transform.eulerAngles = Vector3.zero;
 			
-			endScreenCharImages[0].SetTexture("_MainTex", (Texture) placar3dTextures[(int) Game.selectedPlayers[2].character]);
-			endScreenCharImages[1].SetTexture("_MainTex", (Texture) placar3dTextures[(int) Game.selectedPlayers[3].character]);
+			endScreenCharImages[0].SetTexture("_MainTex", placar3dTextures[(int) Game.selectedPlayers[2].character]);
+			endScreenCharImages[1].SetTexture("_MainTex", placar3dTextures[(int) Game.selectedPlayers[3].character]);
 		}
 		
 		// Once reparented, a zero local position puts each player exactly on its end screen place.
@@ -235,7 +235,7 @@ public class GameHUD : MonoBehaviour {
 		Game.players[3].transform.localPosition = Vector3.zero;
 		
 		//passa os modelos dos personagens para layer 10, caso da duplicação de câmera e evitar que os botões de interface apareçam nas imagens
-		for(int j = 0; j < 4; j++){
+		for(int j = 0; j < Game.MAX_CLIENTS; j++){
 			for (int i = 0; i < Game.players[j].model.transform.childCount; i++){
 				Game.players[j].model.transform.GetChild(i).gameObject.layer = 10;
 			}
