@@ -116,7 +116,7 @@ public partial class LobbyMenu : IScreen
 	
 	private void DrawDisconnectionAlert()
     {
-		Rect backgroundRect = new Rect(0f,0f,(float)Screen.width,(float)Screen.height);
+		Rect backgroundRect = new Rect(0f,0f,Screen.width,Screen.height);
 		Vector2 topCenter = new Vector2(backgroundRect.x + 0.5f * backgroundRect.width,backgroundRect.y+0.5f * backgroundRect.height);
 		Vector2 windowSize = new Vector2(320,68);
 		Rect windowRect = new Rect(topCenter.x - 0.5f*windowSize.x,topCenter.y - 0.5f*windowSize.y,windowSize.x,windowSize.y);
@@ -341,8 +341,8 @@ public partial class LobbyMenu : IScreen
 				safeFrameRect.width = 880;
 			
 			safeFrameRect.height = (int)(safeFrameRect.width/2);
-			safeFrameRect.x = (float)hCenter - safeFrameRect.width*0.5f;
-			safeFrameRect.y = (float)vCenter - (safeFrameRect.height*0.5f)+25;
+			safeFrameRect.x = hCenter - safeFrameRect.width*0.5f;
+			safeFrameRect.y = vCenter - (safeFrameRect.height*0.5f)+25;
 			
             DrawHeader();
             DrawChat();
@@ -582,7 +582,7 @@ public partial class LobbyMenu : IScreen
 				                room.ownerNP = Network.player;
 								room.password = roomPassword;
 								
-								room.players = new int[4];
+								room.players = new int[Game.MAX_CLIENTS];
 								
 								EventManager.Dispatch(this, "TRY_TO_CREATE_ROOM", "ROOM", room);
 							}else{
@@ -647,7 +647,7 @@ public partial class LobbyMenu : IScreen
             {
                 roomInvited = (RoomData)RoomControl.rooms[roomInvited.name];
 
-                if (roomInvited.connectedPlayers < 4)
+                if (roomInvited.connectedPlayers < Game.MAX_CLIENTS)
                 {
 					Config.ROOM_PASSWORD = roomInvited.password;
 					state = LobbyStates.IDLE;
@@ -1210,21 +1210,21 @@ public partial class LobbyMenu : IScreen
 		
 			roomScroll = GUI.BeginScrollView (new Rect(roomConteinerRect.x,roomConteinerRect.y+55,roomConteinerRect.width-5,roomConteinerRect.height - 90),roomScroll,new Rect(0,0,roomConteinerRect.width-25,maxPos),false,true);
 			
-			object[] sortedRoomsList = new object[RoomControl.rooms.Count];
+			object[] roomsList = new object[RoomControl.rooms.Count];
 			
-			RoomControl.rooms.Keys.CopyTo(sortedRoomsList,0);
+			RoomControl.rooms.Keys.CopyTo(roomsList,0);
 
 			roomPosY = 0f;
 
-			for(int i=0;i<sortedRoomsList.Length;i++)
+			for(int i=0;i<roomsList.Length;i++)
             {
 				Rect roomRect = new Rect(1f,roomPosY,roomConteinerRect.width-25,30);
 				Rect mousePosRect = new Rect(roomConteinerRect.x,UnityEngine.Screen.height - (roomConteinerRect.y+55+roomRect.height+roomPosY) + roomScroll.y ,roomRect.width,roomRect.height);
 				GUI.Label (roomRect,"",GUI.skin.GetStyle ("linhaConteudo"));
 				
-				if(RoomControl.rooms.ContainsKey (sortedRoomsList[i]))
+				if(RoomControl.rooms.ContainsKey (roomsList[i]))
                 {
-					RoomData room = (RoomData)RoomControl.rooms[sortedRoomsList[i]];
+					RoomData room = (RoomData)RoomControl.rooms[roomsList[i]];
 					
 					int roomPlayers = 0;
 					for(int j=0;j<room.maxUsers;j++)
@@ -1260,7 +1260,7 @@ public partial class LobbyMenu : IScreen
 					
 					float labelX = roomConteinerRect.width*0.70f + 10;
 					
-					for(int j=0;j<4;j++){
+					for(int j=0;j<Game.MAX_CLIENTS;j++){
 						
 						if(room.players[j] != 0){
 							Rect playersLabelRect = new Rect(labelX,roomPosY + 8,14,14);
@@ -1287,7 +1287,7 @@ public partial class LobbyMenu : IScreen
                                 {
                                     tempRoom = (RoomData)RoomControl.rooms[selectedRoom];
 
-                                    if (tempRoom.connectedPlayers < 4)
+                                    if (tempRoom.connectedPlayers < Game.MAX_CLIENTS)
                                     {										
                                         if (tempRoom.password != "" && tempRoom.password != null)
                                         {
@@ -1320,13 +1320,13 @@ public partial class LobbyMenu : IScreen
 				}
 			}
 			
-			sortedRoomsList = new object[RoomControl.runningRooms.Count];
+			roomsList = new object[RoomControl.runningRooms.Count];
 			
-			RoomControl.runningRooms.CopyTo(sortedRoomsList,0);
+			RoomControl.runningRooms.CopyTo(roomsList,0);
 
-			for(int i=0;i<sortedRoomsList.Length;i++)
+			for(int i=0;i<roomsList.Length;i++)
             {
-				DictionaryEntry temp = (DictionaryEntry)sortedRoomsList[i];
+				DictionaryEntry temp = (DictionaryEntry)roomsList[i];
 				
 				RoomData room = (RoomData)temp.Value;
 				
@@ -1351,7 +1351,7 @@ public partial class LobbyMenu : IScreen
 				
 				float labelX = roomConteinerRect.width*0.70f + 10;
 				
-				for(int j=0;j<4;j++)
+				for(int j=0;j<Game.MAX_CLIENTS;j++)
                 {
 					if(j < room.connectedPlayers)
                     {
@@ -1436,7 +1436,7 @@ public partial class LobbyMenu : IScreen
                 Rect rankingDiv = new Rect(roomConteinerRect.x + roomConteinerRect.width * 0.72f, roomConteinerRect.y + 30, 3, 20);
 				GUI.Label (rankingDiv,"",GUI.skin.GetStyle ("barraDivisao"));
 				
-				for(int i=0;i<4;i++)
+				for(int i=0;i<Game.MAX_CLIENTS;i++)
                 {
 					usersPosY = roomConteinerRect.y+52 + (i * 22);
 				
@@ -1447,32 +1447,32 @@ public partial class LobbyMenu : IScreen
                     {
 						if(UsersControl.users.ContainsKey (room.players[i]))
                         {
-							UserData congratUser = (UserData)UsersControl.users[room.players[i]];
+							UserData roomUser = (UserData)UsersControl.users[room.players[i]];
 							
 							Rect nickAreaRect = new Rect (roomConteinerRect.x+5,usersPosY,roomConteinerRect.width*0.28f-10,20);
 							GUILayout.BeginArea(nickAreaRect);
-							GUILayout.Label (congratUser.userNick,GUI.skin.GetStyle ("inRoomNames"));
+							GUILayout.Label (roomUser.userNick,GUI.skin.GetStyle ("inRoomNames"));
 							GUILayout.EndArea();
 							
-							if(congratUser.lastPing <= 0){
+							if(roomUser.lastPing <= 0){
 				                Rect pingRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 10,usersPosY,50,20);
 								GUI.Label(pingRect,"---");
-				            }else if(congratUser.lastPing < 40){
+				            }else if(roomUser.lastPing < 40){
 								Rect pingIconRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 10,usersPosY + 4,36,11);
 								GUI.Label(pingIconRect,"",GUI.skin.GetStyle ("conexaoExcelente"));
 								Rect pingRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 50,usersPosY,300,20);
 								GUI.Label(pingRect,AllTexts.GetText ("connectionExcellent"), GUI.skin.GetStyle ("connectionDescriptor"));
-				            }else if(congratUser.lastPing < 80){
+				            }else if(roomUser.lastPing < 80){
 								Rect pingIconRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 10,usersPosY + 4,36,11);
 								GUI.Label(pingIconRect,"",GUI.skin.GetStyle ("conexaoOtima"));
 				                Rect pingRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 50,usersPosY,300,20);
 								GUI.Label(pingRect,AllTexts.GetText ("connectionGreat"), GUI.skin.GetStyle ("connectionDescriptor"));
-				            }else if(congratUser.lastPing < 120){
+				            }else if(roomUser.lastPing < 120){
 								Rect pingIconRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 10,usersPosY + 4,36,11);
 								GUI.Label(pingIconRect,"",GUI.skin.GetStyle ("conexaoBoa"));
 				                Rect pingRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 50,usersPosY,300,20);
 								GUI.Label(pingRect,AllTexts.GetText ("connectionGood"), GUI.skin.GetStyle ("connectionDescriptor"));
-				            }else if(congratUser.lastPing < 160){
+				            }else if(roomUser.lastPing < 160){
 								Rect pingIconRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 10,usersPosY + 4,36,11);
 								GUI.Label(pingIconRect,"",GUI.skin.GetStyle ("conexaoRegular"));
 				                Rect pingRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.28f + 50,usersPosY,300,20);
@@ -1488,21 +1488,21 @@ public partial class LobbyMenu : IScreen
 							Rect rankingRect = new Rect(roomConteinerRect.x+roomConteinerRect.width*0.53f,usersPosY,roomConteinerRect.width*0.19f,20);
 							GUILayout.BeginArea(rankingRect);
 							string ranking = "";
-							if(congratUser.userId > 0)
-								ranking = congratUser.rankingPosition.ToString()+"º";
+							if(roomUser.userId > 0)
+								ranking = roomUser.rankingPosition.ToString()+"º";
 							else
 								ranking = "---";
 							
 							GUILayout.Label (ranking,GUI.skin.GetStyle ("rankingText"));
 							GUILayout.EndArea();
 							
-							if(Network.player == room.ownerNP && congratUser.userId != Game.user.userId){
+							if(Network.player == room.ownerNP && roomUser.userId != Game.user.userId){
 
                                 Rect kickButtonRect = new Rect(roomConteinerRect.x + roomConteinerRect.width * 0.84f - 42.5f, usersPosY, 85, 20);
 		                        if(GUI.Button (kickButtonRect, AllTexts.GetText ("delete")))
                                 {
 									RegRoomData kickRegData = new RegRoomData();
-									kickRegData.leavingUserId = congratUser.userId;
+									kickRegData.leavingUserId = roomUser.userId;
 									kickRegData.room = room;
 									EventManager.Dispatch(this,"KICK_PLAYER", "ROOM", kickRegData);
 		                        }
@@ -1590,7 +1590,7 @@ public partial class LobbyMenu : IScreen
                         {
 							tempRoom = (RoomData)RoomControl.rooms[selectedRoom];
 
-							if(tempRoom.connectedPlayers < 4)
+							if(tempRoom.connectedPlayers < Game.MAX_CLIENTS)
                             {
 								if(tempRoom.password != "" && tempRoom.password != null)
                                 {
