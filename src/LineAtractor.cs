@@ -18,14 +18,12 @@ public class LineAtractor : Atractor, IAtractor
 		{
 			if (targets[i].target != null)
 			{
-				// The local named force shadows the force property; this.force below still reads
-				// the property.
-				float force = Influence(targets[i].target);
+				float influence = Influence(targets[i].target);
 				
-				if (force > 0 && active)
+				if (influence > 0 && active)
 				{
-					targets[i].newPosition += this.force * force;
-					targets[i].newRotation += this.rotation * force;
+					targets[i].newPosition += this.force * influence;
+					targets[i].newRotation += this.rotation * influence;
 					
 					// Only targets under positive influence take this attractor's smoothing
 					// factor.
@@ -37,21 +35,21 @@ public class LineAtractor : Atractor, IAtractor
 	
 	public float	Influence(Transform p_target)
 	{
-		Vector3 _V = p_target.position - transform.position;
-		Vector3 _T = transform.TransformDirection(Vector3.right);
+		Vector3 toTarget = p_target.position - transform.position;
+		Vector3 lineDirection = transform.TransformDirection(Vector3.right);
 		
-		float _D = Vector3.Dot(_V, _T);
-		// _P is the foot of the perpendicular from the target onto the line, so the distance below
-		// is measured at right angles to the line.
-		Vector3 _P = transform.position + _D * _T;
+		float alongLine = Vector3.Dot(toTarget, lineDirection);
+		// closestPoint is the foot of the perpendicular from the target onto the line, so the
+		// distance below is measured at right angles to the line.
+		Vector3 closestPoint = transform.position + alongLine * lineDirection;
 		
 		// A limit of 0 means the line is unbounded; otherwise targets beyond ±limit along local x
 		// get -1, which Update ignores.
 		if (limit == 0)
-			return 1 - Vector3.Distance(_P, p_target.position) * iRange;
+			return 1 - Vector3.Distance(closestPoint, p_target.position) * iRange;
 		else
 		if (Mathf.Abs(transform.InverseTransformPoint(p_target.position).x) < limit)
-			return 1 - Vector3.Distance(_P, p_target.position) * iRange;
+			return 1 - Vector3.Distance(closestPoint, p_target.position) * iRange;
 		
 		return -1;
 	}
