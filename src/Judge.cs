@@ -37,11 +37,11 @@ public partial class Judge : MonoBehaviour
 			}
 		break;
 		case "PLAYER_TOUCHED":
-			int p_playerId = (int)ev.param;
+			int playerId = (int)ev.param;
 			if(Network.isClient)
-				nv.RPC("UpdateTeamTouch", RPCMode.Server, new object[] { Game.players[p_playerId].team, p_playerId});
+				nv.RPC("UpdateTeamTouch", RPCMode.Server, new object[] { Game.players[playerId].team, playerId});
 			else
-				UpdateTeamTouch(Game.players[p_playerId].team, p_playerId);
+				UpdateTeamTouch(Game.players[playerId].team, playerId);
 			break;
 		case "CHANGE_STATE":
 			if(Network.isClient)
@@ -263,7 +263,7 @@ public partial class Judge : MonoBehaviour
 			}
 		}
 		
-		score[(int)p_team]++;
+		score[p_team]++;
 		lastTeamScored = p_team;
 		
 		EventManager.Dispatch(this, "SCORE", "GAME", p_team);
