@@ -79,7 +79,7 @@ public class LoginMenu : IScreen
         switch (state)
         {
             case LoginState.WAITING_USER: DrawMainScreen(); break;
-            case LoginState.CONNECTING_SERVER: DrawConnectinServerScreen(); break;
+            case LoginState.CONNECTING_SERVER: DrawConnectingServerScreen(); break;
             case LoginState.SERVER_ERROR: DrawServerErrorScreen(); break;
             case LoginState.LOGGED: DrawLoggedScreen(); break;
             case LoginState.ALREADY_LOGGED: DrawAlreadyLoggedScreen(); break;
@@ -183,11 +183,11 @@ public class LoginMenu : IScreen
 
     }
 
-    private void DrawConnectinServerScreen()
+    private void DrawConnectingServerScreen()
     {
         string connectingString = "";
-        int val = (int)(Time.time) % 5;
-        switch (val)
+        int dotCount = (int)(Time.time) % 5;
+        switch (dotCount)
         {
             case 0: connectingString = ""; break;
             case 1: connectingString = "."; break;
@@ -259,8 +259,8 @@ public class LoginMenu : IScreen
                 {
                     if (xml.GetElementsByTagName("status")[0] != null)
                     {
-                        int val = int.Parse(xml.GetElementsByTagName("status")[0].InnerText);
-                        switch (val)
+                        int status = int.Parse(xml.GetElementsByTagName("status")[0].InnerText);
+                        switch (status)
                         {
                             case 0: //Valid
                                 state = LoginState.LOGGED;
