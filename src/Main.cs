@@ -129,7 +129,7 @@ public class Main : MonoBehaviour {
 		
 		XmlDocument doc = new XmlDocument();
 		if(con.error == null || con.error == ""){
-			bool loadedOk = false;
+			bool loadFailed = false;
 			try{
 				doc.LoadXml(con.data);
 				MasterServer.ipAddress = doc.GetElementsByTagName("ServerIP")[0].InnerText;
@@ -151,12 +151,12 @@ public class Main : MonoBehaviour {
 				
 			}catch(System.Exception e){
 				WebDebugger.Log("Error while loading XML file: "+e);
-				loadedOk = true;
+				loadFailed = true;
 			}finally{
 				
 			}
 			
-			if(loadedOk){
+			if(loadFailed){
 				doc.LoadXml(backupXML);
 				MasterServer.ipAddress = doc.GetElementsByTagName("ServerIP")[0].InnerText;
 				MasterServer.port = int.Parse(doc.GetElementsByTagName("MasterServerPort")[0].InnerText);
