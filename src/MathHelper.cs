@@ -15,8 +15,7 @@ public class MathHelper {
 
     public static Vector3 Get2DPosition(Vector3 v)
     {
-        Vector3 u = new Vector3(v.x, 0, v.z);
-        return u;
+        return new Vector3(v.x, 0, v.z);
     }
 
     /// <summary>
@@ -24,8 +23,7 @@ public class MathHelper {
     /// </summary>
     public static Vector3 VectorAbs(Vector3 v)
     {
-        Vector3 u = new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
-        return u;
+        return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
     }
     #endregion
 }
