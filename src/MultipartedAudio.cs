@@ -65,11 +65,11 @@ public class MultipartedAudio : MonoBehaviour
 			float timeLeft = (audioSource.clip.length - audioSource.time);
 			if(timeLeft <= 0.05f){
 				if(random){
-					int temp = Random.Range(0, parts.Length);
-					while(parts.Length > 1 && (temp == currentPart || alreadyPlayed[temp])){
-						temp = Random.Range(0, parts.Length);
+					int nextPart = Random.Range(0, parts.Length);
+					while(parts.Length > 1 && (nextPart == currentPart || alreadyPlayed[nextPart])){
+						nextPart = Random.Range(0, parts.Length);
 					}
-					currentPart = temp;
+					currentPart = nextPart;
 					alreadyPlayed[currentPart] = true;
 					loopCount ++;
 					
