@@ -102,9 +102,9 @@ public class NickDisplay : MonoBehaviour {
 	void ShowNick() {
 		guiColor = GUI.color;
 		guiColor.a = 0.0f;
-		Color backupColor = guiColor;
-		backupColor.a = 1.0f;
-		Tween.Add(this,"guiColor",backupColor,1.0f,Transition.Linear);
+		Color opaqueColor = guiColor;
+		opaqueColor.a = 1.0f;
+		Tween.Add(this,"guiColor",opaqueColor,1.0f,Transition.Linear);
 		Tween.Add(this,"guiColor",guiColor,1.0f,3.0f,Transition.Linear);
 		Timer.TimedFunction(4.0f,this,"DisableText");
 		material.color = Color.white;
