@@ -49,7 +49,7 @@ public class NewsScreen : IScreen {
         // The box starts 30 px right of 55% of the screen width and is 300 px tall, centred
         // vertically around 55% of the screen height. On an 800x600 screen it is Rect(470, 180,
         // 300, 300).
-        Rect newsBackground = new Rect(0.55f*(float)Screen.width + 30,(float)Screen.height*0.55f - 150, 0.45f*(float)Screen.width - 60,300);
+        Rect newsBackground = new Rect(0.55f*Screen.width + 30,Screen.height*0.55f - 150, 0.45f*Screen.width - 60,300);
 
         GUI.Box(newsBackground,"",GUI.skin.GetStyle("window"));
 
@@ -133,15 +133,15 @@ public class NewsScreen : IScreen {
 
                     if(itemNews[i]["category"].Text == Config.LANGUAGE.ToString().ToLower()) {
 
-                        NewsItem n = new NewsItem();
+                        NewsItem item = new NewsItem();
 
-                        n.title = RemoveHtmlTags(itemNews[i]["title"].Text, false);
+                        item.title = RemoveHtmlTags(itemNews[i]["title"].Text, false);
                         // Only the body text gets paragraph indentation. The title and date are
                         // stripped without it.
-                        n.text = RemoveHtmlTags(itemNews[i]["content:encoded"].Text, true);
-                        n.date = GetDate(RemoveHtmlTags(itemNews[i]["pubDate"].Text, false));
+                        item.text = RemoveHtmlTags(itemNews[i]["content:encoded"].Text, true);
+                        item.date = GetDate(RemoveHtmlTags(itemNews[i]["pubDate"].Text, false));
 
-                        news.Add(n);
+                        news.Add(item);
                     }
                 }
 
@@ -256,18 +256,16 @@ public class NewsScreen : IScreen {
     /// quotes, then drops everything between '&lt;' and '&gt;'. The replacements must run before
     /// stripping, or those tags would simply vanish.
     /// </summary>
-    public static string RemoveHtmlTags(string p_text,bool addSpaces)
+    public static string RemoveHtmlTags(string p_text,bool p_addSpaces)
     {
-        string copy = "";
-
-        copy = p_text;
+        string copy = p_text;
 
         copy = copy.Replace("<br />","\n");
         copy = copy.Replace("</p>","\n");
         copy = copy.Replace("&#8220;","\"");
         copy = copy.Replace("&#8221;","\"");
 
-        if(addSpaces) {
+        if(p_addSpaces) {
             // Each paragraph is indented with four spaces. An indent directly followed by '-' is
             // removed so that list-like lines stay flush.
             copy = copy.Replace("<p>","    ");
