@@ -212,7 +212,7 @@ public class RoomControl : MonoBehaviour {
 			if(Network.isClient)
 			{
 				string _roomName;
-				_roomName = (string)p_evt.param.ToString();
+				_roomName = p_evt.param.ToString();
 				nv.RPC("DestroyRoom",RPCMode.All, _roomName,Network.player);
 			}
 			else if(Network.isServer)
@@ -225,7 +225,7 @@ public class RoomControl : MonoBehaviour {
 			break;
 		case "JOIN_ROOM":
 			string _roomName2;
-			_roomName2 = (string)p_evt.param.ToString();
+			_roomName2 = p_evt.param.ToString();
 			
 			nv.RPC("JoinRoom", RPCMode.All, Game.client.userId, _roomName2, Network.player);
 			break;
@@ -237,7 +237,7 @@ public class RoomControl : MonoBehaviour {
 		case "LEAVE_ROOM":
 			if(Network.isClient)
 			{
-				string _roomName3 = (string)p_evt.param.ToString();
+				string _roomName3 = p_evt.param.ToString();
 				nv.RPC("LeaveRoom", RPCMode.All, Game.client.userId, _roomName3, Network.player);
 			}
 			else if(Network.isServer)
@@ -256,7 +256,7 @@ public class RoomControl : MonoBehaviour {
 			break;
 		case "START_ROOM":
 			string _roomName4;
-			_roomName4 = (string)p_evt.param.ToString();
+			_roomName4 = p_evt.param.ToString();
 			Config.ROOM_NAME = _roomName4;
 			
 			if(rooms.ContainsKey(Config.ROOM_NAME))
@@ -531,7 +531,7 @@ public class RoomControl : MonoBehaviour {
 		if(UsersControl.users != null && Game.client != null && p_userToInvite == Game.client.userId)
 		{
 			UserData _ud2;
-			_ud2 = (UserData)UsersControl.users[(int)p_userToInvite];
+			_ud2 = (UserData)UsersControl.users[p_userToInvite];
 			if(!_ud2.inRoom && !_ud2.controlRoom && rooms.ContainsKey(p_roomName))
 			{
 				RoomData _room = (RoomData)rooms[p_roomName];
