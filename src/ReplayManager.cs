@@ -130,16 +130,16 @@ public class ReplayManager
 				// Playback ends at the recorded length.
 				if( playTime >= recordTime ) {  playTime = recordTime; state = ReplayState.PLAY_END; }
 				
-				float duration;
+				float ratio;
 				// Normalised 0..1 position; under one recorded frame it stays 0.
-				duration = (recordTime > secondPerRecordFrame ) ? playTime / recordTime : 0.0f;
+				ratio = (recordTime > secondPerRecordFrame ) ? playTime / recordTime : 0.0f;
 				
 				// Returns when nothing is recorded.
 				if( recordCount <= 0 ) return;		
 				for( int i = 0 ; i < replayList.Count; i++ )
 				{
 					Record current_node = ( Record ) replayList[ i ];
-					current_node.Play( duration );
+					current_node.Play( ratio );
 				}
 
 				
