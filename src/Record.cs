@@ -47,9 +47,9 @@ public class Record
 	{
 		// The state is cloned so later changes to the node do not alter frames already on the
 		// tape.
-		object compliant = node.ReplayREC().Clone();
+		object frame = node.ReplayREC().Clone();
 		
-		tape.Add(compliant);
+		tape.Add(frame);
 		
 		// Drops the oldest frame once the tape is full, so at most capacity minus one frames stay
 		// recorded.
