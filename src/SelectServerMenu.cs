@@ -382,7 +382,7 @@ public class SelectServerMenu : IScreen {
 
                         auxPos = i * 22f;
                         Rect lineBox = new Rect(1, auxPos, mainWindow.width - 25, 20f);
-                        Rect test = new Rect(mainWindow.x, Screen.height - (mainWindow.y + 55f + lineBox.height + auxPos) + scrollPosition.y, lineBox.width,  lineBox.height); 
+                        Rect lineScreenRect = new Rect(mainWindow.x, Screen.height - (mainWindow.y + 55f + lineBox.height + auxPos) + scrollPosition.y, lineBox.width,  lineBox.height); 
 
                         GUI.Label(lineBox, "", GUI.skin.GetStyle("linhaConteudo"));
 
@@ -398,7 +398,7 @@ public class SelectServerMenu : IScreen {
                         if (selectedServerName == hostData.gameName) {
                             GUI.Label(lineBox, "", GUI.skin.GetStyle("conteudoSelecionado"));
 
-                            if(test.Contains(Input.mousePosition) && Event.current.type == EventType.MouseUp && Event.current.button == 0) {
+                            if(lineScreenRect.Contains(Input.mousePosition) && Event.current.type == EventType.MouseUp && Event.current.button == 0) {
                                 if (Time.time - lastClick < doubleClickDelay) {
                                     if (desiredServer != null) {
                                         
@@ -418,7 +418,7 @@ public class SelectServerMenu : IScreen {
                                 }
                             }
                         } else {
-                            if (test.Contains(Input.mousePosition)) {
+                            if (lineScreenRect.Contains(Input.mousePosition)) {
                                 //Desenhando o background do item
                                 GUI.Label(lineBox, "", GUI.skin.GetStyle("conteudoOver"));
 
@@ -492,8 +492,8 @@ public class SelectServerMenu : IScreen {
                     points2 += ".";
                 }
 
-                Rect okButton3 = new Rect(mainWindow.x + 10, mainWindow.y + 55, mainWindow.width - 5, mainWindow.height - 90);
-                GUI.Label(okButton3, AllTexts.GetText("connecting") + points2);
+                Rect connectingText = new Rect(mainWindow.x + 10, mainWindow.y + 55, mainWindow.width - 5, mainWindow.height - 90);
+                GUI.Label(connectingText, AllTexts.GetText("connecting") + points2);
             break;
 
             // Erro enquanto conectando
