@@ -79,7 +79,7 @@ public class PathGizmo : MonoBehaviour
 		float step     = p_adjust_step;
 		
 		
-		float a = b_angle;
+		float angle = b_angle;
 		Projectile curr_proj = Projectile.Create (
               	start,      					// INI
               	target, 						// END
@@ -87,7 +87,7 @@ public class PathGizmo : MonoBehaviour
 			  	p_gravity,						// GRAVITY
 		  	  	0.0f);		
 		
-		a = b_angle;
+		angle = b_angle;
 		Projectile test_proj;
 		
 		
@@ -144,9 +144,9 @@ public class PathGizmo : MonoBehaviour
 					break;
 				ang_step += step;
 			}
-			a = ang;
+			angle = ang;
 		}
-		return a;
+		return angle;
 	}
 	
 	
@@ -164,9 +164,9 @@ public class PathGizmo : MonoBehaviour
 		// The net's y scale is taken as its height. Centring it at half that height makes a
 		// unit-height mesh stand on y 0.
 		net_height = net.transform.localScale.y;
-		Vector3 v3 = net.transform.position;
-		v3.y = net_height * 0.5f;
-		net.transform.position = v3;
+		Vector3 net_position = net.transform.position;
+		net_position.y = net_height * 0.5f;
+		net.transform.position = net_position;
 		
 		Vector3 start  = !inverted ? end.transform.position : ini.transform.position;
 		Vector3 target = !inverted ? ini.transform.position : end.transform.position;
