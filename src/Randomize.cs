@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class Randomize {
-	private float randomziedValue;
+	private float randomizedValue;
 	private bool loopRandom;
 	public Randomize()
 	{
@@ -12,10 +12,10 @@ public class Randomize {
 	{
 		if(!loopRandom)
 		{
-			randomziedValue = UnityEngine.Random.Range(0.0f, 1.0f);
+			randomizedValue = UnityEngine.Random.Range(0.0f, 1.0f);
 			loopRandom = true;
 		}
-		return randomziedValue;
+		return randomizedValue;
 	}
 	
 	public float Random()
