@@ -195,9 +195,8 @@ public class Projectile
 		Vector3 p_start, Vector3 p_ini_velocity,
 		float p_gravity, float p_time)
 	{
-		Vector3 val = p_start;
-		start = val;
-		position = val;
+		start = p_start;
+		position = p_start;
 		v0 = p_ini_velocity;
 		
 		gravity = p_gravity;
