@@ -107,18 +107,18 @@ public class RoomControl : MonoBehaviour {
 		{
 			GetRunningRooms();
 			
-			object[] _roms = new object[usedRoomNames.Count];
-			usedRoomNames.CopyTo(_roms, 0);
-			foreach (DictionaryEntry _pair in _roms)
+			object[] _usedRooms = new object[usedRoomNames.Count];
+			usedRoomNames.CopyTo(_usedRooms, 0);
+			foreach (DictionaryEntry _pair in _usedRooms)
 			{
-				AuxRoom _au = (AuxRoom)_pair.Value;
+				AuxRoom _usedRoom = (AuxRoom)_pair.Value;
 				
-				if(runningRooms != null && runningRooms.ContainsKey(_au.roomName))
-					_au.maxTime = 120f;
+				if(runningRooms != null && runningRooms.ContainsKey(_usedRoom.roomName))
+					_usedRoom.maxTime = 120f;
 				
-				_au.maxTime -= Time.deltaTime;
-				if(_au.maxTime <= 0)
-					usedRoomNames.Remove(_au.roomName);
+				_usedRoom.maxTime -= Time.deltaTime;
+				if(_usedRoom.maxTime <= 0)
+					usedRoomNames.Remove(_usedRoom.roomName);
 			}
 		}
 	}
