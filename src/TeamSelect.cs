@@ -169,7 +169,7 @@ public class TeamSelect : MonoBehaviour, IScreen
             }
             else
             {
-                SelectionScreenManager.playersSelect[i].myGamePad.numberGamePad = (int)(SelectionScreenManager.numberHumanPlayers + nGamePadBot);
+                SelectionScreenManager.playersSelect[i].myGamePad.numberGamePad = SelectionScreenManager.numberHumanPlayers + nGamePadBot;
                 nGamePadBot++;
             }
         }
@@ -317,22 +317,22 @@ public class TeamSelect : MonoBehaviour, IScreen
     /// </summary>
     public void AtualizaOK()
     {
-        int normal = 0;
-        int mudado = 0;
+        int leftHumans = 0;
+        int rightHumans = 0;
 
-        for (int i = 0; i < (int)SelectionScreenManager.numberHumanPlayers; i++)
+        for (int i = 0; i < SelectionScreenManager.numberHumanPlayers; i++)
         {
             if (gamePads[i].isLeftSide)
             {
-                normal++;
+                leftHumans++;
             }
             else
             {
-                mudado++;
+                rightHumans++;
             }
         }
 
-        if (normal > 2 || mudado > 2)
+        if (leftHumans > 2 || rightHumans > 2)
         {
             SelectionScreenManager.buttonOk.Rotate(false);
         }
@@ -349,10 +349,10 @@ public class TeamSelect : MonoBehaviour, IScreen
     /// </summary>
     void ChooseSlotsToPlayers()
     {
-        int teamNormal = 0;
-        int teamMudado = 0;
+        int leftHumans = 0;
+        int rightHumans = 0;
 
-        bool[] esquerda = new bool[4];
+        bool[] slotTaken = new bool[4];
         // A false entry marks a non-human player, and each one claims one free slot.
         bool[] temHumano = { true, true, true, true };
 
@@ -369,35 +369,35 @@ public class TeamSelect : MonoBehaviour, IScreen
             {
                 if (SelectionScreenManager.playersSelect[i].myGamePad.isLeftSide)
                 {
-                    SelectionScreenManager.characterSlots[0 + teamNormal].myPlayerSelect = SelectionScreenManager.playersSelect[i];
-                    SelectionScreenManager.characterSlots[0 + teamNormal].choosedPlayerSelect = SelectionScreenManager.playersSelect[i];
-                    SelectionScreenManager.characterSlots[0 + teamNormal].nameUsuario.text = SelectionScreenManager.characterSlots[0 + teamNormal].myPlayerSelect.name;
-                    SelectionScreenManager.characterSlots[0 + teamNormal].sombraNameUsuario.text = SelectionScreenManager.characterSlots[0 + teamNormal].myPlayerSelect.name;
+                    SelectionScreenManager.characterSlots[0 + leftHumans].myPlayerSelect = SelectionScreenManager.playersSelect[i];
+                    SelectionScreenManager.characterSlots[0 + leftHumans].choosedPlayerSelect = SelectionScreenManager.playersSelect[i];
+                    SelectionScreenManager.characterSlots[0 + leftHumans].nameUsuario.text = SelectionScreenManager.characterSlots[0 + leftHumans].myPlayerSelect.name;
+                    SelectionScreenManager.characterSlots[0 + leftHumans].sombraNameUsuario.text = SelectionScreenManager.characterSlots[0 + leftHumans].myPlayerSelect.name;
                     if (SelectionScreenManager.playersSelect[i].ID == SelectionScreenManager.myPlayerSelect.ID)
                     {
                         // The local player's main and current slot become its own slot index.
-                        SelectionScreenManager.myPlayerSelect.mainCharacterSlot = 0 + teamNormal;
-                        SelectionScreenManager.myPlayerSelect.currentCharacterSlot = 0 + teamNormal;
+                        SelectionScreenManager.myPlayerSelect.mainCharacterSlot = 0 + leftHumans;
+                        SelectionScreenManager.myPlayerSelect.currentCharacterSlot = 0 + leftHumans;
                     }
 
-                    esquerda[0 + teamNormal] = true;
-                    teamNormal++;
+                    slotTaken[0 + leftHumans] = true;
+                    leftHumans++;
                 }
                 else
                 {
-                    SelectionScreenManager.characterSlots[2 + teamMudado].myPlayerSelect = SelectionScreenManager.playersSelect[i];
-                    SelectionScreenManager.characterSlots[2 + teamMudado].choosedPlayerSelect = SelectionScreenManager.playersSelect[i];
-                    SelectionScreenManager.characterSlots[2 + teamMudado].nameUsuario.text = SelectionScreenManager.characterSlots[2 + teamMudado].myPlayerSelect.name;
-                    SelectionScreenManager.characterSlots[2 + teamMudado].sombraNameUsuario.text = SelectionScreenManager.characterSlots[2 + teamMudado].myPlayerSelect.name;
+                    SelectionScreenManager.characterSlots[2 + rightHumans].myPlayerSelect = SelectionScreenManager.playersSelect[i];
+                    SelectionScreenManager.characterSlots[2 + rightHumans].choosedPlayerSelect = SelectionScreenManager.playersSelect[i];
+                    SelectionScreenManager.characterSlots[2 + rightHumans].nameUsuario.text = SelectionScreenManager.characterSlots[2 + rightHumans].myPlayerSelect.name;
+                    SelectionScreenManager.characterSlots[2 + rightHumans].sombraNameUsuario.text = SelectionScreenManager.characterSlots[2 + rightHumans].myPlayerSelect.name;
                     if (SelectionScreenManager.playersSelect[i].ID == SelectionScreenManager.myPlayerSelect.ID)
                     {
-                        SelectionScreenManager.myPlayerSelect.mainCharacterSlot = 2 + teamMudado;
-                        SelectionScreenManager.myPlayerSelect.currentCharacterSlot = 2 + teamMudado;
+                        SelectionScreenManager.myPlayerSelect.mainCharacterSlot = 2 + rightHumans;
+                        SelectionScreenManager.myPlayerSelect.currentCharacterSlot = 2 + rightHumans;
                     }
 
-                    SelectionScreenManager.playersSelect[i].mainCharacterSlot = 2 + teamMudado;
-                    esquerda[2 + teamMudado] = true;
-                    teamMudado++;
+                    SelectionScreenManager.playersSelect[i].mainCharacterSlot = 2 + rightHumans;
+                    slotTaken[2 + rightHumans] = true;
+                    rightHumans++;
                 }
             }
             else
@@ -414,7 +414,7 @@ public class TeamSelect : MonoBehaviour, IScreen
             {
                 for (int s = 0; s < 4; s++)
                 {
-                    if (!esquerda[s])
+                    if (!slotTaken[s])
                     {
                         // A CPU slot is given to the first human on that side (slot 0 or 2). If
                         // that side has no humans, it goes to the moderator.
@@ -423,7 +423,7 @@ public class TeamSelect : MonoBehaviour, IScreen
 
                         if (s < 2)
                         {
-                            if (teamNormal == 0)
+                            if (leftHumans == 0)
                             {
                                 for (int i = 0; i < 4; i++)
                                 {
@@ -440,7 +440,7 @@ public class TeamSelect : MonoBehaviour, IScreen
                         }
                         else
                         {
-                            if (teamMudado == 0)
+                            if (rightHumans == 0)
                             {
                                 for (int i = 0; i < 4; i++)
                                 {
@@ -458,7 +458,7 @@ public class TeamSelect : MonoBehaviour, IScreen
 
                         // Marks the slot taken and stops, so each non-human fills exactly one
                         // slot.
-                        esquerda[s] = true;
+                        slotTaken[s] = true;
                         break;
                     }
                 }
