@@ -173,27 +173,27 @@ public class SelectionScreenNetControl : MonoBehaviour {
 				break;
 			case "CHANGE_SCREEN":
 				if(connectedPlayers >= Config.ROOM_CONNECTED_PLAYERS && Network.isServer || SelectionScreenManager.gameType == GameType.SINGLEPLAYER) {
-					ChangeScreenStruct s = (ChangeScreenStruct)ev.param;
+					ChangeScreenStruct changeScreen = (ChangeScreenStruct)ev.param;
 					int up = 0;
-					if(s.up == true)
+					if(changeScreen.up == true)
 						up = 1;
 					
 					//Tive que passar string pois isso nao é bom de ser passado como parametro
-					string str = s.nextScreen.GetType().ToString().ToLower();
-					networkView.RPC("ChangeScreen", RPCMode.All, str, up);
+					string screenName = changeScreen.nextScreen.GetType().ToString().ToLower();
+					networkView.RPC("ChangeScreen", RPCMode.All, screenName, up);
 				}
 				
 				break;
 			case "CHANGE_CHARACTER":
-				ChangeCharacterStruct s2 = (ChangeCharacterStruct)ev.param;
-				networkView.RPC("ChangeCharacterCursor", RPCMode.All, s2.selection, s2.slot);
+				ChangeCharacterStruct changeCharacter = (ChangeCharacterStruct)ev.param;
+				networkView.RPC("ChangeCharacterCursor", RPCMode.All, changeCharacter.selection, changeCharacter.slot);
 				break;
 			case "CAN_CHANGE_CHARACTER":
-				CanChangeCharacter s3 = (CanChangeCharacter)ev.param;
+				CanChangeCharacter canChange = (CanChangeCharacter)ev.param;
 				if(Network.isClient) {
-					networkView.RPC("TrySetCharacter", RPCMode.Server, s3.slot, s3.selection, Network.player);
+					networkView.RPC("TrySetCharacter", RPCMode.Server, canChange.slot, canChange.selection, Network.player);
 				} else {
-					TrySetCharacter(s3.slot, s3.selection, Network.player);
+					TrySetCharacter(canChange.slot, canChange.selection, Network.player);
 				}
 				break;
 			case "CHANGE_CURSOR_QUADRA":
@@ -208,12 +208,12 @@ public class SelectionScreenNetControl : MonoBehaviour {
 				}
 				break;
 			case "CHANGE_UNIFORM":
-					ChangeUniformHelper s4 = (ChangeUniformHelper)ev.param;
+					ChangeUniformHelper uniformChange = (ChangeUniformHelper)ev.param;
 					int _side= 0;
-					if(s4.side == true)
+					if(uniformChange.side == true)
 						_side = 1;						
 							
-					networkView.RPC ("ChangeUniform", RPCMode.All, s4.slot, _side);
+					networkView.RPC ("ChangeUniform", RPCMode.All, uniformChange.slot, _side);
 					break;
 					
 		}
@@ -412,15 +412,15 @@ public class SelectionScreenNetControl : MonoBehaviour {
 		if(!started) {
 			//Then he must add that player as CLIENT player
 			//Check if a user has been added twice (libconnect bug)
-			bool click = false;
+			bool alreadyAdded = false;
 			for(int i = 0; i < 4; i++)
 			{
 				if(Game.clients[i] != null && Game.clients[i].userId == p_userId)
 				{
-					click = true;
+					alreadyAdded = true;
 				}
 			}
-			if(click == false)
+			if(alreadyAdded == false)
 			{
 				connectedPlayers++;
 				if(!(p_userId == 185 && Config.SPECTATOR)) {
@@ -468,7 +468,7 @@ public class SelectionScreenNetControl : MonoBehaviour {
 				user.port = p_port;
 				user.userNick = AllTexts.GetText("player");
 				
-				if(user.type != 0) { //doubt
+				if(user.type != (int)ClientType.GUEST) { //doubt
 					Game.clients[p_slot] = user;
 					DataManager.GetProfile(user.userId, GetProfile);
 				} 
