@@ -72,10 +72,10 @@ class SliderSound : MonoBehaviour {
 						if(mouseRay.collider == colisoresGrande[i]){
 							if(changingTrilha){
 								volumeTrilha = i+1;
-								EventManager.Dispatch(this, "MOUSE_OVER", "SCREEN", (SOLVAZAMenuItems)(17 + volumeTrilha));
+								EventManager.Dispatch(this, "MOUSE_OVER", "SCREEN", SOLVAZAMenuItems.MUSIC + volumeTrilha);
 							}else if(changingEfeitos){
 								volumeEfeitos = i+1;
-								EventManager.Dispatch(this, "MOUSE_OVER", "SCREEN", (SOLVAZAMenuItems)(23 + volumeEfeitos));
+								EventManager.Dispatch(this, "MOUSE_OVER", "SCREEN", SOLVAZAMenuItems.EFFECTS + volumeEfeitos);
 							}
 						}
 					}
@@ -87,13 +87,13 @@ class SliderSound : MonoBehaviour {
 							volumeTrilha = 0;
 						}
 						
-						EventManager.Dispatch(this, "MOUSE_OVER", "SCREEN", (SOLVAZAMenuItems)(17 + volumeTrilha));
+						EventManager.Dispatch(this, "MOUSE_OVER", "SCREEN", SOLVAZAMenuItems.MUSIC + volumeTrilha);
 					}else if(changingEfeitos){
 						if(Input.mousePosition.x < limiteHorizontalEsq){
 							volumeEfeitos = 0;
 						}
 						
-						EventManager.Dispatch(this, "MOUSE_OVER", "SCREEN", (SOLVAZAMenuItems)(23 + volumeEfeitos));
+						EventManager.Dispatch(this, "MOUSE_OVER", "SCREEN", SOLVAZAMenuItems.EFFECTS + volumeEfeitos);
 					}
 				}
 			}
