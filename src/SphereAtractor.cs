@@ -17,12 +17,12 @@ public class SphereAtractor : Atractor, IAtractor
 		{
 			if (targets[i].target != null)
 			{
-				float _force = Influence(targets[i].target);
+				float influence = Influence(targets[i].target);
 				
-				if (_force > 0 && active)
+				if (influence > 0 && active)
 				{
-					targets[i].newPosition += this.force * _force;
-					targets[i].newRotation += this.rotation * _force;					
+					targets[i].newPosition += this.force * influence;
+					targets[i].newRotation += this.rotation * influence;					
 				}
 			}
 		}
