@@ -91,14 +91,14 @@ public class Trail : MonoBehaviour
 	// UPDATE:
 	private void Update()
 	{
-		Vector3 p_position = thisTransform.position;
+		Vector3 headPosition = thisTransform.position;
 
 		// The first two updates only seed points, so later frames can always read the last two
 		// entries.
 		if (trail.Count < 2)
 		{
 			// Caso 1: Se introduce el TrailPoint inicial.
-			AddTrailPoint(p_position);
+			AddTrailPoint(headPosition);
 			return;
 		}
 
@@ -107,7 +107,7 @@ public class Trail : MonoBehaviour
 
 		// CONSIDERACIONES: Caso 2: El ultimo TrailPoint de la trail tiene que seguir siendo el punto central del transform asociado.
 		// Se adapta la posición del último TrailPoint de la cola a la posición actual del transform.
-		tp0.pivot = emit ? p_position : tp0.pivot;
+		tp0.pivot = emit ? headPosition : tp0.pivot;
 			
 		// Se actualiza la direccion del penúltimo TrailPoint.
 		float f_distance = Vector3.Distance(tp0.pivot, tp1.pivot);
@@ -120,7 +120,7 @@ public class Trail : MonoBehaviour
 		
 		// When not emitting the head stays put, so the new point is taken at the frozen pivot, not
 		// the transform.
-		p_position = tp0.pivot;
+		headPosition = tp0.pivot;
 		
 		// Se actualiza el trail.
 		updateTrail();
@@ -137,7 +137,7 @@ public class Trail : MonoBehaviour
 		if (f_distance >= stepDistance)
 		{
 			// Caso 3: El ultimo TrailPoint esta suficientemente alejado, se crea un nuevo punto en la cola.
-			AddTrailPoint(p_position);				
+			AddTrailPoint(headPosition);				
 		}
 	}
 
@@ -258,21 +258,20 @@ public class Trail : MonoBehaviour
 		meshNormals.Push(tp.normal);
 		meshNormals.Push(tp.normal);
 		
-		int g = meshVertices.Count;
-		int nindex = meshIndex.Count;
+		int vertexCount = meshVertices.Count;
+		int indexCount = meshIndex.Count;
 		
-		Vector3[] verticesArray = new Vector3[g];
-		Vector2[] uvArray = new Vector2[g];
-		Vector3[] normalArray = new Vector3[g];
-		int[] indexArray = new int[nindex];
+		Vector3[] verticesArray = new Vector3[vertexCount];
+		Vector2[] uvArray = new Vector2[vertexCount];
+		Vector3[] normalArray = new Vector3[vertexCount];
+		int[] indexArray = new int[indexCount];
 		
-		int length = nindex;
 		// Index count (6 per segment) is always at least the vertex count (2 per point) when there
 		// are two or more points, so one loop fills both sets of arrays.
-		for (i = 0; i < length; i++)
+		for (i = 0; i < indexCount; i++)
 		{
 			// Se extraen los valores de la meshIndex y del meshVertices y se meten en el formato de array que soporta el Mesh de Unity.
-			if (i < g)
+			if (i < vertexCount)
 			{
 				verticesArray[i] = (Vector3) meshVertices[i];
 				normalArray[i] = (Vector3) meshNormals[i];
@@ -363,7 +362,7 @@ public class TrailPoint
 		this.dir = Vector3.zero; // Es un trailPoint individual y no puede saberse su direccion.
 		
 		this.duration = p_duration;
-		this.fade = this.ft = p_fade;
+		this.fade = this.iniFade = p_fade;
 		iniPivot = p_pivot;
 	}
 	
@@ -415,15 +414,15 @@ public class TrailPoint
 	{
 		// With example dir (0,0,1), normal (0,1,0) and width 2, Cross gives (-1,0,0), so the
 		// vertices are pivot ± (-2,0,0).
-		Vector3 direction = Vector3.Normalize(Vector3.Cross(this.dir, this.n)) * this.w;
+		Vector3 offset = Vector3.Normalize(Vector3.Cross(this.dir, this.n)) * this.w;
 		
-		this.point0 = this.pivot + direction;
-		this.point1 = this.pivot - direction;
+		this.point0 = this.pivot + offset;
+		this.point1 = this.pivot - offset;
 	}
 	
-	private float ft;
+	private float iniFade;
 	
-	private float a;
+	private float phase;
 	
 	// CONSIDERACIONES: Actualiza el TrailPoint, fada hace referencia al inicio del fade al final del recorrido del trail, que la cola se acabe no significa
 	// que el inicio del fade no pueda aparecer.
@@ -433,8 +432,8 @@ public class TrailPoint
 		if (p_move)
 		{// Hace oscilar el centro de la cola si esta habilitado el modo FXS, el ajuste de trayectoria no se toca pues esta implementado previamente.  
 			// Oscillates along world forward with amplitude 0.3 around the spawn pivot.
-			pivot = iniPivot + Vector3.forward * Mathf.Sin(a) * 0.3f;
-			a += Time.deltaTime;
+			pivot = iniPivot + Vector3.forward * Mathf.Sin(phase) * 0.3f;
+			phase += Time.deltaTime;
 		}
 		
 		// Points live for duration seconds, then fade for fade seconds, then report false to be
@@ -451,8 +450,8 @@ public class TrailPoint
 		{
 			fade -= p_deltatime;
 			
-			// Goes from 0 to 1 as fade runs out; with ft = 2 and fade = 0.5, the ratio is 0.75.
-			float f_ratio = 1 - ( ft <= 0 ? 0 : (fade) / ft );
+			// Goes from 0 to 1 as fade runs out; with iniFade = 2 and fade = 0.5, the ratio is 0.75.
+			float f_ratio = 1 - ( iniFade <= 0 ? 0 : (fade) / iniFade );
 
 			// During fade the linked neighbour is blended toward this point, collapsing the tail
 			// segment smoothly.
