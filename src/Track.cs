@@ -40,10 +40,10 @@ public class Track : MonoBehaviour {
 				Vector3 dirAC = Vector3.Normalize( nodes[nodes.Length -1].position - nodes[0].position );
 				float dotAD = Vector3.Dot( dirAB, dirAC );				
 				Vector3 pointD = nodes[0].position + dotAD * dirAC;
-				float distAC = Vector3.Distance( nodes[nodes.Length -1].position, pointD );
+				float distDC = Vector3.Distance( nodes[nodes.Length -1].position, pointD );
 				// Ratio is 1 minus the remaining distance to the end over the full length; for a
 				// 10-unit track with the projection 4 units from the end, the ratio is 0.6.
-				ratio = 1 - distAC / Vector3.Distance( nodes[0].position, nodes[nodes.Length -1].position );
+				ratio = 1 - distDC / Vector3.Distance( nodes[0].position, nodes[nodes.Length -1].position );
 				
 				curve.Sample( ratio, out splinePoint );
 				
