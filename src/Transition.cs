@@ -84,11 +84,10 @@ public class Transition
 	public static Rect sample( Rect p_from, Rect p_to, float p_ratio, float[] p_transition )
 	{
 		float f_sample = sample( p_ratio, p_transition );	
-		Rect r_output = new Rect ( p_from.x +     ( p_to.x - p_from.x ) 		* f_sample, 
+		return new Rect ( p_from.x +     ( p_to.x - p_from.x ) 		* f_sample, 
 								   p_from.y +     ( p_to.y - p_from.y ) 		* f_sample, 
 								   p_from.width +  ( p_to.width - p_from.width ) 	* f_sample,
 								   p_from.height + ( p_to.height - p_from.height ) * f_sample );
-		return r_output;
 	}
 	
 	public static Quaternion sample ( Quaternion p_from, Quaternion p_to, float p_ratio, float[] p_transition )
