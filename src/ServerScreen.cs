@@ -24,8 +24,7 @@ public class ServerScreen : IScreen
 	/// </summary>
 	public new void Update()
 	{
-		ServerStates s = LobbyServer.state;
-		switch (s)
+		switch (LobbyServer.state)
 		{
 		case ServerStates.INVALID:
 			
@@ -99,19 +98,19 @@ public class ServerScreen : IScreen
 			
 			if (maxUsers != 0 && port != 0)
 			{
-				ServerData s1 = new ServerData ();
-				s1.gameType = "SOLVAZA2";
-				s1.gameName = Config.LobbyName;
-				s1.gamePassword = Config.LobbyPassword;
-				s1.maxPlayers = maxUsers;
+				ServerData serverData = new ServerData ();
+				serverData.gameType = "SOLVAZA2";
+				serverData.gameName = Config.LobbyName;
+				serverData.gamePassword = Config.LobbyPassword;
+				serverData.maxPlayers = maxUsers;
 				// Spectators are always set to zero here.
-				s1.maxSpectators = 0;
-				s1.port = port;
+				serverData.maxSpectators = 0;
+				serverData.port = port;
 				
 				Config.GAME_NAME = Config.LobbyName;
 				
 				// Repeats on every call while the state stays DISCONNECTED.
-				EventManager.Dispatch( this, "TRY_TO_CONNECT", s1 );
+				EventManager.Dispatch( this, "TRY_TO_CONNECT", serverData );
 				Config.ROOM_TYPE = "SOLVAZA2 Room - " + Config.GAME_NAME;
 			}
 			break;
