@@ -316,15 +316,15 @@ public class SoundManager : MonoBehaviour {
 	/// throws.
 	/// </summary>
 	public void CreateSound(string p_name, Transform p_parent){
-		GameObject obj = new GameObject(p_name);
+		GameObject nodeObject = new GameObject(p_name);
 		
-		obj.transform.parent = p_parent;
-		obj.AddComponent("AudioSource");
-		obj.audio.playOnAwake = false;
-		obj.audio.loop = true;
-		obj.AddComponent("SoundNode");
+		nodeObject.transform.parent = p_parent;
+		nodeObject.AddComponent("AudioSource");
+		nodeObject.audio.playOnAwake = false;
+		nodeObject.audio.loop = true;
+		nodeObject.AddComponent("SoundNode");
 
-		SoundNode node = (SoundNode)obj.GetComponent("SoundNode");
+		SoundNode node = (SoundNode)nodeObject.GetComponent("SoundNode");
 		soundNodes.Add(p_name, node);
 	}
 	
