@@ -262,9 +262,9 @@ public class SelectionScreenManager : MonoBehaviour {
 
 			IScreen tempScreen = tempTeamSelect;
 
-			string strTemp = ((ChangeScreenStruct)ev.param).strNextScreen;
+			string nextScreenName = ((ChangeScreenStruct)ev.param).strNextScreen;
 
-			switch(strTemp)
+			switch(nextScreenName)
 			{
 			case "teamselect":
 				tempScreen = teamSelect;
