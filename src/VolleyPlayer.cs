@@ -830,8 +830,8 @@ public partial class VolleyPlayer : IReplayable
     {
         p_target = MathHelper.Get2DPosition(p_target);
         // Returns the travel time. For example, a distance of 6 at speed 3 takes 2 seconds.
-        timeToReach = Vector3.Distance((Vector3)(position2D), p_target) / atributtes.speed;
-        movement = Vector3.Normalize(p_target - (Vector3)position2D);
+        timeToReach = Vector3.Distance(position2D, p_target) / atributtes.speed;
+        movement = Vector3.Normalize(p_target - position2D);
         movementState = PlayerMovements.MOVING_TO_POINT;
         return timeToReach;
     }//Move to a point and send the time to reach
@@ -1392,8 +1392,8 @@ public partial class VolleyPlayer : IReplayable
     //Validate hit
     private void ValidateToqueHit(object sender, TimerEvent ev)
     {
-        // This runs only for the timer event of type 208, on the owner, during play.
-        if (ev.type == 208 && nv.isMine && Game.state == GameStates.INGAME)
+        // This runs only for the timer's COMPLETE event, on the owner, during play.
+        if (ev.type == TimerEvent.COMPLETE && nv.isMine && Game.state == GameStates.INGAME)
         {
             PlayerAreas ballArea = GetArea(Game.ball.position);
             // The ball must be on this side, falling, and within the player's reach bands.
@@ -1407,7 +1407,7 @@ public partial class VolleyPlayer : IReplayable
                 touch.player = this;
                 touch.action = VolleyActions.TOQUE;
                 touch.snapReference = toqueRef;
-                EventManager.Dispatch((object)this, "PLAYER_HIT_BALL", "GAME", touch);
+                EventManager.Dispatch(this, "PLAYER_HIT_BALL", "GAME", touch);
             }
         }
     }//Validate toque hit
@@ -1441,7 +1441,7 @@ public partial class VolleyPlayer : IReplayable
                         break;
                 }
                 manchete = true;
-                EventManager.Dispatch((object)this, "PLAYER_HIT_BALL", "GAME", touch);
+                EventManager.Dispatch(this, "PLAYER_HIT_BALL", "GAME", touch);
             }
     }//Validate manchete hit
     private void ValidateFootHit()
@@ -1455,13 +1455,13 @@ public partial class VolleyPlayer : IReplayable
                 touch.player = this;
                 touch.action = VolleyActions.FOOT;
                 touch.snapReference = footRef;
-                EventManager.Dispatch((object)this, "PLAYER_HIT_BALL", "GAME", touch);
+                EventManager.Dispatch(this, "PLAYER_HIT_BALL", "GAME", touch);
             }
         }
     }//Validate foot hit
     private void ValidatePeixinhoHit(object sender, TimerEvent ev)
     {
-        if (ev.type == 208 && nv.isMine
+        if (ev.type == TimerEvent.COMPLETE && nv.isMine
             && Game.state == GameStates.INGAME && Court.GetSide(Game.ball.position) == side)
         {
             PlayerAreas ballArea = GetArea(Game.ball.position);
@@ -1476,13 +1476,13 @@ public partial class VolleyPlayer : IReplayable
                 touch.player = this;
                 touch.action = VolleyActions.PEIXINHO;
                 touch.snapReference = peixinhoRef;
-                EventManager.Dispatch((object)this, "PLAYER_HIT_BALL", "GAME", touch);
+                EventManager.Dispatch(this, "PLAYER_HIT_BALL", "GAME", touch);
             }
         }
     }//Validate peixinho hit
     private void ValidateCortadaHit(object sender, TimerEvent ev)
     {
-        if (ev.type == 208 && nv.isMine
+        if (ev.type == TimerEvent.COMPLETE && nv.isMine
             && Court.GetSide(Game.ball.position) == side && Judge.lastAction!=VolleyActions.SERVING)
         {
             PlayerAreas ballArea = GetArea(Game.ball.position);
@@ -1497,13 +1497,13 @@ public partial class VolleyPlayer : IReplayable
                     touch.snapReference = leftCortadaRef;
                 else touch.snapReference = rightCortadaRef;
 
-                EventManager.Dispatch((object)this, "PLAYER_HIT_BALL", "GAME", touch);
+                EventManager.Dispatch(this, "PLAYER_HIT_BALL", "GAME", touch);
             }
         }
     }//Validate cortada hit
     private void ValidateCortadaHitPlayer(object sender, TimerEvent ev)
     {
-        if (ev.type == 208 && nv.isMine
+        if (ev.type == TimerEvent.COMPLETE && nv.isMine
             && Court.GetSide(Game.ball.position) == side && Judge.lastAction != VolleyActions.SERVING)
         {
             PlayerAreas ballArea = GetArea(Game.ball.position);
@@ -1520,13 +1520,13 @@ public partial class VolleyPlayer : IReplayable
                     touch.snapReference = leftCortadaRef;
                 else touch.snapReference = rightCortadaRef;
 
-                EventManager.Dispatch((object)this, "PLAYER_HIT_BALL", "GAME", touch);
+                EventManager.Dispatch(this, "PLAYER_HIT_BALL", "GAME", touch);
             }
         }
     }//Validate cortada hit with the player's attack target
     private void ValidateLargadinhaHit(object sender, TimerEvent ev)
     {
-        if (ev.type == 208 && nv.isMine
+        if (ev.type == TimerEvent.COMPLETE && nv.isMine
             && Court.GetSide(Game.ball.position) == side && Judge.lastAction != VolleyActions.SERVING)
         {
             PlayerAreas ballArea = GetArea(Game.ball.position);
@@ -1543,7 +1543,7 @@ public partial class VolleyPlayer : IReplayable
                         touch.snapReference = leftCortadaRef;
                     else touch.snapReference = rightCortadaRef;
 
-                    EventManager.Dispatch((object)this, "PLAYER_HIT_BALL", "GAME", touch);
+                    EventManager.Dispatch(this, "PLAYER_HIT_BALL", "GAME", touch);
                 }
         }
     }//Validate largadinha hit
@@ -1563,7 +1563,7 @@ public partial class VolleyPlayer : IReplayable
             // The ball snaps to itself, so the deflection starts where the ball is.
             touch.snapReference = Game.ball.transform;
             blocked = true;
-            EventManager.Dispatch((object)this, "PLAYER_HIT_BALL", "GAME", touch);
+            EventManager.Dispatch(this, "PLAYER_HIT_BALL", "GAME", touch);
         }
     }//Validate block hit
 
