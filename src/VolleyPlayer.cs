@@ -1195,10 +1195,10 @@ public partial class VolleyPlayer : IReplayable
                     xValue = partner.position2D.x+5;
                     xValue = Mathf.Clamp(xValue, -9, -1);
                 }
-                Vector3 levTartget = partner.position2D;
-                levTartget.x = xValue;
-                levTartget.y = atributtes.levantamento;
-                return levTartget;
+                Vector3 levantamentoTarget = partner.position2D;
+                levantamentoTarget.x = xValue;
+                levantamentoTarget.y = atributtes.levantamento;
+                return levantamentoTarget;
 
             case 2:
                 return PlayerAttackTarget();
@@ -1570,16 +1570,14 @@ public partial class VolleyPlayer : IReplayable
     //Other methods
     private Vector3 AddImprecision(float p_extraRadius, float p_precision, Vector3 p_target)
     {
-        Vector3 result;
         Vector2 rand = Random.insideUnitCircle;
         // Picks a random point inside the unit circle and lays it flat on the court, so the error
         // never changes the target height.
-        Vector3 calc = new Vector3(rand.x, 0, rand.y);
+        Vector3 offset = new Vector3(rand.x, 0, rand.y);
         // Adds an offset of at most p_extraRadius times (1 - p_precision). For example, radius 2
         // and precision 0.75 give an offset of up to 0.5, and precision 1 puts the ball exactly on
         // p_target.
-        result = p_target + calc * p_extraRadius * (1 - p_precision);
-        return result;
+        return p_target + offset * p_extraRadius * (1 - p_precision);
     }//Add imprecision to a destination
 
 
