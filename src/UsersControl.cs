@@ -56,43 +56,43 @@ public class UsersControl : MonoBehaviour {
 	[RPC]
 	public void RegisterUser(int p_userId, int p_type, string p_ip, int p_port, NetworkPlayer p_caller){
 		if(!users.ContainsKey(p_userId)){
-			UserData p_user = new UserData();
-			p_user.netPlayer = p_caller;
-			p_user.userId = p_userId;
-			p_user.type = p_type;
-			p_user.ip = p_ip;
-			p_user.port = p_port;
+			UserData user = new UserData();
+			user.netPlayer = p_caller;
+			user.userId = p_userId;
+			user.type = p_type;
+			user.ip = p_ip;
+			user.port = p_port;
 			
-			if(p_user.type != (int)ClientType.GUEST){
-				p_user.userNick = AllTexts.GetText("player");
-				DataManager.GetProfile(p_user.userId, GetProfile);
+			if(user.type != (int)ClientType.GUEST){
+				user.userNick = AllTexts.GetText("player");
+				DataManager.GetProfile(user.userId, GetProfile);
 			}
 			else{
-				p_user.userNick = AllTexts.GetText("visitor") + Mathf.Abs(p_userId);
-				p_user.ready = true;
+				user.userNick = AllTexts.GetText("visitor") + Mathf.Abs(p_userId);
+				user.ready = true;
 				if(p_caller == Network.player){
 					Game.user = new UserData();
-					Game.user.controlRoom = p_user.controlRoom;
-					Game.user.gamesPlayed = p_user.gamesPlayed;
-					Game.user.inRoom = p_user.inRoom;
-					Game.user.medals = p_user.medals;
+					Game.user.controlRoom = user.controlRoom;
+					Game.user.gamesPlayed = user.gamesPlayed;
+					Game.user.inRoom = user.inRoom;
+					Game.user.medals = user.medals;
 					Game.user.netPlayer = Network.player;
-					Game.user.ready = p_user.ready;
-					Game.user.roomName = p_user.roomName;
-					Game.user.type = p_user.type;
-					Game.user.userEmail = p_user.userEmail;
-					Game.user.userId = p_user.userId;
-					Game.user.userNick = p_user.userNick;
-					Game.user.ip = p_user.ip;
-					Game.user.port = p_user.port;
-					Game.user.victoryCount = p_user.victoryCount;
+					Game.user.ready = user.ready;
+					Game.user.roomName = user.roomName;
+					Game.user.type = user.type;
+					Game.user.userEmail = user.userEmail;
+					Game.user.userId = user.userId;
+					Game.user.userNick = user.userNick;
+					Game.user.ip = user.ip;
+					Game.user.port = user.port;
+					Game.user.victoryCount = user.victoryCount;
 				}
 			}
 			
 			EventManager.Dispatch(this, "UPDATE_USER_LIST", "USER");
 			
-			if(!users.ContainsKey(p_user.userId)){
-				users.Add(p_user.userId, p_user);
+			if(!users.ContainsKey(user.userId)){
+				users.Add(user.userId, user);
 			}
 		}
 	}
