@@ -3,24 +3,24 @@ using UnityEngine;
 public class VSflare : MonoBehaviour
 {
 	Color color;
-	float a;
+	float alpha;
 	void Start()
 	{
-		a = 1.5f;
+		alpha = 1.5f;
 		color = this.renderer.material.GetColor("_TintColor");
 	}
 	
 	void Update()
 	{
-		// Tint stays untouched for the first second, then alpha follows a down from 0.5 to 0; the
-		// component removes itself once a reaches 0.
-		if(color.a > 0 && a <= 0.5f){
-			color = new Color(0.5f,0.5f,0.5f,a);
+		// Tint stays untouched for the first second, then its alpha follows the field alpha down
+		// from 0.5 to 0; the component removes itself once alpha reaches 0.
+		if(color.a > 0 && alpha <= 0.5f){
+			color = new Color(0.5f,0.5f,0.5f,alpha);
 			this.renderer.material.SetColor("_TintColor",color);
-		}else if(a <= 0){
+		}else if(alpha <= 0){
 			Destroy(this);
 		}
-		a -= 1 * Time.deltaTime;
+		alpha -= 1 * Time.deltaTime;
 
 	}
 }
