@@ -123,7 +123,7 @@ public partial class VolleyIA : IController {
 	/// Every branch that settles on a non-attack intention clears random, so the small chance of
 	/// attacking early is drawn afresh.
 	/// </summary>
-	void UpdateIntetion() {
+	void UpdateIntention() {
         switch (Game.state) {
             case GameStates.SERVICE:
                 if (nextService == player.id) {
@@ -340,11 +340,11 @@ public partial class VolleyIA : IController {
                 }
                 break;
             case IAMovePattern.BLOCK:
-                Vector3 dir2 = blockPos - player.transform.position;
-                dir2.y = 0;
+                Vector3 toBlockPos = blockPos - player.transform.position;
+                toBlockPos.y = 0;
                 // Small dead zone so the player does not jitter once it is standing at blockPos.
-                if (dir2.magnitude > 0.08f) {
-                    player.Move(dir2.normalized);
+                if (toBlockPos.magnitude > 0.08f) {
+                    player.Move(toBlockPos.normalized);
                 } else {
                     player.Move(Vector3.zero);
                 }
@@ -555,7 +555,7 @@ public partial class VolleyIA : IController {
     public void Update() {
         if (!SetupEnvironment()) return;
         UpdateEnvironment();
-        UpdateIntetion();
+        UpdateIntention();
         UpdateMovePattern();
         UpdateActionPattern();
         Resolve();
