@@ -55,9 +55,9 @@ public class carsManager : MonoBehaviour {
 		
 		// The car starts at the first point, facing the second; the path needs at least two
 		// points.
-		Vector3 nextDirecion = caminho[1] - caminho[0];
+		Vector3 nextDirection = caminho[1] - caminho[0];
 		transform.position = caminho[0];
-		transform.rotation = Quaternion.LookRotation(nextDirecion);
+		transform.rotation = Quaternion.LookRotation(nextDirection);
 		nextPoint = 1;
 		
 		turning = false;
@@ -95,14 +95,14 @@ public class carsManager : MonoBehaviour {
 		else{
 			// Only reached while nextPoint is below the last index, so nextPoint+1 is always
 			// valid.
-			Vector3 nextDirecion = caminho[nextPoint+1] - caminho[nextPoint];
-			nextDirecion.y = 0;
+			Vector3 nextDirection = caminho[nextPoint+1] - caminho[nextPoint];
+			nextDirection.y = 0;
 			
-			Quaternion endRot = Quaternion.LookRotation(nextDirecion, new Vector3(0, 1, 0));
+			Quaternion endRot = Quaternion.LookRotation(nextDirection, new Vector3(0, 1, 0));
 			
 			// The car keeps slerping while within twice the turn distance; once it leaves that
 			// range it snaps to the new direction and moves to the next point.
-			if (Mathf.Abs(Vector3.Angle(nextDirecion, caminho[nextPoint] - transform.position)) != 90){
+			if (Mathf.Abs(Vector3.Angle(nextDirection, caminho[nextPoint] - transform.position)) != 90){
 				if (Vector3.Distance(transform.position, caminho[nextPoint]) <= distanceToTurn * 2){//vira diferente
 					if (!desacelerating) 
 						transform.rotation = Quaternion.Slerp(transform.rotation, endRot, Time.deltaTime * rotationDamping);
@@ -110,7 +110,7 @@ public class carsManager : MonoBehaviour {
 				else{
 					turning = false;
 					nextPoint++;
-					transform.rotation = Quaternion.LookRotation(nextDirecion);
+					transform.rotation = Quaternion.LookRotation(nextDirection);
 				}
 			}
 		}
