@@ -99,23 +99,20 @@ public class Tween : ITweenable
 
 	public static TweenNode Add( object p_target, string p_property, object p_value, float p_duration, float p_delay, float[] p_transition )
 	{
-		Tween twe = new Tween();
 		// Sin el callback.	
-		return Add( twe, p_target, p_property, p_value, p_duration, p_delay, p_transition, new TweenHandler( check ) );
+		return Add( new Tween(), p_target, p_property, p_value, p_duration, p_delay, p_transition, new TweenHandler( check ) );
 	}
 
 	public static TweenNode Add( object p_target, string p_property, object p_value, float p_duration, float[] p_transition )
 	{
-		Tween twe = new Tween();
 		// Sin le delay.	
-		return Add( twe, p_target, p_property, p_value, p_duration, 0, p_transition, new TweenHandler( check ) );
+		return Add( new Tween(), p_target, p_property, p_value, p_duration, 0, p_transition, new TweenHandler( check ) );
 	}
 
 	public static TweenNode Add( object p_target, string p_property, object p_value, float p_duration )
 	{
-		Tween twe = new Tween();
 		// Sin la transición ni delay.
-		return Add( twe, p_target, p_property, p_value, p_duration, 0, Transition.OutCubic, new TweenHandler( check ) );
+		return Add( new Tween(), p_target, p_property, p_value, p_duration, 0, Transition.OutCubic, new TweenHandler( check ) );
 	}
 
 	public static void CancelAll()
