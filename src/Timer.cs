@@ -56,11 +56,11 @@ public class Timer
 	private bool _added = false;
 	private ArrayList laps;
 	
-	private TimerHandler al;
+	private TimerHandler handlers;
 	private event TimerHandler listener
 	{
-		add { al = ( TimerHandler )Delegate.Combine( al, value ); }
-		remove { al = ( TimerHandler )Delegate.Remove( al, value ); }
+		add { handlers = ( TimerHandler )Delegate.Combine( handlers, value ); }
+		remove { handlers = ( TimerHandler )Delegate.Remove( handlers, value ); }
 	}	
 	
 	//==============================================
@@ -149,8 +149,8 @@ public class Timer
 	//==============================================
 	// add and remove listeners
 	
-	public void AddListener( TimerHandler p_callback ) { al += p_callback; }
-	public void RemoveListener( TimerHandler p_callback ) { al -= p_callback; }
+	public void AddListener( TimerHandler p_callback ) { handlers += p_callback; }
+	public void RemoveListener( TimerHandler p_callback ) { handlers -= p_callback; }
 		
 	//==============================================
 	//public methods
@@ -233,7 +233,7 @@ public class Timer
 		}
 	}
 	
-	private void dispatch( int p_type ) { if( al != null ) al( this, new TimerEvent(p_type) ); }
+	private void dispatch( int p_type ) { if( handlers != null ) handlers( this, new TimerEvent(p_type) ); }
 	
 	//==============================================
 	//static methods
