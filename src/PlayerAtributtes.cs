@@ -476,15 +476,15 @@ public class PlayerAtributtes
 	}
 	
 	private WWW connection;
-	private bool loadLock = true;
+	private bool canLoad = true;
 	
 	/// <summary>
-	/// Starts the download at most once per load cycle. Update re-arms loadLock after finishing,
+	/// Starts the download at most once per load cycle. Update sets canLoad again after finishing,
 	/// which lets this run again.
 	/// </summary>
 	public void LoadAttributes()
 	{
-		if( loadLock )
+		if( canLoad )
 		{
 			string file = "";
 			
@@ -500,18 +500,18 @@ public class PlayerAtributtes
 			file = "http://www.volleystudio.example/projects/volley/balanceamento/balanceamento.xml";
 			
 			connection = new WWW ( file );
-			loadLock = false;
+			canLoad = false;
 		}
 	}
 	
 	/// <summary>
 	/// Poll this every frame after LoadAttributes. When the request completes it applies the ranges
-	/// and this character's factors, then drops the connection. On the next call it sets loadLock
+	/// and this character's factors, then drops the connection. On the next call it sets canLoad
 	/// back.
 	/// </summary>
 	public void Update()
 	{
-		if( !loadLock )
+		if( !canLoad )
 		{
 			if( connection != null )
 			{
@@ -652,7 +652,7 @@ public class PlayerAtributtes
 			}
 			else
 			{
-				loadLock = true;
+				canLoad = true;
 			}
 		}
 	}
