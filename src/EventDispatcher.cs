@@ -1,7 +1,7 @@
 using UnityEngine;
 
 //===================================================================
-// BaseEventDispacher.cs
+// EventDispatcher.cs
 // This file contains the definition of a generic Event Dispatcher
 //===================================================================
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 //===================================================================
-// globaleEvent.cs
+// GlobalEvent.cs
 // This file contains the definition Global event instances
 //===================================================================
 
